@@ -1,0 +1,401 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using Lorvolin.Bus.AdminConsole.AcCommon;
+using Lorvolin.Bus.AdminConsole.AcProtocol;
+using Lorvolin.Bus.AdminConsole.AcFileIO;
+
+namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
+{
+    /// <summary>
+    /// 機器制御の基底クラス(カメラ、デコーダ、記録装置に共通)
+    /// </summary>
+    /// <remarks>
+    /// 処理結果コードは MakeDllRetCode(エラー分類, 詳細) で作る。成功は (5000, 5000)。
+    /// 機器ごとの処理は派生クラスが上書きする。基底の処理は「未対応」を返す。
+    /// </remarks>
+    public class DeviceCtrl
+    {
+        #region 定義
+
+        /// <summary>
+        /// getinfoで取得した機器情報
+        /// </summary>
+        public class StGetInfo
+        {
+            /// <summary>モデル名</summary>
+            public string name;
+            /// <summary>ファームウェアバージョン</summary>
+            public string ver;
+            /// <summary>ドライババージョン</summary>
+            public string drvVer;
+        }
+
+        /// <summary>
+        /// ログ取得のURIスキーム
+        /// </summary>
+        public enum UriSchemes
+        {
+            /// <summary>HTTP</summary>
+            Http = 0,
+            /// <summary>FTP</summary>
+            Ftp,
+            /// <summary>Telnet</summary>
+            Telnet,
+        }
+
+        /// <summary>
+        /// 処理結果のエラー分類
+        /// </summary>
+        public enum eRetClass
+        {
+            /// <summary>成功</summary>
+            Common = 5000,
+            /// <summary>設定のアップロード</summary>
+            Upload = 8001,
+            /// <summary>設定のダウンロード</summary>
+            DownloadProperty = 8000,
+            /// <summary>ファームウェア更新</summary>
+            FirmwareUpdate = 7005,
+        }
+
+        /// <summary>
+        /// 処理結果の詳細
+        /// </summary>
+        public enum eRetDetail
+        {
+            /// <summary>成功</summary>
+            Success = 5000,
+            /// <summary>アップロードするファイルが無い</summary>
+            UploadFileNotFound = 3019,
+            /// <summary>予期せぬエラー</summary>
+            Unknown = 5002,
+        }
+
+        /// <summary>
+        /// 機器のモデル番号
+        /// </summary>
+        public enum E_DEVICE_MODEL
+        {
+            /// <summary>モデル番号なし</summary>
+            NON_MODEL = -1,
+        }
+
+        /// <summary>
+        /// 処理状態の変化を通知するコールバック
+        /// </summary>
+        /// <param name="devInf">状態が変わった機器</param>
+        public delegate void DelegateCallbackChangedExecuteState(TargetDeviceInfo devInf);
+
+        /// <summary>成功</summary>
+        public const int DLL_RET_SUCCESS = 5000;
+        /// <summary>設定処理のエラー分類</summary>
+        public const int SET_SETUP_ERR_TYPE = 7006;
+        /// <summary>ファームウェア更新の応答エラー</summary>
+        public const int AC_ERR_FIRMUPD_RESPONSE = 5013;
+        /// <summary>設定処理エラー</summary>
+        public const int AC_ERR_SETSETUP_PROCESS = 5030;
+        /// <summary>未対応の処理のエラー分類</summary>
+        protected const int DLL_ERR_UNSUPPORT_CLASS = 5005;
+        /// <summary>未対応</summary>
+        protected const int DLL_ERR_UNSUPPORT = 5008;
+        /// <summary>getinfoのエラー分類</summary>
+        protected const int DLL_ERR_GETINFO = 5013;
+        /// <summary>機器が応答しない(再起動中)</summary>
+        protected const int DLL_ERR_DEVICE_RESTARTING = 2018;
+
+        /// <summary>HTTP送信タイムアウト(ms)</summary>
+        public static int HttpSendTimeout = 10000;
+        /// <summary>HTTP受信タイムアウト(ms)</summary>
+        public static int HttpRecvTimeout = 30000;
+
+        #endregion
+
+        #region フィールド
+
+        /// <summary>機種ごとのCGI名(キーは各クラスのCGI種別)</summary>
+        protected Dictionary<int, string> m_CgiNameTable;
+        /// <summary>ログ取得情報</summary>
+        protected List<DeviceLogInfo> m_LogInfoList;
+        /// <summary>処理状態の変化を通知するコールバック</summary>
+        public DelegateCallbackChangedExecuteState CallbackChangedExecuteState;
+
+        #endregion
+
+        #region プロパティ
+
+        /// <summary>
+        /// 機器の種類
+        /// </summary>
+        public virtual SystemAdmin.eSaDeviceKinds DeviceType
+        {
+            get { return SystemAdmin.eSaDeviceKinds.Undetermined; }
+        }
+
+        /// <summary>
+        /// 機器のモデル番号
+        /// </summary>
+        public virtual int ModelNo
+        {
+            get { return (int)E_DEVICE_MODEL.NON_MODEL; }
+        }
+
+        #endregion
+
+        #region コンストラクタ
+
+        /// <summary>
+        /// コンストラクタ(CGI名とログ取得情報を派生クラスの定義で作る)
+        /// </summary>
+        public DeviceCtrl()
+        {
+            m_CgiNameTable = new Dictionary<int, string>();
+            m_LogInfoList = new List<DeviceLogInfo>();
+            CreateCgiNameTable();
+            CreateCgiParameterNameTable();
+            CreateLogInformation();
+        }
+
+        #endregion
+
+        #region 処理結果コード
+
+        /// <summary>
+        /// 処理結果コードを作る
+        /// </summary>
+        /// <param name="error">エラー分類(成功は5000)</param>
+        /// <param name="errDetail">詳細(成功は5000、通信エラーはHTTPステータスなど)</param>
+        /// <returns>上位16ビットが分類、下位16ビットが詳細</returns>
+        public static int MakeDllRetCode(int error, int errDetail)
+        {
+            return ((error & 0xFFFF) << 16) | (errDetail & 0xFFFF);
+        }
+
+        /// <summary>
+        /// 処理結果コードが成功(5000/5000、または200/0)か
+        /// </summary>
+        public static bool IsSuccess(int nRetCode)
+        {
+            return MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS) == nRetCode || MakeDllRetCode(200, 0) == nRetCode;
+        }
+
+        /// <summary>
+        /// 処理結果コードから詳細を取り出す
+        /// </summary>
+        public static int GetDllErrDetail(int nRetCode)
+        {
+            return nRetCode & 0xFFFF;
+        }
+
+        /// <summary>
+        /// 処理結果コードからエラー分類を取り出す
+        /// </summary>
+        public static int GetDllErrClass(int nRetCode)
+        {
+            return ProtocolCommon.GetDllErrClass(nRetCode);
+        }
+
+        #endregion
+
+        #region 機器情報
+
+        /// <summary>
+        /// HTTP通信制御を作る(タイムアウトは既定値)
+        /// </summary>
+        public static ProtocolHttp CreateHttpCtrl(IPAddress ipAddr, int nHttpPortNo, string strUserName, string strPassword)
+        {
+            ProtocolHttp httpCtrl = new ProtocolHttp(ipAddr, nHttpPortNo, strUserName, strPassword);
+            httpCtrl.TimeoutSend = HttpSendTimeout;
+            httpCtrl.TimeoutRecv = HttpRecvTimeout;
+            return httpCtrl;
+        }
+
+        /// <summary>
+        /// 機器にモデル名とバージョンを問い合わせる(/cgi-bin/getinfo?FILE=1)
+        /// </summary>
+        /// <param name="deviceKind">機器の種類</param>
+        /// <param name="ipAddr">IPアドレス</param>
+        /// <param name="nHttpPortNo">ポート番号</param>
+        /// <param name="strUserName">ユーザー名</param>
+        /// <param name="strPassword">パスワード</param>
+        /// <param name="modelName">モデル名(未使用)</param>
+        /// <param name="getInfo">取得した機器情報</param>
+        /// <returns>処理結果コード(失敗時の詳細はHTTPステータス、応答が無ければ2018)</returns>
+        public static int GetInfo(SystemAdmin.eSaDeviceKinds deviceKind, IPAddress ipAddr, int nHttpPortNo, string strUserName, string strPassword, string modelName, ref StGetInfo getInfo)
+        {
+            return GetInfo(deviceKind, ipAddr, nHttpPortNo, strUserName, strPassword, modelName, ref getInfo, false);
+        }
+
+        /// <summary>
+        /// 機器にモデル名とバージョンを問い合わせる(/cgi-bin/getinfo?FILE=1)
+        /// </summary>
+        /// <param name="bHttps">HTTPSで通信するとき真</param>
+        public static int GetInfo(SystemAdmin.eSaDeviceKinds deviceKind, IPAddress ipAddr, int nHttpPortNo, string strUserName, string strPassword, string modelName, ref StGetInfo getInfo, bool bHttps)
+        {
+            ProtocolHttp httpCtrl = CreateHttpCtrl(ipAddr, nHttpPortNo, strUserName, strPassword);
+            WebResult webRes = httpCtrl.HttpGet("/cgi-bin/getinfo?FILE=1", ProtocolHttp.ResponseTypes.HtmlToUtf8Normalized, bHttps);
+            if (false == httpCtrl.IsSuccess(webRes.StatusCode))
+            {
+                return MakeDllRetCode(DLL_ERR_GETINFO, (100 <= webRes.StatusCode) ? webRes.StatusCode : DLL_ERR_DEVICE_RESTARTING);
+            }
+            StGetInfo info = new StGetInfo();
+            info.name = SaCamStdafx2.get_Item_ss2(webRes.ResponseString, "ModelName=");
+            info.ver = SaCamStdafx2.get_Item_ss2(webRes.ResponseString, "FirmVersion=");
+            info.drvVer = SaCamStdafx2.get_Item_ss2(webRes.ResponseString, "DriverVersion=");
+            if (null == info.name || null == info.ver)
+            {
+                return MakeDllRetCode(DLL_ERR_GETINFO, 5014);
+            }
+            getInfo = info;
+            return MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
+        }
+
+        /// <summary>
+        /// この機器にモデル名とバージョンを問い合わせる
+        /// </summary>
+        public int GetInfo(IPAddress ipAddr, int nHttpPortNo, string strUserName, string strPassword, string modelName, ref StGetInfo getInfo)
+        {
+            return GetInfo(DeviceType, ipAddr, nHttpPortNo, strUserName, strPassword, modelName, ref getInfo, false);
+        }
+
+        /// <summary>
+        /// 同じ種類のファームウェアを使う機種か
+        /// </summary>
+        public static bool IsFriendFirmwareType(SystemAdmin.eSaDeviceKinds deviceKind, int nModelNo1, int nModelNo2)
+        {
+            return nModelNo1 == nModelNo2;
+        }
+
+        /// <summary>
+        /// バージョンが同じか(前後の空白と大文字小文字は区別しない)
+        /// </summary>
+        public bool IsSameVersion(string strVersion1, string strVersion2)
+        {
+            if (null == strVersion1 || null == strVersion2)
+            {
+                return false;
+            }
+            return string.Equals(strVersion1.Trim(), strVersion2.Trim(), StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
+        /// ファームウェア送信のタイムアウトをファイルの大きさから計算する(10KB/sで送れる時間+60秒)
+        /// </summary>
+        /// <param name="strFilePath">送信するファイル</param>
+        /// <returns>タイムアウト(ms)</returns>
+        public int CalculateVersionUpSendTimeout(string strFilePath)
+        {
+            long lLength = new FileInfo(strFilePath).Length;
+            return (int)Math.Min(int.MaxValue, 60000L + lLength * 1000L / 10240L);
+        }
+
+        #endregion
+
+        #region 機器ごとに上書きする処理
+
+        /// <summary>
+        /// 設定をアップロードする
+        /// </summary>
+        public virtual int UploadProperty(IPAddress iPAddr, int httpPortNo, int ftpPortNo, string userName, string password, string uploadFileName, string modelName, ref StGetInfo getInfo)
+        {
+            return MakeDllRetCode(DLL_ERR_UNSUPPORT_CLASS, DLL_ERR_UNSUPPORT);
+        }
+
+        /// <summary>
+        /// 設定をダウンロードする
+        /// </summary>
+        public virtual int DownloadProperty(IPAddress iPAddr, int httpPortNo, int ftpPortNo, string userName, string password, string rootSavePath, string modelName, ref string fileName, ref StGetInfo getInfo)
+        {
+            return MakeDllRetCode(DLL_ERR_UNSUPPORT_CLASS, DLL_ERR_UNSUPPORT);
+        }
+
+        /// <summary>
+        /// ログをダウンロードする
+        /// </summary>
+        public virtual int DownloadLog(IPAddress iPAddr, int httpPortNo, int ftpPortNo, int telnetPortNo, string userName, string password, string savePath, string modelName, ref StGetInfo getInfo, bool bHttps)
+        {
+            return MakeDllRetCode(DLL_ERR_UNSUPPORT_CLASS, DLL_ERR_UNSUPPORT);
+        }
+
+        /// <summary>
+        /// 機器を再起動する
+        /// </summary>
+        public virtual int Reboot(IPAddress iPAddr, int httpPortNo, string userName, string password)
+        {
+            return MakeDllRetCode(DLL_ERR_UNSUPPORT_CLASS, DLL_ERR_UNSUPPORT);
+        }
+
+        /// <summary>
+        /// 再起動の完了を待つ(基底は待たない)
+        /// </summary>
+        protected virtual int WaitForReboot()
+        {
+            return MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
+        }
+
+        /// <summary>
+        /// 設定データファイル操作を作る
+        /// </summary>
+        protected virtual DataFileCtrl CreateDataFileControl()
+        {
+            return new DataFileCtrl();
+        }
+
+        /// <summary>
+        /// ログ取得情報を作る(基底は登録しない)
+        /// </summary>
+        protected virtual void CreateLogInformation()
+        {
+        }
+
+        /// <summary>
+        /// CGI名を作る(基底は登録しない)
+        /// </summary>
+        protected virtual void CreateCgiNameTable()
+        {
+        }
+
+        /// <summary>
+        /// CGIパラメータ名を作る(基底は登録しない)
+        /// </summary>
+        protected virtual void CreateCgiParameterNameTable()
+        {
+        }
+
+        #endregion
+
+        #region ログ
+
+        /// <summary>
+        /// ログを保存するフォルダ名("モデル名_IPアドレス_vバージョン"、ファイル名に使えない文字は"_")
+        /// </summary>
+        public string CreateSaveLogFolderName(string name, IPAddress ipAddr, string ver)
+        {
+            string strName = string.Format("{0}_{1}_v{2}", name, ConvertIp.ToString(ipAddr.GetAddressBytes()), ver);
+            foreach (char cInvalid in Path.GetInvalidFileNameChars())
+            {
+                strName = strName.Replace(cInvalid, '_');
+            }
+            return strName;
+        }
+
+        /// <summary>
+        /// 取得方法ごとのログ保存フォルダ名
+        /// </summary>
+        public string LogSaveRootFolder(UriSchemes uriScheme)
+        {
+            return uriScheme.ToString();
+        }
+
+        /// <summary>
+        /// 例外をアプリケーションログに書く
+        /// </summary>
+        protected void WriteAppLog(Exception ex)
+        {
+            SharedInstance.AppLog.Write(ex.ToString());
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,42 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using DeviceStandIn;
+
+namespace Lorvolin.Bus.AdminConsole.Tests
+{
+    /// <summary>
+    /// Starts a stand-in device in-process on a free loopback port.
+    /// </summary>
+    public sealed class StandIn<TDevice> : IDisposable where TDevice : StandInDevice, new()
+    {
+        public readonly TDevice Device = new TDevice();
+        public readonly StandInServer Server;
+        public readonly IPAddress Address = IPAddress.Loopback;
+
+        public StandIn()
+        {
+            Server = new StandInServer(FreePort(), Device);
+            Server.Start();
+        }
+
+        public int Port
+        {
+            get { return Server.Port; }
+        }
+
+        public static int FreePort()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        public void Dispose()
+        {
+            Server.Dispose();
+        }
+    }
+}
