@@ -6,21 +6,35 @@ using Lorvolin.Bus.AdminConsole.AcRecCtrl;
 namespace Lorvolin.Bus.AdminConsole.Example
 {
     /// <summary>
-    /// 使用例: AdminConsoleExample &lt;IPアドレス&gt; &lt;ポート&gt; &lt;ユーザー名&gt; &lt;パスワード&gt;
+    /// 使用例: AdminConsoleExample &lt;recorder|decoder&gt; &lt;IPアドレス&gt; &lt;ポート&gt; &lt;ユーザー名&gt; &lt;パスワード&gt;
     /// </summary>
     public static class Program
     {
         public static int Main(string[] args)
         {
-            if (4 > args.Length)
+            if (5 > args.Length)
             {
-                Console.Error.WriteLine("usage: AdminConsoleExample <ip> <port> <user> <password>");
+                Console.Error.WriteLine("usage: AdminConsoleExample <recorder|decoder> <ip> <port> <user> <password>");
                 return 2;
             }
-            IPAddress ipAddr = IPAddress.Parse(args[0]);
-            int nPortNo = int.Parse(args[1]);
-            string strUser = args[2];
-            string strPassword = args[3];
+            IPAddress ipAddr = IPAddress.Parse(args[1]);
+            int nPortNo = int.Parse(args[2]);
+            string strUser = args[3];
+            string strPassword = args[4];
+
+            if ("decoder" == args[0])
+            {
+                // デコーダ: シリアル番号取得、設定ファイルのダウンロード(カレントフォルダに保存)
+                DecoderCtrlGXD400v10x decoder = new DecoderCtrlGXD400v10x();
+                string strSerialNo = null;
+                Print("decoder serial number", decoder.GetSerialNo(ipAddr, nPortNo, strUser, strPassword, ref strSerialNo));
+                Console.WriteLine("  {0}", strSerialNo);
+                string strFileName = string.Empty;
+                DeviceCtrl.StGetInfo getInfo = null;
+                Print("decoder settings download", decoder.DownloadProperty(ipAddr, nPortNo, 0, strUser, strPassword, Environment.CurrentDirectory, "", ref strFileName, ref getInfo));
+                Console.WriteLine("  {0}", strFileName);
+                return 0;
+            }
 
             // 記録装置: ログイン、ファームウェアバージョン取得、ログアウト
             using (SARecControl recorder = new SARecControl())

@@ -1,5 +1,5 @@
 // Stand-in for the cameras, decoders and recorders: starts one device on 127.0.0.1.
-// Usage: DeviceStandIn <port> [recorder]
+// Usage: DeviceStandIn <port> [recorder|decoder]
 using System;
 using System.Threading;
 
@@ -16,6 +16,9 @@ namespace DeviceStandIn
             {
                 case "recorder":
                     device = new RecorderStandIn();
+                    break;
+                case "decoder":
+                    device = new DecoderStandIn();
                     break;
                 default:
                     Console.Error.WriteLine("unknown device kind: " + kind);

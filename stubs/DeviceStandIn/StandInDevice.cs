@@ -22,7 +22,7 @@ namespace DeviceStandIn
         /// <summary>How long a restart keeps the device silent.</summary>
         public TimeSpan RestartTime = TimeSpan.FromSeconds(3);
 
-        /// <summary>"METHOD path?query" of every request answered, in order.</summary>
+        /// <summary>"METHOD path?query" of every request answered other than with 401, in order.</summary>
         public List<string> Requests
         {
             get
@@ -53,8 +53,12 @@ namespace DeviceStandIn
             }
             lock (m_lock)
             {
-                m_requests.Add(request.Method + " " + request.Path + (0 < request.Query.Length ? "?" + request.Query : string.Empty));
-                return Answer(request);
+                StandInReply reply = Answer(request);
+                if (401 != reply.Status)
+                {
+                    m_requests.Add(request.Method + " " + request.Path + (0 < request.Query.Length ? "?" + request.Query : string.Empty));
+                }
+                return reply;
             }
         }
 

@@ -413,7 +413,8 @@ namespace Lorvolin.Bus.AdminConsole.AcProtocol
             }
             if (ResponseTypes.Byte == responseType)
             {
-                webRes.ResponseByteArray = data;
+                // 本文が空なら保存するものは無い
+                webRes.ResponseByteArray = (0 < data.Length) ? data : null;
                 return;
             }
             Encoding encoding = Encoding.UTF8;

@@ -10,10 +10,8 @@ using System.Net;
 
 // namespaceのソース実装上の制約により他クラスとの依存関係を記述
 using Lorvolin.Bus.AdminConsole.AcCommon;
-using Lorvolin.Bus.AdminConsole.AcSettingCtrl;
 using Lorvolin.Bus.AdminConsole.AcProtocol;
 using Lorvolin.Bus.AdminConsole.AcFileIO;
-using Lorvolin.Bus.AdminConsole.AcDocument;
 
 namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
 {
@@ -59,7 +57,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
             ProtocolHttp httpCtrl = new ProtocolHttp(ipAddr, httpPortNo, userName, password);
 
             // 送信 "/cgi-bin/getinfo?FILE=1"
-            WebResult webRes = httpCtrl.HttpGet("/cgi-bin/getinfo?FILE=1", ProtocolHttp.ResponseTypes.String);
+            WebResult webRes = httpCtrl.HttpGet("/cgi-bin/getinfo?FILE=1", ProtocolHttp.ResponseTypes.HtmlToUtf8Normalized);
             // "Success"が無ければ
             if (false == httpCtrl.IsSuccess(webRes.StatusCode) && 404 == webRes.StatusCode)
             {
@@ -161,12 +159,12 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
 
                 // HTTP送信データの作成
                 List<HttpContent> httpContentsList = new List<HttpContent>();
-                httpContentsList.Add(new HttpContent(ProtocolHttp.ContentType.Char, "USER", userName));
-                httpContentsList.Add(new HttpContent(ProtocolHttp.ContentType.Char, "PASS", password));
+                httpContentsList.Add(new HttpContent(ProtocolHttp.ContentType.Text, "USER", userName));
+                httpContentsList.Add(new HttpContent(ProtocolHttp.ContentType.Text, "PASS", password));
                 httpContentsList.Add(new HttpContent(ProtocolHttp.ContentType.File, "FILE", Path.GetFileName(strDownloadedFiles)));
 
                 // アップロード
-                WebResult webRes = httpCtrl.HttpPost("/cgi-bin/getinfo", new ReadOnlyCollection<HttpContent>(httpContentsList), strDownloadedFiles, ProtocolHttp.ResponseTypes.String);
+                WebResult webRes = httpCtrl.HttpPost("/cgi-bin/getinfo", new ReadOnlyCollection<HttpContent>(httpContentsList), strDownloadedFiles, ProtocolHttp.ResponseTypes.HtmlToUtf8Normalized);
                 if (false == httpCtrl.IsSuccess(webRes.StatusCode))
                 {
                     throw new AcCommon.AdminConsoleException(MakeDllRetCode(8001, webRes.StatusCode));
@@ -653,7 +651,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
 
             // The success check is loose on purpose, because the device may drop the connection
             // while it restarts.
-            WebResult webRes = httpCtrl.HttpGet("/cgi-bin/sysCtl?CMD=restart", ProtocolHttp.ResponseTypes.String);
+            WebResult webRes = httpCtrl.HttpGet("/cgi-bin/sysCtl?CMD=restart", ProtocolHttp.ResponseTypes.HtmlToUtf8Normalized);
             if (false == httpCtrl.IsSuccess(webRes.StatusCode))
             {
                 // 4xx, 5xx の応答のみエラーとする
@@ -754,8 +752,8 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
             base.CreateLogInformation();
             // The CGI strings contain "{0}", which is replaced with the page number. The pairs of
             // numbers are the start page and the exclusive end page.
-            m_LogInfoList.Add(new LogInfoHttp(LogInfoHttp.CGITypes.Fixed, "/cgi-bin/syslog?HTML=mainte_syslog.html", ProtocolHttp.ResponseTypes.String, "mainte_syslog.html", RetValErr.eErrClasses.SystemLog));
-            m_LogInfoList.Add(new LogInfoHttp(LogInfoHttp.CGITypes.Range1, "/cgi-bin/nwlog?HTML=mainte_nwlog.html&list=next&mt_page={0}", ProtocolHttp.ResponseTypes.String, "nwlog{0}.html", 1, 40, CheckCGIResultNwLog, RetValErr.eErrClasses.NetworkLog));
+            m_LogInfoList.Add(new LogInfoHttp(LogInfoHttp.CGITypes.Fixed, "/cgi-bin/syslog?HTML=mainte_syslog.html", ProtocolHttp.ResponseTypes.HtmlToUtf8Normalized, "mainte_syslog.html", RetValErr.eErrClasses.SystemLog));
+            m_LogInfoList.Add(new LogInfoHttp(LogInfoHttp.CGITypes.Range1, "/cgi-bin/nwlog?HTML=mainte_nwlog.html&list=next&mt_page={0}", ProtocolHttp.ResponseTypes.HtmlToUtf8Normalized, "nwlog{0}.html", 1, 40, CheckCGIResultNwLog, RetValErr.eErrClasses.NetworkLog));
             // An empty save name makes the file name come from the filename= value in the response
             // header.
             m_LogInfoList.Add(new LogInfoHttp(LogInfoHttp.CGITypes.Range1, "/cgi-bin/getlogfile?FILE={0}", ProtocolHttp.ResponseTypes.Byte, string.Empty, 1, 99, CheckCGIResultGetLogFile, RetValErr.eErrClasses.GetLogFile));

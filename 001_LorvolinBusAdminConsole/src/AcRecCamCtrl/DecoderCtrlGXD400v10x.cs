@@ -71,7 +71,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
             httpContents.Add(new HttpContent(ProtocolHttp.ContentType.Text, "USER", strUserName, ProtocolHttp.EncryptType.NONE));
             httpContents.Add(new HttpContent(ProtocolHttp.ContentType.Text, "PASS", strPassword, ProtocolHttp.EncryptType.NONE));
             // Only the file name goes in the FILE field, not the local path.
-            httpContents.Add(new HttpContent(ProtocolHttp.ContentType.Binary, "FILE", Path.GetFileName(strFirmDataFile), ProtocolHttp.EncryptType.NONE));
+            httpContents.Add(new HttpContent(ProtocolHttp.ContentType.File, "FILE", Path.GetFileName(strFirmDataFile), ProtocolHttp.EncryptType.NONE));
             httpContents.Add(new HttpContent(ProtocolHttp.ContentType.Text, "HTML", "INIT", ProtocolHttp.EncryptType.NONE));
             return DeviceCtrl.MakeDllRetCode(DeviceCtrl.DLL_RET_SUCCESS, DeviceCtrl.DLL_RET_SUCCESS);
         }
