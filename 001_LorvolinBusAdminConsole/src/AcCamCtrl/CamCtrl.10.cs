@@ -48,7 +48,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 
                 // One GET to the camera's setdata CGI with the stored admin credentials. HTTP or
                 // HTTPS follows bHttps, and the port is always m_nHttpPortNo.
-                resWeb = prot.HttpGet("/cgi-bin/setdata", StdProtocolCommon.ResponseTypes.DEFAULT, bHttps);
+                resWeb = prot.HttpGet("/cgi-bin/setdata", StdProtocolCommon.ResponseTypes.Byte, bHttps);
 
                 // The certificate expiry is saved before the status check, so it is kept even when
                 // the camera then answers with a failure status. Plain HTTP can leave

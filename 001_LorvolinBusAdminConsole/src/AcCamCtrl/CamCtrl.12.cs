@@ -723,7 +723,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 
             // When no model name is found nothing is copied, but the backup request below is still
             // sent.
-            if (true == DeviceInfoBasic.ChangeModelNoName(SystemAdmin.eSaDeviceKinds.Camera, strWinSaveFileName, ref ret, ref modelName))
+            if (true == DeviceInfoBasic.ChangeModelNoName(SystemAdmin.eSaDeviceKinds.CAMERA, strWinSaveFileName, ref ret, ref modelName))
             {
                 // Two models store their file under another model's name. One model takes its
                 // variant name only when the file name contains that variant.
@@ -779,7 +779,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                     ptcHttp.HostAddressHttps = ConvertIp.ToString(ipAddr.GetAddressBytes());
                 }
 
-                httpStatus = ptcHttp.HttpGet("/cgi-bin/sdcard?cmd=bkup_settings", StdProtocolCommon.ResponseTypes.Internal, bHttps);
+                httpStatus = ptcHttp.HttpGet("/cgi-bin/sdcard?cmd=bkup_settings", StdProtocolCommon.ResponseTypes.Byte, bHttps);
                 // A non-success status is only logged, and the method still reports success. Only
                 // exceptions make it fail, and an AdminConsoleException keeps its own error code.
                 if (!ptcHttp.IsSuccess(httpStatus.StatusCode))
@@ -856,7 +856,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             #endregion
 
             camera.GetSecurityDelUserList();
-            retCode = settingCtrl.ExecCGIs(camera.HttpMethodsType, protocolHttp, camera.CgiSendTable, bHttps);
+            retCode = settingCtrl.ExecCGIs(camera.HttpMethodsType, m_protocolHttp, camera.CgiSendTable, bHttps);
             // CgiSendError keeps only the list from the most recent send.
             settingCtrl.GetSendErrorCGI(ref lstCgiSendError);
             camera.CgiSendError = lstCgiSendError;
@@ -869,7 +869,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                 }
                 CGISendError = retCode;
             }
-            retCode = settingCtrl.ExecCGIs(camera.HttpMethodsType, protocolHttp, camera.CgiSendTable, bHttps);
+            retCode = settingCtrl.ExecCGIs(camera.HttpMethodsType, m_protocolHttp, camera.CgiSendTable, bHttps);
             settingCtrl.GetSendErrorCGI(ref lstCgiSendError);
             camera.CgiSendError = lstCgiSendError;
 
@@ -897,7 +897,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             ProtocolHttp ptcHttp = new ProtocolHttp(ipAddr, nPortNo, strAdminUserName, strAdminPassword);
             // The new connection replaces protocolHttp, so the next two sends and any later use of
             // the field authenticate with the new account.
-            protocolHttp = ptcHttp;
+            m_protocolHttp = ptcHttp;
 
             // Plain HTTP takes its host from HostAddress and HTTPS from HostAddressHttps. Only the
             // one in use is set.
@@ -911,7 +911,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             }
             Dictionary<string, int> userAuthList = new Dictionary<string, int>();
             userAuthList.Add(strPrevAdminUserName, 1);
-            retCode = settingCtrl.ExecCGIs(camera.HttpMethodsType, protocolHttp, camera.CgiSendTable, bHttps);
+            retCode = settingCtrl.ExecCGIs(camera.HttpMethodsType, m_protocolHttp, camera.CgiSendTable, bHttps);
             settingCtrl.GetSendErrorCGI(ref lstCgiSendError);
             camera.CgiSendError = lstCgiSendError;
 
@@ -924,7 +924,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                 CGISendError = retCode;
             }
 
-            retCode = settingCtrl.ExecCGIs(camera.HttpMethodsType, protocolHttp, camera.CgiSendTable, bHttps);
+            retCode = settingCtrl.ExecCGIs(camera.HttpMethodsType, m_protocolHttp, camera.CgiSendTable, bHttps);
             settingCtrl.GetSendErrorCGI(ref lstCgiSendError);
             camera.CgiSendError = lstCgiSendError;
 

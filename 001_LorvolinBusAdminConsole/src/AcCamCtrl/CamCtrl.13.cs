@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Collections;
 using System.Diagnostics;
-using Lorvolin.Bus.AdminConsole.AcDocument;
 using Lorvolin.Bus.AdminConsole.AcCommon;
 using Lorvolin.Bus.AdminConsole.AcProtocol;
-using Lorvolin.Bus.AdminConsole.AcSetting;
 using Lorvolin.Bus.AdminConsole.AcRecCamCtrl;
 
 namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
@@ -403,14 +401,14 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
       // １ページ目取得
       m_LogInfoList.Add(new LogInfoHttp(LogInfoHttp.CGITypes.Fixed,
                                         "/cgi-bin/get_syslog?list=top",                      // CGI名＋パラメータ
-                                        StdProtocolCommon.ResponseTypes.Object,                      // HTTPレスポンスの種別
+                                        StdProtocolCommon.ResponseTypes.HtmlToUtf8Normalized,                      // HTTPレスポンスの種別
                                         "setup_syslog_page1.html",          // レスポンスの保存先ファイル名
                                         RetValErr.eErrClasses.ERR_HTTPXML));
 
       // ２ページ目以降取得
       m_LogInfoList.Add(new LogInfoHttp(LogInfoHttp.CGITypes.Range1,
                                         "/cgi-bin/get_syslog?list=next&page={0}",
-                                        StdProtocolCommon.ResponseTypes.Object,
+                                        StdProtocolCommon.ResponseTypes.HtmlToUtf8Normalized,
                                         "setup_syslog_page{0}.html",
                                         1,
                                         40,
@@ -420,7 +418,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
       // カメラから排他制御を解除するために、１ページ目のログを取得
       m_LogInfoList.Add(new LogInfoHttp(LogInfoHttp.CGITypes.Fixed,
                                         "/cgi-bin/get_syslog?list=top",                      // CGI名＋パラメータ
-                                        StdProtocolCommon.ResponseTypes.Object,                      // HTTPレスポンスの種別
+                                        StdProtocolCommon.ResponseTypes.HtmlToUtf8Normalized,                      // HTTPレスポンスの種別
                                         "setup_syslog_page1.html",          // レスポンスの保存先ファイル名
                                         RetValErr.eErrClasses.ERR_HTTPXML));
 
@@ -428,13 +426,13 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
       // number.
       m_LogInfoList.Add(new LogInfoHttp(LogInfoHttp.CGITypes.Fixed,
                                         "/cgi-bin/get_syslog?page=1",                      // CGI名＋パラメータ
-                                        StdProtocolCommon.ResponseTypes.Object,                      // HTTPレスポンスの種別
+                                        StdProtocolCommon.ResponseTypes.HtmlToUtf8Normalized,                      // HTTPレスポンスの種別
                                         "setup_syslog_page.html",          // レスポンスの保存先ファイル名
                                         RetValErr.eErrClasses.ERR_HTTPXML));
       // １ページ目ログ状態確認
       m_LogInfoList.Add(new LogInfoHttp(LogInfoHttp.CGITypes.Fixed,
                                         "/live/titlebar_main.html",                  // CGI名＋パラメータ
-                                        StdProtocolCommon.ResponseTypes.Object,                      // HTTPレスポンスの種別
+                                        StdProtocolCommon.ResponseTypes.HtmlToUtf8Normalized,                      // HTTPレスポンスの種別
                                         "titlebar_main.html",               // レスポンスの保存先ファイル名
                                         RetValErr.eErrClasses.ERR_HTTPXML));
 

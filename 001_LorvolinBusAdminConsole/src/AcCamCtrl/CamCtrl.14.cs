@@ -7,7 +7,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 	using System.Runtime.InteropServices;
 	using System.Windows.Forms;
 	using Lorvolin.Bus.AdminConsole.AcCommon;
-	using Lorvolin.Bus.AdminConsole.AcDocument;
 	using Lorvolin.Bus.AdminConsole.AcProtocol;
 	using Lorvolin.Bus.AdminConsole.AcRecCamCtrl;
 
@@ -128,6 +127,33 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 			/// </summary>
 			///
 			All = -1,
+		}
+
+		/// <summary>CGI名テーブル(m_CgiNameTable)のキー
+		/// </summary>
+		protected enum eCgiKinds : int
+		{
+			Network,
+			Alarm,
+			Notice,
+			JpegBasic,
+			JpegMode,
+			MpegMode,
+			MpegRtspMode,
+			MpegTransmit,
+			MpegUnicast,
+			Audio,
+			JpegAlarm,
+			VmdArea,
+			VmdNotice,
+			SdMem,
+			DateTime,
+			CopyCamInfo,
+			User,
+			EasyIp,
+			ImageMode,
+			PlAppLcmd,
+			PlAppLcmdSet,
 		}
 
 		/// <summary>CGIの種類 (レベル10以下で使用)
@@ -1170,7 +1196,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 					http.HostAddressHttps = AcCommon.ConvertIp.ToString(ipAddr.GetAddressBytes());
 				}
 
-				result = http.HttpGet("/cgi-bin/get_status", ProtocolHttp.ResponseTypes.DEFAULT, bHttps);
+				result = http.HttpGet("/cgi-bin/get_status", ProtocolHttp.ResponseTypes.Byte, bHttps);
 
 				// A failed HTTP status becomes error 7016, with the HTTP status code as the detail
 				// value.
@@ -1236,7 +1262,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 					return LogInfoHttp.CGIResults.EmptyContents;
 				}
 
-				// Counts comma-separated entries. "a,b,c" gives 3, which is Succeeded.
+				// Counts comma-separated entries. "a,b,c" gives 3, which is EndRange.
 				int iLogNum = strTmpGetData.Split(',').Length;
 
 				// A single entry with no comma is treated as empty.
@@ -1249,11 +1275,11 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 					// 100 or more entries means the log is treated as full.
 					if (100 <= iLogNum)
 					{
-						return LogInfoHttp.CGIResults.FullContainerCapacity;
+						return LogInfoHttp.CGIResults.Ok;
 					}
 					else
 					{
-						return LogInfoHttp.CGIResults.Succeeded;
+						return LogInfoHttp.CGIResults.EndRange;
 					}
 				}
 			}

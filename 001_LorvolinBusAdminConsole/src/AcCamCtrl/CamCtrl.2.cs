@@ -8,6 +8,7 @@ using System.Net;
 using System.Runtime.InteropServices;
 using Lorvolin.Bus.AdminConsole.AcCommon;
 using Lorvolin.Bus.AdminConsole.AcProtocol;
+using Lorvolin.Bus.AdminConsole.AcRecCamCtrl;
 
 namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 {
@@ -60,9 +61,9 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                 // data_upload CGI expects. Renaming them or dropping one changes the request the
                 // camera receives.
                 listContent.Add(new HttpContent(ProtocolHttp.ContentType.File, "setdata_pics", Path.GetFileName(strExtentionFile),
-                    ProtocolHttp.EncryptType.Dec_Enc));
-                listContent.Add(new HttpContent(ProtocolHttp.ContentType.Normal, "datascorp", 0, ProtocolHttp.EncryptType.Dec_Enc));
-                listContent.Add(new HttpContent(ProtocolHttp.ContentType.Normal, "kind", "scenefile", ProtocolHttp.EncryptType.Dec_Enc));
+                    ProtocolHttp.EncryptType.NONE));
+                listContent.Add(new HttpContent(ProtocolHttp.ContentType.Text, "datascorp", 0, ProtocolHttp.EncryptType.NONE));
+                listContent.Add(new HttpContent(ProtocolHttp.ContentType.Text, "kind", "scenefile", ProtocolHttp.EncryptType.NONE));
 
                 // UPLOAD情報設定
                 nRet = protocolHttp.HttpPostUploadS2("/cgi-bin/data_upload", new ReadOnlyCollection<HttpContent>(listContent), strExtentionFile
@@ -352,10 +353,10 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                 List<HttpContent> listContent = new List<HttpContent>();
                 Debug.WriteLine(string.Format("IP:{0} Now Sending... new CA Certificate! Send timeout:{1}", strOrigIP, sendTimeOut));
                 listContent.Add(new HttpContent(ProtocolHttp.ContentType.File, "cafileName", Path.GetFileName(strFile),
-                    ProtocolHttp.EncryptType.Dec_Enc));
-                // Randomnum is sent with EncryptType.Dec, unlike the file part, which uses
+                    ProtocolHttp.EncryptType.NONE));
+                // Randomnum is sent with EncryptType.NONE, unlike the file part, which uses
                 // Dec_Enc.
-                listContent.Add(new HttpContent(ProtocolHttp.ContentType.Normal, "Randomnum", "9999999999999999", ProtocolHttp.EncryptType.Dec));
+                listContent.Add(new HttpContent(ProtocolHttp.ContentType.Text, "Randomnum", "9999999999999999", ProtocolHttp.EncryptType.NONE));
 
                 strOrigIP = ConvertIp.ToString(iPAddr.GetAddressBytes());
                 nRet = protocolHttp.HttpPost("/cgi-bin/portauth_install_casigned", new ReadOnlyCollection<HttpContent>(listContent), strFile, ref uriSource, ref uriResponseString);
@@ -451,6 +452,43 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                 }
             }
             return nRet;
+        }
+
+        /// <summary>
+        /// 言語ファイルをFTPでカメラに送る(FTPポートと管理者アカウントはUploadPropertyLanguageで設定したもの)
+        /// </summary>
+        /// <param name="ipAddr">カメラのIPアドレス</param>
+        /// <param name="uploadFileName">送る言語ファイル(.dat)</param>
+        /// <param name="camNwInfo">カメラのネットワーク情報</param>
+        /// <param name="bHttps">HTTPSフラグ(FTPには使わない)</param>
+        /// <returns>5000/5000: 正常、5005/FTP応答コード: 失敗</returns>
+        public virtual int UploadFTPInfoLanguage(IPAddress ipAddr, string uploadFileName, CamNetworkInfo camNwInfo, [MarshalAs(UnmanagedType.U1)] bool bHttps)
+        {
+            try
+            {
+                FtpWebRequest request = (FtpWebRequest)WebRequest.Create(string.Format("ftp://{0}:{1}/{2}",
+                    ConvertIp.ToString(ipAddr.GetAddressBytes()), m_nFtpPortNo, Path.GetFileName(uploadFileName)));
+                request.Method = WebRequestMethods.Ftp.UploadFile;
+                request.Credentials = new NetworkCredential(m_strAdminUserName, m_strAdminPassword);
+                request.UseBinary = true;
+                request.UsePassive = true;
+                request.KeepAlive = false;
+                byte[] data = File.ReadAllBytes(uploadFileName);
+                using (Stream stream = request.GetRequestStream())
+                {
+                    stream.Write(data, 0, data.Length);
+                }
+                using (FtpWebResponse response = (FtpWebResponse)request.GetResponse())
+                {
+                    return MakeDllRetCode(5000, 5000);
+                }
+            }
+            catch (WebException ex)
+            {
+                FtpWebResponse response = ex.Response as FtpWebResponse;
+                SharedInstance.AppLog.Write(string.Format("FTP Err: ip:{0:s} file:{1:s} {2:s}", ConvertIp.ToString(ipAddr.GetAddressBytes()), uploadFileName, ex.Message));
+                return MakeDllRetCode(5005, (null != response) ? (int)response.StatusCode : (int)ex.Status);
+            }
         }
 
         /// <summary>

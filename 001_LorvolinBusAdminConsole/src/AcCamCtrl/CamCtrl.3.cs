@@ -10,9 +10,7 @@ using System.Diagnostics;
 using System.Collections.ObjectModel;
 
 using Lorvolin.Bus.AdminConsole.AcCommon;
-using Lorvolin.Bus.AdminConsole.AcDocument;
 using Lorvolin.Bus.AdminConsole.AcProtocol;
-using Lorvolin.Bus.AdminConsole.AcProtocol.DataType;
 using Lorvolin.Bus.AdminConsole.AcSettingCtrl;
 using Lorvolin.Bus.AdminConsole.AcRecCamCtrl;
 
@@ -57,7 +55,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 
             //Digest認証でHTTPGETでアクセスした後ページを受信
             webRes = p.HttpGetDigest("/admin/setup_verup.html", 
-                                        ProtocolHttp.ResponseTypes.TEXT_HTML);
+                                        ProtocolHttp.ResponseTypes.HtmlToUtf8Normalized);
             
             //送受信に成功した場合
             if (ENABLED == p.IsSuccess(webRes.StatusCode))
@@ -117,7 +115,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 
             //Basic認証でHTTPGETでアクセスした後ページを受信
             webRes = p.HttpGetBasic("/admin/setup_verup.html",
-                                        ProtocolHttp.ResponseTypes.TEXT_HTML);
+                                        ProtocolHttp.ResponseTypes.HtmlToUtf8Normalized);
 
             //送受信に成功した場合
             if (ENABLED == p.IsSuccess(webRes.StatusCode))
@@ -173,7 +171,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 
             //Digest認証でHTTPGETでアクセスした後ページを受信
             webRes = p.HttpGetDigest("/admin/conf_ver_disp.html",
-                                        ProtocolHttp.ResponseTypes.TEXT_HTML);
+                                        ProtocolHttp.ResponseTypes.HtmlToUtf8Normalized);
 
             //送受信に成功した場合
             if (ENABLED == p.IsSuccess(webRes.StatusCode))
@@ -224,7 +222,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 
             //Basic認証でHTTPGETでアクセスした後ページを受信
             webRes = p.HttpGetBasic("/admin/conf_ver_disp.html",
-                                        ProtocolHttp.ResponseTypes.TEXT_HTML);
+                                        ProtocolHttp.ResponseTypes.HtmlToUtf8Normalized);
 
             //送受信に成功した場合
             if (ENABLED == p.IsSuccess(webRes.StatusCode))
@@ -284,7 +282,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                                                 : new ProtocolHttp(iPAddr, nHttpPortNo, strUserName, strPassword));
                 // The instance keeps only the most recent connection, so two calls on one CamCtrl
                 // replace each other's reference.
-                m_ProtocolHttp = p;
+                m_protocolHttp = p;
 
                 int nHttpErr = -1;
                 string strHttpRes = String.Empty;
@@ -304,7 +302,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                                                                    timeout));
                 
                 //アップロードファイルの添付処理
-                arrContents.Add(new HttpContent(ProtocolHttp.ContentType.TypeFile,
+                arrContents.Add(new HttpContent(ProtocolHttp.ContentType.File,
                                                 "pics",
                                                 Path.GetFileName(strFirmDataFile)));
 
@@ -312,13 +310,13 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                 // otherwise; it is always sent along with the file part.
                 if (DeviceCtrl.InitialVersionUP == false)
                 {
-                    arrContents.Add(new HttpContent(ProtocolHttp.ContentType.TypeNormal,
+                    arrContents.Add(new HttpContent(ProtocolHttp.ContentType.Text,
                                                                 "initial",
                                                                 0));
                 }
                 else
                 {
-                    arrContents.Add(new HttpContent(ProtocolHttp.ContentType.TypeNormal,
+                    arrContents.Add(new HttpContent(ProtocolHttp.ContentType.Text,
                                                                 "initial",
                                                                 1));
                 }
@@ -329,7 +327,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                 {
                     // The Randomnum field is added only for .bin uploads; other files are posted
                     // with just the file and "initial".
-                    arrContents.Add(new HttpContent(ProtocolHttp.ContentType.TypeNormal,
+                    arrContents.Add(new HttpContent(ProtocolHttp.ContentType.Text,
                                                                 "Randomnum",
                                                                 "9999999999999999"));
                     // At most 5 attempts are made. Only an HTTP 500 leads to another try, after a
@@ -465,7 +463,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                 ProtocolHttp p = ((bHttps == ENABLED) ? (new ProtocolHttp(iPAddr, nHttpPortNo, strUserName, strPassword)
                                                                { HostAddressHttps = ConvertIp.ToString(iPAddr.GetAddressBytes()) })
                                                 : new ProtocolHttp(iPAddr, nHttpPortNo, strUserName, strPassword));
-                m_ProtocolHttp = p;
+                m_protocolHttp = p;
 
                 int nHttpErr = -1;
                 string strHttpRes = String.Empty;
@@ -481,9 +479,9 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                                               timeout));
 
                 // methodName comes before the file part in the form.
-                arrContents.Add(new HttpContent(ProtocolHttp.ContentType.TypeNormal, "methodName", "installApplication"));
+                arrContents.Add(new HttpContent(ProtocolHttp.ContentType.Text, "methodName", "installApplication"));
                 //アップロードファイルの添付処理
-                arrContents.Add(new HttpContent(ProtocolHttp.ContentType.TypeFile, "applicationPackage", Path.GetFileName(strExtentionFile)));
+                arrContents.Add(new HttpContent(ProtocolHttp.ContentType.File, "applicationPackage", Path.GetFileName(strExtentionFile)));
 
                 String ipAddress = ConvertIp.ToString(iPAddr.GetAddressBytes());
                 AcCommon.SharedInstance.AppLog.Write(String.Format("IP:{0} before /cgi-bin/adam.cgi?methodName=installApplication&applicationPackage=",

@@ -47,7 +47,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 
                 ProtocolHttp httpMaker = new ProtocolHttp(iPAddr, nHttpPortNo,
                         strUserName, strPassword);
-                m_ProtocolHttp = httpMaker;
+                m_protocolHttp = httpMaker;
                 if (bHttps == true)
                 {
                     // For HTTPS, the host address is set from the same camera address that the
@@ -60,33 +60,33 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                 // below is set to the same value, so a larger package gets the same longer limit
                 // in both directions.
                 int SendTimeout = CalculateVersionUpSendTimeout(strExtentionFile);//可変タイムアウト
-                m_ProtocolHttp.TimeoutSend = SendTimeout;//可変タイムアウト
-                m_ProtocolHttp.TimeoutRecv = m_ProtocolHttp.TimeoutSend;//可変タイムアウト
+                m_protocolHttp.TimeoutSend = SendTimeout;//可変タイムアウト
+                m_protocolHttp.TimeoutRecv = m_protocolHttp.TimeoutSend;//可変タイムアウト
                 List<HttpContent> listContents = new List<HttpContent>();
                 Debug.WriteLine(string.Format("IP:{0} Now Sending... new Application file! Send timeout:{1}", strIP, SendTimeout));
                 // This part carries only the bare file name taken from the path. The file itself
                 // is passed to HttpPost as strExtentionFile.
                 listContents.Add(new HttpContent(
-                                    ProtocolHttp.ContentType.SET_DATA_FILE,
+                                    ProtocolHttp.ContentType.File,
                                     "applicationPackage",
                                     Path.GetFileName(strExtentionFile),
-                                    ProtocolHttp.EncryptType.NON));
+                                    ProtocolHttp.EncryptType.NONE));
                 // The install ID is sent as a plain text part next to the package. It is also
                 // written to the application log below.
                 listContents.Add(new HttpContent(
-                                    ProtocolHttp.ContentType.SET_DATA_TEXT,
+                                    ProtocolHttp.ContentType.Text,
                                     "InstallID",
                                     strInstallID,
-                                    ProtocolHttp.EncryptType.NON));
+                                    ProtocolHttp.EncryptType.NONE));
                 strIP = ConvertIp.ToString(iPAddr.GetAddressBytes());
                 SharedInstance.AppLog.Write(string.Format("IP:{0} after /cgi-bin/addon_update?InstallID=" + strInstallID, strIP));
-                nRetCode = m_ProtocolHttp.HttpPost(
+                nRetCode = m_protocolHttp.HttpPost(
                                     "/cgi-bin/addon_update",
                                     new ReadOnlyCollection<HttpContent>(listContents),
                                     strExtentionFile,
                                     ref httpHttpState,
                                     ref httpResponse);
-                if (m_ProtocolHttp.IsSuccess(nRetCode) == false)
+                if (m_protocolHttp.IsSuccess(nRetCode) == false)
                 {
                     // A failed call whose return code is exactly 500 is not raised here; it falls
                     // through to the reboot wait and the method returns the success code like a
@@ -95,11 +95,11 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                     {
                         SharedInstance.AppLog.Write(string.Format(
                             "CGI Err: Uri:{0:s} cgi:{1:s} httpState:{2:d} httpRes:{3:s} .NetErrText{4:s}",
-                            m_ProtocolHttp.UriText,
+                            m_protocolHttp.UriText,
                             @"upload",
                             httpHttpState,
                             httpResponse,
-                            m_ProtocolHttp.LastOsError));
+                            m_protocolHttp.LastOsError));
                         // The error code pairs 28009 with the HTTP status returned by the camera,
                         // so callers can see which status caused the failure.
                         throw new AdminConsoleException(
@@ -286,7 +286,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                 // name is lowercased with the current culture only when that call returns true.
                 if (isModelNameChanged
                     == DeviceInfoBasic.ChangeModelNoName(
-                        SystemAdmin.eSaDeviceKinds.esdCamSet25,
+                        SystemAdmin.eSaDeviceKinds.CAMERA,
                         rootSavePath,
                         ref changedLength,
                         ref modelNameToSave))

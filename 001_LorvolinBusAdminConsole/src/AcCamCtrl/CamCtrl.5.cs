@@ -41,7 +41,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             strSaveFilePath = System.IO.Path.Combine(rootSavePath, strSaveFilePath);
 
             // カメラ画像取得を行う
-            ret = GetSnapshotCameraImage(iPAddr, nHttpPortNo, strUserName, strPassword, 640, ref bmp, bHttps, -1);
+            ret = GetSnapshotCameraImageRetry(iPAddr, nHttpPortNo, strUserName, strPassword, 640, ref bmp, -1, bHttps);
 
             // On failure the save is skipped and no file is written. The camera's code is passed
             // through unchanged.

@@ -22,13 +22,8 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
     /// writes elapsed time to the debug output in a finally block, so timing is reported on every
     /// exit path, including early returns.
     /// </summary>
-    public class CamCtrl : DeviceCtrl
+    public partial class CamCtrl : DeviceCtrl
     {
-        /// <summary>
-        ///     取得結果byte配列
-        /// </summary>
-        public static List<byte[]> m_ResultArrayByteList;
-
         #region メソッド(機器操作系、APIから呼ばれる)
 
         #region 機器設定情報取得
@@ -472,7 +467,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                     string cgiPath = "/cgi-bin/adam.cgi?methodName=sendDataToAdamApplication&appName=NumCatchApp&s_appDataType=0&s_appData="
                         + jsonBase64;
 
-                    WebResult webResult = objProtHttp.HttpGet(cgiPath, ProtocolHttp.ResponseTypes.bytearray, bHttps);
+                    WebResult webResult = objProtHttp.HttpGet(cgiPath, ProtocolHttp.ResponseTypes.Byte, bHttps);
 
                     // Headers may be null when no HTTP response arrived, as on a timeout, so the
                     // key list is read only when they are present.

@@ -1,6 +1,6 @@
 using Lorvolin.Bus.AdminConsole.AcCommon;
-using Lorvolin.Bus.AdminConsole.AcDocument;
 using Lorvolin.Bus.AdminConsole.AcProtocol;
+using Lorvolin.Bus.AdminConsole.AcRecCamCtrl;
 using Lorvolin.Bus.AdminConsole.AcSettingCtrl;
 using System;
 using System.Collections.Generic;
@@ -691,7 +691,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                 byte[] byteArray = Encoding.UTF8.GetBytes(senddataToAdamApp_appDataStr);
                 string senddataToAdamApp_appData = Convert.ToBase64String(byteArray);
                 string cgiParam = "/cgi-bin/adam.cgi?methodName=sendDataToAdamApplication&appName=NumCatchApp&s_appDataType=0&s_appData=" + senddataToAdamApp_appData;
-                WebResult result = protocol.HttpGet(cgiParam, StdProtocolCommon.ResponseTypes.Binary, bHttps);
+                WebResult result = protocol.HttpGet(cgiParam, StdProtocolCommon.ResponseTypes.Byte, bHttps);
 
                 // ヘッダー格納領域用
                 string[] headersKeyCollection = null;

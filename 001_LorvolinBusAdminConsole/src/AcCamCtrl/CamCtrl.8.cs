@@ -15,7 +15,6 @@ using Lorvolin.Bus.AdminConsole.AcCommon;
 using Lorvolin.Bus.AdminConsole.AcProtocol;
 
 using Lorvolin.Bus.AdminConsole.AcSettingCtrl;
-using Lorvolin.Bus.AdminConsole.AcDocument;
 using Lorvolin.Bus.AdminConsole.AcRecCamCtrl;
 
 namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
@@ -638,7 +637,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                          + strAppDataChange;
 
                 //GET送信
-                resResult = protHttpObj.HttpGet(strUri, ProtocolHttp.ResponseTypes.Typeheader, bHttps);
+                resResult = protHttpObj.HttpGet(strUri, ProtocolHttp.ResponseTypes.Byte, bHttps);
                 //ヘッダーサイズの取得
                 if (resResult.Headers != null)
                 {

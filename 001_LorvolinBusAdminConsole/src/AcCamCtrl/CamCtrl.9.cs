@@ -9,7 +9,6 @@ using System.Threading;
 
 using Lorvolin.Bus.AdminConsole.AcCommon;
 using Lorvolin.Bus.AdminConsole.AcFileIO;
-using Lorvolin.Bus.AdminConsole.AcForms;
 using Lorvolin.Bus.AdminConsole.AcProtocol;
 using Lorvolin.Bus.AdminConsole.AcRecCamCtrl;
 
@@ -46,7 +45,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                 iPAddress = ipAdr;
                 // The polling limits are passed to GetInfo as they stand; whatever GetInfo waits
                 // for decides when this method returns.
-                retCode = GetInfo(SystemAdmin.eSaDeviceKinds.DVC_CAM, iPAddress, portNo, strUser, strPassword, 60000, 2, 15000, ModelName, ref getInfo);
+                retCode = GetInfo(SystemAdmin.eSaDeviceKinds.CAMERA, iPAddress, portNo, strUser, strPassword, 60000, 2, 15000, ModelName, ref getInfo);
 
                 if (!IsSuccess(retCode))
                 {
@@ -795,7 +794,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                 }
                 // A binary response type keeps the bytes as sent, and they are decoded only later,
                 // as UTF-8.
-                webResult = ctrl.HttpGet("/cgi-bin/setdata", StdProtocolCommon.ResponseTypes.RES_TYPE_BINARY, bHttps);
+                webResult = ctrl.HttpGet("/cgi-bin/setdata", StdProtocolCommon.ResponseTypes.Byte, bHttps);
                 if (!ctrl.IsSuccess(webResult.StatusCode))
                 {
                     // A non-success HTTP status becomes 7016 with the status value as the detail.

@@ -545,7 +545,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 
                 strCgi = "/cgi-bin/get_capability";
 
-                WebResult webResult = protocolHttp.HttpGet(strCgi, ProtocolHttp.ResponseTypes.BYTE, bHttps);
+                WebResult webResult = protocolHttp.HttpGet(strCgi, ProtocolHttp.ResponseTypes.Byte, bHttps);
 
                 if (null != webResult.Headers) allKeys = webResult.Headers.AllKeys;
                 recvParam = webResult.ResponseByteArray;

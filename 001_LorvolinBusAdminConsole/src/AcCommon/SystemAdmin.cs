@@ -32,6 +32,41 @@ namespace Lorvolin.Bus.AdminConsole.AcCommon
         }
 
         /// <summary>
+        /// カメラのモデル
+        /// </summary>
+        public enum ModelCamera
+        {
+            /// <summary>不明</summary>
+            Unknown = -1,
+            /// <summary>SF332</summary>
+            SF332 = 0,
+            /// <summary>SF336</summary>
+            SF336,
+            /// <summary>SF342</summary>
+            SF342,
+            /// <summary>SF346</summary>
+            SF346,
+            /// <summary>SW458</summary>
+            SW458,
+            /// <summary>SFV631L</summary>
+            SFV631L,
+            /// <summary>SFV781L</summary>
+            SFV781L,
+            /// <summary>X1551L</summary>
+            X1551L,
+            /// <summary>S3111L</summary>
+            S3111L,
+            /// <summary>SUD638</summary>
+            SUD638,
+            /// <summary>SC384</summary>
+            SC384,
+            /// <summary>SP104W</summary>
+            SP104W,
+            /// <summary>SW175</summary>
+            SW175,
+        }
+
+        /// <summary>
         /// 記録装置のモデル
         /// </summary>
         public enum ModelRecorder

@@ -50,6 +50,26 @@ namespace Lorvolin.Bus.AdminConsole.AcProtocol
             Digest,
             /// <summary>Basicのみ</summary>
             Basic,
+            /// <summary>認証情報を送らない</summary>
+            None,
+        }
+
+        /// <summary>
+        /// 定数
+        /// </summary>
+        public static class Const
+        {
+            /// <summary>アクセス禁止</summary>
+            public const int HTTP_FORBIDDEN_ERROR = 403;
+        }
+
+        /// <summary>
+        /// 機器の証明書の情報
+        /// </summary>
+        public class CertificateData
+        {
+            /// <summary>証明書の有効期限</summary>
+            public DateTime ServerExpirationDate { get; set; }
         }
 
         #endregion
@@ -78,6 +98,10 @@ namespace Lorvolin.Bus.AdminConsole.AcProtocol
         private string m_strUriText;
         /// <summary>最後の通信エラーの内容</summary>
         private string m_strLastOsError;
+        /// <summary>最後の通信の暗号化状態</summary>
+        private int m_nEncryptState;
+        /// <summary>最後にHTTPSで受けた証明書の情報</summary>
+        private CertificateData m_certValidData;
 
         #endregion
 
@@ -137,6 +161,18 @@ namespace Lorvolin.Bus.AdminConsole.AcProtocol
             get { return m_strLastOsError; }
         }
 
+        /// <summary>最後の通信の暗号化状態(1: HTTPS、0: HTTP)</summary>
+        public int EncryptState
+        {
+            get { return m_nEncryptState; }
+        }
+
+        /// <summary>最後にHTTPSで受けた証明書の情報(HTTPではnull)</summary>
+        public CertificateData CertValidData
+        {
+            get { return m_certValidData; }
+        }
+
         #endregion
 
         #region コンストラクタ
@@ -162,6 +198,16 @@ namespace Lorvolin.Bus.AdminConsole.AcProtocol
             m_nPortNo = nPortNo;
             m_strUserName = strUserName;
             m_strPassword = strPassword;
+        }
+
+        /// <summary>
+        /// コンストラクタ(送受信タイムアウトを指定)
+        /// </summary>
+        public ProtocolHttp(IPAddress ipAddr, int nPortNo, string strUserName, string strPassword, int nTimeout)
+            : this(ipAddr, nPortNo, strUserName, strPassword)
+        {
+            m_nTimeoutSend = nTimeout;
+            m_nTimeoutRecv = nTimeout;
         }
 
         /// <summary>
@@ -222,6 +268,83 @@ namespace Lorvolin.Bus.AdminConsole.AcProtocol
         }
 
         /// <summary>
+        /// Digest認証でGET要求
+        /// </summary>
+        public WebResult HttpGetDigest(string strUri, ResponseTypes responseType)
+        {
+            return Send("GET", strUri, null, null, responseType, false, AuthSchemes.Digest);
+        }
+
+        /// <summary>
+        /// Basic認証でGET要求
+        /// </summary>
+        public WebResult HttpGetBasic(string strUri, ResponseTypes responseType)
+        {
+            return Send("GET", strUri, null, null, responseType, false, AuthSchemes.Basic);
+        }
+
+        /// <summary>
+        /// GET要求(画像応答)
+        /// </summary>
+        /// <param name="image">受けた画像(画像にできなければnull)</param>
+        /// <returns>HTTPステータス、または通信エラーの値</returns>
+        public int HttpGet(string strUri, ref int nHttpState, ref System.Drawing.Image image, bool bHttps)
+        {
+            WebResult webRes = HttpGet(strUri, ResponseTypes.Byte, bHttps);
+            nHttpState = webRes.StatusCode;
+            image = null;
+            if (IsSuccess(webRes.StatusCode) && null != webRes.ResponseByteArray)
+            {
+                try
+                {
+                    image = System.Drawing.Image.FromStream(new MemoryStream(webRes.ResponseByteArray));
+                }
+                catch (ArgumentException)
+                {
+                    nHttpState = (int)WebExceptionStatus.ServerProtocolViolation;
+                }
+            }
+            return nHttpState;
+        }
+
+        /// <summary>
+        /// POST要求(本文をそのまま送る)
+        /// </summary>
+        /// <param name="strContentType">Content-Type(空なら付けない)</param>
+        /// <returns>HTTPステータス、または通信エラーの値</returns>
+        public int HttpPost(string strUri, string strContentType, string strBody, ref int nHttpState, ref string strResult, bool bHttps)
+        {
+            byte[] body = Encoding.UTF8.GetBytes(strBody ?? string.Empty);
+            return ToState(Send("POST", strUri, strContentType, body, ResponseTypes.HtmlToUtf8Normalized, bHttps, AuthSchemes.Any), ref nHttpState, ref strResult);
+        }
+
+        /// <summary>
+        /// POST要求(本文をそのまま送る、Content-Typeなし)
+        /// </summary>
+        public int HttpPost(string strUri, string strBody, ref int nHttpState, ref string strResult, bool bHttps)
+        {
+            return HttpPost(strUri, null, strBody, ref nHttpState, ref strResult, bHttps);
+        }
+
+        /// <summary>
+        /// ファームウェアファイルをmultipart/form-dataで送る
+        /// </summary>
+        /// <param name="bAuth">認証情報を送るとき真</param>
+        public int HttpPostFirmUp(string strUri, ReadOnlyCollection<HttpContent> contents, string strFilePath, ref int nHttpState, ref string strResult, bool bAuth)
+        {
+            return PostMultipart(strUri, contents, strFilePath, ref nHttpState, ref strResult, bAuth);
+        }
+
+        /// <summary>
+        /// 設定ファイルをmultipart/form-dataで送る
+        /// </summary>
+        /// <param name="bAuth">認証情報を送るとき真</param>
+        public int HttpPostUploadS2(string strUri, ReadOnlyCollection<HttpContent> contents, string strFilePath, ref int nHttpState, ref string strResult, bool bAuth)
+        {
+            return PostMultipart(strUri, contents, strFilePath, ref nHttpState, ref strResult, bAuth);
+        }
+
+        /// <summary>
         /// multipart/form-dataのPOST要求(テキスト応答)
         /// </summary>
         /// <param name="strUri">パス</param>
@@ -238,14 +361,30 @@ namespace Lorvolin.Bus.AdminConsole.AcProtocol
         /// </summary>
         public WebResult HttpPost(string strUri, ReadOnlyCollection<HttpContent> contents, string strFilePath, ResponseTypes responseType)
         {
-            string strBoundary = "----------" + DateTime.Now.Ticks.ToString("x");
-            byte[] body = CreateMultipartBody(contents, strFilePath, strBoundary);
-            return Send("POST", strUri, "multipart/form-data; boundary=" + strBoundary, body, responseType, false, AuthSchemes.Any);
+            return SendMultipart(strUri, contents, strFilePath, responseType, AuthSchemes.Any);
         }
 
         #endregion
 
         #region 内部処理
+
+        /// <summary>
+        /// multipart/form-dataのPOST要求(認証情報を送るか選ぶ)
+        /// </summary>
+        private int PostMultipart(string strUri, ReadOnlyCollection<HttpContent> contents, string strFilePath, ref int nHttpState, ref string strResult, bool bAuth)
+        {
+            return ToState(SendMultipart(strUri, contents, strFilePath, ResponseTypes.HtmlToUtf8Normalized, bAuth ? AuthSchemes.Any : AuthSchemes.None), ref nHttpState, ref strResult);
+        }
+
+        /// <summary>
+        /// multipart/form-dataのPOST要求
+        /// </summary>
+        private WebResult SendMultipart(string strUri, ReadOnlyCollection<HttpContent> contents, string strFilePath, ResponseTypes responseType, AuthSchemes authScheme)
+        {
+            string strBoundary = "----------" + DateTime.Now.Ticks.ToString("x");
+            byte[] body = CreateMultipartBody(contents, strFilePath, strBoundary);
+            return Send("POST", strUri, "multipart/form-data; boundary=" + strBoundary, body, responseType, false, authScheme);
+        }
 
         /// <summary>
         /// 結果をステータスと本文に分ける
@@ -339,12 +478,19 @@ namespace Lorvolin.Bus.AdminConsole.AcProtocol
                 {
                     request.ReadWriteTimeout = m_nTimeoutRecv;
                 }
+                m_nEncryptState = bUseHttps ? 1 : 0;
+                m_certValidData = null;
                 if (bUseHttps)
                 {
-                    // 機器の証明書は自己署名のため検証しない
-                    request.ServerCertificateValidationCallback = (sender, cert, chain, errors) => true;
+                    // 機器の証明書は自己署名のため検証せず、有効期限だけ記録する
+                    request.ServerCertificateValidationCallback = (sender, cert, chain, errors) =>
+                    {
+                        m_certValidData = new CertificateData();
+                        m_certValidData.ServerExpirationDate = DateTime.Parse(cert.GetExpirationDateString());
+                        return true;
+                    };
                 }
-                if (null != m_strUserName)
+                if (null != m_strUserName && AuthSchemes.None != authScheme)
                 {
                     NetworkCredential credential = new NetworkCredential(m_strUserName, m_strPassword ?? string.Empty);
                     if (AuthSchemes.Any == authScheme)

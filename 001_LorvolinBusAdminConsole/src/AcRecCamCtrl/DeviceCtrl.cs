@@ -83,6 +83,28 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
         }
 
         /// <summary>
+        /// 排他の種類
+        /// </summary>
+        public enum LockKids
+        {
+            /// <summary>並行実行しない処理(アップロード)</summary>
+            ExecutiveParallel = 0,
+        }
+
+        /// <summary>
+        /// 管理者ユーザー認証の状態
+        /// </summary>
+        public enum eUserAuthState
+        {
+            /// <summary>認証に失敗した</summary>
+            Auth_fails = 0,
+            /// <summary>認証に成功した</summary>
+            Auth_succeeds = 1,
+            /// <summary>管理者が未登録</summary>
+            NotRegState = 3,
+        }
+
+        /// <summary>
         /// 処理状態の変化を通知するコールバック
         /// </summary>
         /// <param name="devInf">状態が変わった機器</param>
@@ -105,6 +127,25 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
         /// <summary>機器が応答しない(再起動中)</summary>
         protected const int DLL_ERR_DEVICE_RESTARTING = 2018;
 
+        /// <summary>カメラCGIのエラー分類</summary>
+        public const int DLL_ERR_CAM = 7007;
+        /// <summary>カメラCGI: 応答が無い</summary>
+        public const int DLL_MINERR_CAM_TIMEOUT_CGI = 5049;
+        /// <summary>カメラCGI: アクセス禁止</summary>
+        public const int DLL_MINERR_CAM_HTTP_FORBIDDEN = 403;
+        /// <summary>カメラCGI: 応答の異常</summary>
+        public const int DLL_MINERR_CAM_ANALYZE_INVALID = 5048;
+        /// <summary>カメラCGI: 内部エラー</summary>
+        public const int DLL_MINERR_CAM_INTERNAL = 5002;
+
+        /// <summary>バージョン情報ページのタイムアウト(ms)</summary>
+        public static int TimeoutSetup_verup = 30000;
+        /// <summary>ファームウェア更新で設定を初期化する</summary>
+        public static bool InitialVersionUP = false;
+
+        /// <summary>排他の種類ごとのロック</summary>
+        private static readonly System.Threading.SemaphoreSlim[] s_Locks = { new System.Threading.SemaphoreSlim(1, 1) };
+
         /// <summary>HTTP送信タイムアウト(ms)</summary>
         public static int HttpSendTimeout = 10000;
         /// <summary>HTTP受信タイムアウト(ms)</summary>
@@ -120,6 +161,33 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
         protected List<DeviceLogInfo> m_LogInfoList;
         /// <summary>処理状態の変化を通知するコールバック</summary>
         public DelegateCallbackChangedExecuteState CallbackChangedExecuteState;
+        /// <summary>対象機器のIPアドレス</summary>
+        protected IPAddress m_IPAddress;
+        /// <summary>HTTPポート番号</summary>
+        protected int m_nHttpPortNo;
+        /// <summary>FTPポート番号</summary>
+        protected int m_nFtpPortNo;
+        /// <summary>管理者ユーザー名</summary>
+        protected string m_strAdminUserName;
+        /// <summary>管理者パスワード</summary>
+        protected string m_strAdminPassword;
+        /// <summary>直前の処理で使ったHTTP通信</summary>
+        protected ProtocolHttp m_protocolHttp;
+        /// <summary>直前の通信の暗号化状態(1: HTTPS)</summary>
+        protected int m_nEncryptState;
+        /// <summary>機器の証明書の有効期限</summary>
+        protected DateTime m_CertExpiratDate;
+        /// <summary>ExecutiveParallel のロックを持っている</summary>
+        protected bool m_LockExecutiveParallel;
+        /// <summary>設定データ取得のタイムアウト(ms)</summary>
+        protected int TimeoutGetSetdata = 60000;
+        /// <summary>送信済みの設定の分類(AcCamCtrl.eCamClasses)</summary>
+        protected bool[] UploadCam = new bool[(int)AcCamCtrl.eCamClasses.Max];
+
+        /// <summary>機種名</summary>
+        public string ModelName { get; set; }
+        /// <summary>ナンバー認識結果の取得件数</summary>
+        public int LprResultNum { get; set; }
 
         #endregion
 
@@ -233,7 +301,14 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
         /// <param name="bHttps">HTTPSで通信するとき真</param>
         public static int GetInfo(SystemAdmin.eSaDeviceKinds deviceKind, IPAddress ipAddr, int nHttpPortNo, string strUserName, string strPassword, string modelName, ref StGetInfo getInfo, bool bHttps)
         {
-            ProtocolHttp httpCtrl = CreateHttpCtrl(ipAddr, nHttpPortNo, strUserName, strPassword);
+            return GetInfo(CreateHttpCtrl(ipAddr, nHttpPortNo, strUserName, strPassword), bHttps, ref getInfo);
+        }
+
+        /// <summary>
+        /// 機器にモデル名とバージョンを問い合わせる
+        /// </summary>
+        private static int GetInfo(ProtocolHttp httpCtrl, bool bHttps, ref StGetInfo getInfo)
+        {
             WebResult webRes = httpCtrl.HttpGet("/cgi-bin/getinfo?FILE=1", ProtocolHttp.ResponseTypes.HtmlToUtf8Normalized, bHttps);
             if (false == httpCtrl.IsSuccess(webRes.StatusCode))
             {
@@ -257,6 +332,20 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
         public int GetInfo(IPAddress ipAddr, int nHttpPortNo, string strUserName, string strPassword, string modelName, ref StGetInfo getInfo)
         {
             return GetInfo(DeviceType, ipAddr, nHttpPortNo, strUserName, strPassword, modelName, ref getInfo, false);
+        }
+
+        /// <summary>
+        /// 機器にモデル名とバージョンを問い合わせる(タイムアウトとリトライを指定)
+        /// </summary>
+        /// <param name="nTimeout">タイムアウト(ms)</param>
+        /// <param name="nRetryCnt">リトライ回数</param>
+        /// <param name="nRetryInterval">リトライ間隔(ms)</param>
+        public int GetInfo(SystemAdmin.eSaDeviceKinds deviceKind, IPAddress ipAddr, int nHttpPortNo, string strUserName, string strPassword, int nTimeout, int nRetryCnt, int nRetryInterval, string modelName, ref StGetInfo getInfo)
+        {
+            ProtocolHttp httpCtrl = new ProtocolHttp(ipAddr, nHttpPortNo, strUserName, strPassword, nTimeout);
+            httpCtrl.RetryCnt = nRetryCnt;
+            httpCtrl.RetryInterval = nRetryInterval;
+            return GetInfo(httpCtrl, false, ref getInfo);
         }
 
         /// <summary>
@@ -290,6 +379,83 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
             return (int)Math.Min(int.MaxValue, 60000L + lLength * 1000L / 10240L);
         }
 
+        /// <summary>
+        /// 応答テキストのキーの後ろから行末までの値
+        /// </summary>
+        /// <returns>値(キーが無ければnull)</returns>
+        public string GetKeywordString(string key, string text)
+        {
+            return SaCamStdafx2.get_Item_ss2(text, key);
+        }
+
+        /// <summary>
+        /// 管理者登録CGI(reg_admin)の応答の "result=" の値
+        /// </summary>
+        /// <returns>0: 受け付けた、3: 未登録、解釈できないときは-1</returns>
+        public int AnalyzeUserAuth(string strResponse)
+        {
+            int nResult;
+            string strValue = SaCamStdafx2.get_Item_ss2(strResponse, "result=");
+            return (null != strValue && int.TryParse(strValue.Trim(), out nResult)) ? nResult : -1;
+        }
+
+        /// <summary>
+        /// 設定値を機器に送る値にする
+        /// </summary>
+        protected virtual string ConvertDevicePropertyToDeviceValue(int nKind, string strValue)
+        {
+            return strValue;
+        }
+
+        /// <summary>
+        /// 設定値を機器に送る値にする
+        /// </summary>
+        protected virtual string ConvertDevicePropertyToDeviceValue(int nKind, int nValue)
+        {
+            return nValue.ToString();
+        }
+
+        /// <summary>
+        /// CGIパラメータを "&amp;" でつなぐ
+        /// </summary>
+        public static string CombainCGIParms(List<string> cgiParms)
+        {
+            return string.Join("&", cgiParms);
+        }
+
+        /// <summary>
+        /// 2つの時刻(例 2024-01-02T03:04:05.678Z)の差(秒)
+        /// </summary>
+        /// <returns>end - start の秒数(どちらかを解釈できなければ0)</returns>
+        public static double GetTimeSpan(string start, string end)
+        {
+            DateTime dtStart;
+            DateTime dtEnd;
+            if (false == DateTime.TryParse(start, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.RoundtripKind, out dtStart)
+                || false == DateTime.TryParse(end, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.RoundtripKind, out dtEnd))
+            {
+                return 0;
+            }
+            return (dtEnd - dtStart).TotalSeconds;
+        }
+
+        /// <summary>
+        /// 機器をまたいだ排他を取る(bLock: 真)、放す(偽)
+        /// </summary>
+        protected void Lock(LockKids kind, bool bLock)
+        {
+            if (bLock)
+            {
+                s_Locks[(int)kind].Wait();
+                m_LockExecutiveParallel = true;
+            }
+            else if (m_LockExecutiveParallel)
+            {
+                m_LockExecutiveParallel = false;
+                s_Locks[(int)kind].Release();
+            }
+        }
+
         #endregion
 
         #region 機器ごとに上書きする処理
@@ -298,6 +464,46 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
         /// 設定をアップロードする
         /// </summary>
         public virtual int UploadProperty(IPAddress iPAddr, int httpPortNo, int ftpPortNo, string userName, string password, string uploadFileName, string modelName, ref StGetInfo getInfo)
+        {
+            return MakeDllRetCode(DLL_ERR_UNSUPPORT_CLASS, DLL_ERR_UNSUPPORT);
+        }
+
+        /// <summary>
+        /// 設定をアップロードする(HTTPS指定)
+        /// </summary>
+        public virtual int UploadProperty(IPAddress ipAddr, int httpPortNo, int ftpPortNo, string userName, string password, string uploadFileName, string modelName, ref StGetInfo getInfo, bool bHttps)
+        {
+            return MakeDllRetCode(DLL_ERR_UNSUPPORT_CLASS, DLL_ERR_UNSUPPORT);
+        }
+
+        /// <summary>
+        /// 言語ファイルをアップロードする
+        /// </summary>
+        public virtual int UploadPropertyLanguage(IPAddress ipAddr, int httpPortNo, int ftpPortNo, string userName, string password, string uploadFileName, string modelName, ref StGetInfo getInfo, bool bHttps)
+        {
+            return MakeDllRetCode(DLL_ERR_UNSUPPORT_CLASS, DLL_ERR_UNSUPPORT);
+        }
+
+        /// <summary>
+        /// 設定をダウンロードする(HTTPS指定)
+        /// </summary>
+        public virtual int DownloadProperty(IPAddress iPAddr, int httpPortNo, int ftpPortNo, string userName, string password, string rootSavePath, string modelName, ref string fileName, ref StGetInfo getInfo, bool bHttps, int httpsPortNo)
+        {
+            return MakeDllRetCode(DLL_ERR_UNSUPPORT_CLASS, DLL_ERR_UNSUPPORT);
+        }
+
+        /// <summary>
+        /// シーン設定をダウンロードする
+        /// </summary>
+        public virtual int DownloadSceneProperty(IPAddress iPAddr, int httpPortNo, int ftpPortNo, string userName, string password, string rootSavePath, string modelName, ref string fileName, ref StGetInfo getInfo, bool bHttps, int httpsPortNo)
+        {
+            return MakeDllRetCode(DLL_ERR_UNSUPPORT_CLASS, DLL_ERR_UNSUPPORT);
+        }
+
+        /// <summary>
+        /// カメラ画像を取得して保存する
+        /// </summary>
+        public virtual int GetSnapshotCameraImage(IPAddress iPAddr, int nHttpPortNo, string strUserName, string strPassword, string rootSavePath, ref StGetInfo getInfo, bool bHttps)
         {
             return MakeDllRetCode(DLL_ERR_UNSUPPORT_CLASS, DLL_ERR_UNSUPPORT);
         }
