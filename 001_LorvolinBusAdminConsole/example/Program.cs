@@ -1,12 +1,14 @@
 using System;
 using System.Net;
+using Lorvolin.Bus.AdminConsole.AcCamCtrl;
+using Lorvolin.Bus.AdminConsole.AcCommon;
 using Lorvolin.Bus.AdminConsole.AcRecCamCtrl;
 using Lorvolin.Bus.AdminConsole.AcRecCtrl;
 
 namespace Lorvolin.Bus.AdminConsole.Example
 {
     /// <summary>
-    /// 使用例: AdminConsoleExample &lt;recorder|decoder&gt; &lt;IPアドレス&gt; &lt;ポート&gt; &lt;ユーザー名&gt; &lt;パスワード&gt;
+    /// 使用例: AdminConsoleExample &lt;recorder|decoder|camera&gt; &lt;IPアドレス&gt; &lt;ポート&gt; &lt;ユーザー名&gt; &lt;パスワード&gt;
     /// </summary>
     public static class Program
     {
@@ -14,7 +16,7 @@ namespace Lorvolin.Bus.AdminConsole.Example
         {
             if (5 > args.Length)
             {
-                Console.Error.WriteLine("usage: AdminConsoleExample <recorder|decoder> <ip> <port> <user> <password>");
+                Console.Error.WriteLine("usage: AdminConsoleExample <recorder|decoder|camera> <ip> <port> <user> <password>");
                 return 2;
             }
             IPAddress ipAddr = IPAddress.Parse(args[1]);
@@ -33,6 +35,19 @@ namespace Lorvolin.Bus.AdminConsole.Example
                 DeviceCtrl.StGetInfo getInfo = null;
                 Print("decoder settings download", decoder.DownloadProperty(ipAddr, nPortNo, 0, strUser, strPassword, Environment.CurrentDirectory, "", ref strFileName, ref getInfo));
                 Console.WriteLine("  {0}", strFileName);
+                return 0;
+            }
+
+            if ("camera" == args[0])
+            {
+                // カメラ: シリアル番号取得、カメラ画像の保存(カレントフォルダに "機種名_IPアドレス.jpg")
+                CamCtrl camera = new CamCtrl();
+                string strSerialNo = null;
+                Print("camera serial number", camera.GetSerialNo(ipAddr, nPortNo, strUser, strPassword, ref strSerialNo, false));
+                Console.WriteLine("  {0}", strSerialNo);
+                DeviceCtrl.StGetInfo getInfo = null;
+                Print("camera model and version", DeviceCtrl.GetInfo(SystemAdmin.eSaDeviceKinds.CAMERA, ipAddr, nPortNo, strUser, strPassword, "", ref getInfo));
+                Print("camera snapshot", camera.GetSnapshotCameraImage(ipAddr, nPortNo, strUser, strPassword, Environment.CurrentDirectory, ref getInfo, false));
                 return 0;
             }
 

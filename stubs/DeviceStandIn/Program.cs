@@ -1,5 +1,5 @@
 // Stand-in for the cameras, decoders and recorders: starts one device on 127.0.0.1.
-// Usage: DeviceStandIn <port> [recorder|decoder]
+// Usage: DeviceStandIn <port> [recorder|decoder|camera]
 using System;
 using System.Threading;
 
@@ -19,6 +19,9 @@ namespace DeviceStandIn
                     break;
                 case "decoder":
                     device = new DecoderStandIn();
+                    break;
+                case "camera":
+                    device = new CameraStandIn();
                     break;
                 default:
                     Console.Error.WriteLine("unknown device kind: " + kind);

@@ -19,6 +19,12 @@ namespace DeviceStandIn
         public string UserName = "admin";
         public string Password = "12345";
 
+        /// <summary>The challenge sent with 401: "Digest" or "Basic".</summary>
+        public string AuthScheme = "Digest";
+
+        /// <summary>Scheme of the last request that carried the account.</summary>
+        public string LastAuthScheme;
+
         /// <summary>How long a restart keeps the device silent.</summary>
         public TimeSpan RestartTime = TimeSpan.FromSeconds(3);
 
@@ -77,7 +83,7 @@ namespace DeviceStandIn
             if (auth.StartsWith("Basic ", StringComparison.OrdinalIgnoreCase))
             {
                 string pair = Encoding.UTF8.GetString(Convert.FromBase64String(auth.Substring(6).Trim()));
-                return pair == UserName + ":" + Password;
+                return Accepted("Basic", pair == UserName + ":" + Password);
             }
             if (auth.StartsWith("Digest ", StringComparison.OrdinalIgnoreCase))
             {
@@ -92,18 +98,29 @@ namespace DeviceStandIn
                 string expected = 0 < get("qop").Length
                     ? Md5(ha1 + ":" + get("nonce") + ":" + get("nc") + ":" + get("cnonce") + ":" + get("qop") + ":" + ha2)
                     : Md5(ha1 + ":" + get("nonce") + ":" + ha2);
-                return string.Equals(expected, get("response"), StringComparison.OrdinalIgnoreCase);
+                return Accepted("Digest", string.Equals(expected, get("response"), StringComparison.OrdinalIgnoreCase));
             }
             return false;
         }
 
+        private bool Accepted(string scheme, bool accepted)
+        {
+            if (accepted)
+            {
+                LastAuthScheme = scheme;
+            }
+            return accepted;
+        }
+
         /// <summary>
-        /// 401 with both challenges, so that a client may answer either.
+        /// 401 with the challenge of AuthScheme.
         /// </summary>
         protected StandInReply Unauthorized()
         {
             StandInReply reply = StandInReply.Text(401, "401 Unauthorized");
-            reply.Headers["WWW-Authenticate"] = "Digest realm=\"standin\", nonce=\"" + Guid.NewGuid().ToString("N") + "\", qop=\"auth\", algorithm=MD5";
+            reply.Headers["WWW-Authenticate"] = "Basic" == AuthScheme
+                ? "Basic realm=\"standin\""
+                : "Digest realm=\"standin\", nonce=\"" + Guid.NewGuid().ToString("N") + "\", qop=\"auth\", algorithm=MD5";
             return reply;
         }
 
