@@ -1,8 +1,10 @@
-// Stand-in camera: model and version, serial number and version pages, snapshot and easy IP setup.
+// Stand-in camera: model and version, serial number and version pages, snapshot, easy IP setup and
+// admin registration.
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Text;
 
 namespace DeviceStandIn
 {
@@ -21,14 +23,31 @@ namespace DeviceStandIn
         /// <summary>Set by "time=unlimited" to easyipset.</summary>
         public string EasyIpTime;
 
+        /// <summary>An admin is registered (the account); until then nothing asks for credentials.</summary>
+        public bool AdminRegistered = true;
+        /// <summary>Region sent with the admin registration.</summary>
+        public string Region;
+        /// <summary>While booting every request answers 503.</summary>
+        public bool Booting;
+        /// <summary>Admin registration is refused with 403.</summary>
+        public bool RefuseAdmin;
+
         protected override StandInReply Answer(StandInRequest request)
         {
-            if (false == IsAuthorized(request))
+            if (Booting)
+            {
+                return StandInReply.Text(503, "503 Service Unavailable");
+            }
+            if (AdminRegistered && false == IsAuthorized(request))
             {
                 return Unauthorized();
             }
             switch (request.Method + " " + request.Path)
             {
+                case "POST /cgi-bin/reg_admin":
+                    return RegisterAdmin(NameValueList.Parse(request.BodyText));
+                case "POST /Set":
+                    return SetAdmin(NameValueList.Parse(request.BodyText));
                 case "GET /cgi-bin/getinfo":
                     return StandInReply.Text(200, "ModelName=" + ModelName + "\r\nFirmVersion=" + FirmVersion + "\r\n");
                 case "GET /admin/setup_verup.html":
@@ -48,6 +67,61 @@ namespace DeviceStandIn
                 default:
                     return StandInReply.Text(404, "404 Not Found");
             }
+        }
+
+        /// <summary>
+        /// reg_admin: an empty body asks whether an admin is registered (404: no, 200 "result=1": yes);
+        /// name/password (Base64, then URL-encoded) register one ("result=0"), or "result=2" if one is.
+        /// </summary>
+        private StandInReply RegisterAdmin(NameValueList form)
+        {
+            if (RefuseAdmin)
+            {
+                return StandInReply.Text(403, "403 Forbidden");
+            }
+            if (null == form["name"])
+            {
+                return AdminRegistered ? StandInReply.Text(200, "result=1\r\n") : StandInReply.Text(404, "404 Not Found");
+            }
+            if (AdminRegistered)
+            {
+                return StandInReply.Text(200, "result=2\r\n");
+            }
+            string name = Encoding.UTF8.GetString(Convert.FromBase64String(Uri.UnescapeDataString(form["name"])));
+            string password = Encoding.UTF8.GetString(Convert.FromBase64String(Uri.UnescapeDataString(form["password"] ?? string.Empty)));
+            if (0 == name.Length || form["password"] != form["repassword"])
+            {
+                return StandInReply.Text(200, "result=4\r\n");
+            }
+            UserName = name;
+            Password = password;
+            Region = form["region"];
+            AdminRegistered = true;
+            return StandInReply.Text(200, "result=0\r\n");
+        }
+
+        /// <summary>
+        /// Set with Func=Admin: ID/Pass register the first admin; once one exists they answer 401.
+        /// Without ID it answers whether the credentials are the admin's (checked before).
+        /// </summary>
+        private StandInReply SetAdmin(NameValueList form)
+        {
+            if ("Admin" != form["Func"])
+            {
+                return StandInReply.Text(400, "400 Bad Request");
+            }
+            if (null == form["ID"])
+            {
+                return StandInReply.Text(200, "Admin=" + (AdminRegistered ? "1" : "0") + "\r\n");
+            }
+            if (AdminRegistered)
+            {
+                return StandInReply.Text(401, "401 Unauthorized");
+            }
+            UserName = form["ID"];
+            Password = form["Pass"] ?? string.Empty;
+            AdminRegistered = true;
+            return StandInReply.Text(200, "OK\r\n");
         }
 
         /// <summary>A JPEG of the configured size: blue with a white upper-left quarter.</summary>
