@@ -1,6 +1,7 @@
-// Stand-in camera: model and version, serial number and version pages, snapshot, easy IP setup and
-// admin registration.
+// Stand-in camera: model and version, serial number and version pages, snapshot, easy IP setup,
+// admin registration, firmware update and add-on packages.
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
@@ -32,6 +33,9 @@ namespace DeviceStandIn
         /// <summary>Admin registration is refused with 403.</summary>
         public bool RefuseAdmin;
 
+        /// <summary>Add-on packages by install ID.</summary>
+        public Dictionary<string, byte[]> AddOns = new Dictionary<string, byte[]>();
+
         protected override StandInReply Answer(StandInRequest request)
         {
             if (Booting)
@@ -56,6 +60,33 @@ namespace DeviceStandIn
                     return StandInReply.Text(200, "<p>MODEL:" + ModelName + "<br>NW:" + NetworkVersion + "<br>FW:" + FirmVersion + "</p>");
                 case "GET /cgi-bin/camera":
                     return StandInReply.Bytes(200, "image/jpeg", Snapshot());
+                case "POST /cgi-bin/upload":
+                    return UpdateFirmware(Multipart.Parse(request));
+                case "POST /cgi-bin/adam_install.cgi":
+                    List<MultipartPart> install = Multipart.Parse(request);
+                    MultipartPart package = Multipart.Find(install, "applicationPackage");
+                    MultipartPart method = Multipart.Find(install, "methodName");
+                    if (null == package || null == method || "installApplication" != method.Text)
+                    {
+                        return StandInReply.Text(400, "400 Bad Request");
+                    }
+                    string installId = (AddOns.Count + 1).ToString();
+                    AddOns[installId] = package.Data;
+                    return StandInReply.Text(200, "installID=" + installId + "\r\n");
+                case "POST /cgi-bin/addon_update":
+                    List<MultipartPart> update = Multipart.Parse(request);
+                    MultipartPart newPackage = Multipart.Find(update, "applicationPackage");
+                    MultipartPart id = Multipart.Find(update, "InstallID");
+                    if (null == newPackage || null == id)
+                    {
+                        return StandInReply.Text(400, "400 Bad Request");
+                    }
+                    if (false == AddOns.ContainsKey(id.Text))
+                    {
+                        return StandInReply.Text(404, "404 Not Found");
+                    }
+                    AddOns[id.Text] = newPackage.Data;
+                    return StandInReply.Text(200, "OK\r\n");
                 case "POST /cgi-bin/easyipset":
                     NameValueList form = NameValueList.Parse(request.BodyText);
                     if (null == form["time"])
@@ -67,6 +98,35 @@ namespace DeviceStandIn
                 default:
                     return StandInReply.Text(404, "404 Not Found");
             }
+        }
+
+        /// <summary>
+        /// Takes a firmware file (part "pics") that carries a "FirmVersion=" line, then restarts
+        /// with that version; any other file answers 400.
+        /// </summary>
+        private StandInReply UpdateFirmware(List<MultipartPart> parts)
+        {
+            MultipartPart pics = Multipart.Find(parts, "pics");
+            string version = null == pics ? null : ReadVersion(pics.Text);
+            if (null == version || null == Multipart.Find(parts, "initial"))
+            {
+                return StandInReply.Text(400, "400 Bad Request");
+            }
+            FirmVersion = version;
+            Restart();
+            return StandInReply.Text(200, "Success.<br>Please TOP screen reload.");
+        }
+
+        private static string ReadVersion(string text)
+        {
+            foreach (string line in text.Split('\n'))
+            {
+                if (line.StartsWith("FirmVersion="))
+                {
+                    return line.Substring("FirmVersion=".Length).Trim();
+                }
+            }
+            return null;
         }
 
         /// <summary>
