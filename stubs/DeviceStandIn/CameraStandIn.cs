@@ -1,10 +1,11 @@
 // Stand-in camera: model and version, serial number and version pages, snapshot, easy IP setup,
-// admin registration, firmware update and add-on packages.
+// admin registration, firmware update, add-on packages, scene file, settings pages and CA certificate.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 
 namespace DeviceStandIn
@@ -32,6 +33,20 @@ namespace DeviceStandIn
         public bool Booting;
         /// <summary>Admin registration is refused with 403.</summary>
         public bool RefuseAdmin;
+
+        /// <summary>Setting values by the key its pages write before them ("key" + value + CRLF).</summary>
+        public Dictionary<string, string> Settings = new Dictionary<string, string>
+        {
+            { "cgi-bin/param.cgi?active=set&page=logout.html&lang=", "ja" },
+            { "cgi-bin/param.cgi?active=set&page=picture_move.html&motion_sw=", "on" },
+            { "cgi-bin/param.cgi?active=set&page=register_addr.html&alarm_out_m=", "2" },
+        };
+        /// <summary>Image adjustment line of channels 1 to 4 (after "...image_adjust.html&amp;").</summary>
+        public string[] ImageAdjust = { "agc=8", "agc=6", "agc=4", "agc=2" };
+        /// <summary>The last scene file taken.</summary>
+        public byte[] SceneFile;
+        /// <summary>The CA certificate taken, as sent.</summary>
+        public byte[] CaCertificate;
 
         /// <summary>Add-on packages by install ID.</summary>
         public Dictionary<string, byte[]> AddOns = new Dictionary<string, byte[]>();
@@ -87,6 +102,42 @@ namespace DeviceStandIn
                     }
                     AddOns[id.Text] = newPackage.Data;
                     return StandInReply.Text(200, "OK\r\n");
+                case "POST /cgi-bin/data_upload":
+                    List<MultipartPart> scene = Multipart.Parse(request);
+                    MultipartPart sceneFile = Multipart.Find(scene, "setdata_pics");
+                    MultipartPart kind = Multipart.Find(scene, "kind");
+                    if (null == sceneFile || null == kind || "scenefile" != kind.Text)
+                    {
+                        return StandInReply.Text(400, "400 Bad Request");
+                    }
+                    if (0 == sceneFile.Data.Length)
+                    {
+                        return StandInReply.Text(200, "<script>\r\nvar giVerupState = 3;\r\n</script>");
+                    }
+                    SceneFile = sceneFile.Data;
+                    return StandInReply.Text(200, "OK\r\n");
+                case "GET /cgi-bin/set_basic":
+                case "GET /admin/setup_notice.html":
+                    return StandInReply.Text(200, SettingsPage());
+                case "GET /cgi-bin/get_camdetail":
+                    int channel;
+                    if (false == int.TryParse(request.QueryItems["ch"], out channel) || channel < 1 || channel > ImageAdjust.Length)
+                    {
+                        return StandInReply.Text(404, "404 Not Found");
+                    }
+                    return StandInReply.Text(200, ImageAdjustKey + ImageAdjust[channel - 1] + "\r\n");
+                case "GET /admin/setup_camera_detail.html":
+                    return StandInReply.Text(200, ImageAdjustKey + ImageAdjust[0] + "\r\n");
+                case "POST /cgi-bin/portauth_install_casigned":
+                    MultipartPart ca = Multipart.Find(Multipart.Parse(request), "cafileName");
+                    if (null == ca)
+                    {
+                        return StandInReply.Text(400, "400 Bad Request");
+                    }
+                    CaCertificate = ca.Data;
+                    return StandInReply.Text(200, "OK\r\n");
+                case "GET /cgi-bin/get_portauth":
+                    return StandInReply.Text(200, "cgi-bin/param.cgi?active=set&page=network_access_restrictions&ieee_802_1x_server_certificate_auth=" + CertificateState() + "\r\n");
                 case "POST /cgi-bin/easyipset":
                     NameValueList form = NameValueList.Parse(request.BodyText);
                     if (null == form["time"])
@@ -97,6 +148,36 @@ namespace DeviceStandIn
                     return StandInReply.Text(200, "OK");
                 default:
                     return StandInReply.Text(404, "404 Not Found");
+            }
+        }
+
+        private const string ImageAdjustKey = "cgi-bin/param.cgi?active=set&page=image_adjust.html&";
+
+        private string SettingsPage()
+        {
+            StringBuilder page = new StringBuilder();
+            foreach (KeyValuePair<string, string> setting in Settings)
+            {
+                page.Append(setting.Key).Append(setting.Value).Append("\r\n");
+            }
+            return page.ToString();
+        }
+
+        /// <summary>"Invalid" without a readable certificate, "Expried" past its end, else "Valid".</summary>
+        private string CertificateState()
+        {
+            try
+            {
+                string text = Encoding.ASCII.GetString(CaCertificate ?? new byte[0]);
+                byte[] der = text.Contains("-----BEGIN CERTIFICATE-----")
+                    ? Convert.FromBase64String(text.Split(new[] { "-----" }, StringSplitOptions.None)[2])
+                    : CaCertificate;
+                X509Certificate2 certificate = new X509Certificate2(der);
+                return certificate.NotAfter < DateTime.Now ? "Expried" : "Valid";
+            }
+            catch (Exception)
+            {
+                return "Invalid";
             }
         }
 

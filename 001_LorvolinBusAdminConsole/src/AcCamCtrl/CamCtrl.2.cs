@@ -354,8 +354,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                 Debug.WriteLine(string.Format("IP:{0} Now Sending... new CA Certificate! Send timeout:{1}", strOrigIP, sendTimeOut));
                 listContent.Add(new HttpContent(ProtocolHttp.ContentType.File, "cafileName", Path.GetFileName(strFile),
                     ProtocolHttp.EncryptType.NONE));
-                // Randomnum is sent with EncryptType.NONE, unlike the file part, which uses
-                // Dec_Enc.
+                // Randomnum is sent with EncryptType.NONE, like the file part.
                 listContent.Add(new HttpContent(ProtocolHttp.ContentType.Text, "Randomnum", "9999999999999999", ProtocolHttp.EncryptType.NONE));
 
                 strOrigIP = ConvertIp.ToString(iPAddr.GetAddressBytes());

@@ -1,0 +1,82 @@
+using System.IO;
+using System.Text;
+using DeviceStandIn;
+using Lorvolin.Bus.AdminConsole.AcCamCtrl;
+using Lorvolin.Bus.AdminConsole.AcRecCamCtrl;
+using Xunit;
+
+namespace Lorvolin.Bus.AdminConsole.Tests
+{
+    public class CamCtrlSettingsTests : System.IDisposable
+    {
+        private readonly StandIn<CameraStandIn> m_camera = new StandIn<CameraStandIn>();
+        private readonly CamCtrl m_control = new CamCtrl();
+        private readonly string m_folder = Path.Combine(Path.GetTempPath(), "SettingsTests_" + System.Guid.NewGuid().ToString("N"));
+        private static readonly string Data = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "data");
+
+        public CamCtrlSettingsTests()
+        {
+            Directory.CreateDirectory(m_folder);
+        }
+
+        public void Dispose()
+        {
+            m_camera.Dispose();
+            Directory.Delete(m_folder, true);
+        }
+
+        [Fact]
+        public void SceneUploadThenTheReadersReturnTheCamerasSettings()
+        {
+            string scene = Path.Combine(m_folder, "scene.dat");
+            File.WriteAllText(scene, "SCENE=night");
+
+            Assert.Equal(DeviceCtrl.MakeDllRetCode(5000, 5000), m_control.UpdateSceneFileS2(m_camera.Address, m_camera.Port, "admin", "12345", scene, "", false, true));
+            Assert.Equal("SCENE=night", Encoding.ASCII.GetString(m_camera.Device.SceneFile));
+
+            string language = null;
+            string imageMode = null;
+            Assert.True(m_control.GetLanguageInfo(ref language, ref imageMode, false));
+            Assert.Equal("ja", language);
+            Assert.Equal("on", imageMode);
+            string alarm = null;
+            Assert.True(m_control.GetRegistAlarmInfo(ref alarm, false));
+            Assert.Equal("2", alarm);
+            string[,] channels = null;
+            m_control.GetImageAdjustInfo(ref channels, false);
+            Assert.Equal("agc=4", channels[2, 0]);
+            string[] single = null;
+            m_control.GetImageAdjustInfo(ref single, false);
+            Assert.Equal("agc=8", single[0]);
+        }
+
+        [Fact]
+        public void ASceneFileTheCameraRejectsIsABinaryError()
+        {
+            string scene = Path.Combine(m_folder, "empty.dat");
+            File.WriteAllBytes(scene, new byte[0]);
+
+            int ret = m_control.UpdateSceneFileS2(m_camera.Address, m_camera.Port, "admin", "12345", scene, "", false, true);
+
+            Assert.Equal(DeviceCtrl.MakeDllRetCode((int)DllReturnCodes.DevUpdateSceneFile, (int)uShortHttpState.BINARY_ERROR), ret);
+        }
+
+        [Fact]
+        public void CertificateUploadReportsValidExpiredAndRefusesOtherFiles()
+        {
+            DeviceCtrl.StGetInfo getInfo = null;
+            // The certificate upload uses the account that a settings import stores on the object.
+            Assert.Equal(DeviceCtrl.MakeDllRetCode(5005, 3019), m_control.UploadProperty(m_camera.Address, m_camera.Port, 0, "admin", "12345", Path.Combine(m_folder, "none.pcs"), "", ref getInfo, false));
+
+            int ca = (int)DllReturnCodes.DevIeee802_1xCAInstall;
+            Assert.Equal(DeviceCtrl.MakeDllRetCode(5000, 5000), m_control.UploadIEEE802_1xCA(m_camera.Address, Path.Combine(Data, "valid.pem"), false));
+            Assert.Equal(File.ReadAllBytes(Path.Combine(Data, "valid.pem")), m_camera.Device.CaCertificate);
+            Assert.Equal(DeviceCtrl.MakeDllRetCode(ca, (int)uShortHttpState.CA_EXPIRED), m_control.UploadIEEE802_1xCA(m_camera.Address, Path.Combine(Data, "expired.pem"), false));
+
+            string text = Path.Combine(m_folder, "ca.txt");
+            File.WriteAllText(text, "not a certificate");
+            Assert.Equal(DeviceCtrl.MakeDllRetCode(ca, (int)uShortHttpState.CA_NOT_CORRSPONDING), m_control.UploadIEEE802_1xCA(m_camera.Address, text, false));
+            Assert.Equal(DeviceCtrl.MakeDllRetCode(ca, (int)uShortHttpState.CA_NOT_FOUND), m_control.UploadIEEE802_1xCA(m_camera.Address, Path.Combine(m_folder, "none.der"), false));
+        }
+    }
+}
