@@ -13,7 +13,7 @@ namespace DeviceStandIn
     /// <summary>
     /// Plays a network camera. Key/value pages carry "key" + value + CRLF.
     /// </summary>
-    public class CameraStandIn : StandInDevice
+    public partial class CameraStandIn : StandInDevice
     {
         public string SerialNumber = "CAM0098765";
         public string ModelName = "SW458";
@@ -73,6 +73,10 @@ namespace DeviceStandIn
                     return StandInReply.Text(200, "<script>\r\nsSiri = " + SerialNumber + "\r\n</script>");
                 case "GET /admin/conf_ver_disp.html":
                     return StandInReply.Text(200, "<p>MODEL:" + ModelName + "<br>NW:" + NetworkVersion + "<br>FW:" + FirmVersion + "</p>");
+                case "GET /cgi-bin/adam.cgi":
+                    return AddOnRequest(request);
+                case "GET /cgi-bin/get_capability":
+                    return StandInReply.Text(200, "video_server.image.h264.resolution=" + Resolution + "\r\n");
                 case "GET /cgi-bin/camera":
                     return StandInReply.Bytes(200, "image/jpeg", Snapshot());
                 case "POST /cgi-bin/upload":

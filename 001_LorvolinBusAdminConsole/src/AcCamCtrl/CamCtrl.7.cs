@@ -416,9 +416,8 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                             // tested, so a type without corner points throws and ends parsing.
                             string[] arrright = right.Split(',');
                             string[] arrleft = left.Split(',');
-                            // arrright and arrleft are string arrays, compared here against a
-                            // string.
-                            if (arrright.Equals("0,0") && arrleft.Equals("0,0"))
+                            // Both corners at 0,0 (no plate position) give no angle.
+                            if (right.Equals("0,0") && left.Equals("0,0"))
                             {
                                 lprRes.Ppm = string.Empty;
                             }

@@ -35,7 +35,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
         #region public/internal定義
 
         public static bool m_IsAbort = false;
-        public static List<byte[]> m_ResultArrayByteList;
+        public static List<byte[]> m_ResultArrayByteList = new List<byte[]>();
         public static List<string> m_ResultArrayNameList;
         public List<LprResultInfo> m_listResultInfo;
 

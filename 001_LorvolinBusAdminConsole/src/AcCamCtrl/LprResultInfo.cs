@@ -1,7 +1,7 @@
 namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 {
     /// <summary>
-    /// ナンバー認識結果1件(Result.csv の1行)
+    /// ナンバー認識結果1件(Result.csv の1行)。文字列の項目は空文字で始まる。
     /// </summary>
     public class LprResultInfo
     {
@@ -16,45 +16,45 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
         /// <summary>欠損数</summary>
         public int MissingCount;
         /// <summary>JPEGの保存先</summary>
-        public string JpegSavePath;
+        public string JpegSavePath = string.Empty;
         /// <summary>地名</summary>
-        public string Pref;
+        public string Pref = string.Empty;
         /// <summary>分類番号(3桁)</summary>
-        public string ThreeNumber;
+        public string ThreeNumber = string.Empty;
         /// <summary>ひらがな</summary>
-        public string TypeHiragana;
+        public string TypeHiragana = string.Empty;
         /// <summary>一連番号(4桁)</summary>
-        public string FourNumber;
+        public string FourNumber = string.Empty;
         /// <summary>通過台数ID</summary>
-        public string PlateCountID;
+        public string PlateCountID = string.Empty;
         /// <summary>認識時刻</summary>
-        public string RecogTime;
+        public string RecogTime = string.Empty;
         /// <summary>プレート幅</summary>
-        public string Plate_Width;
+        public string Plate_Width = string.Empty;
         /// <summary>PPM</summary>
-        public string Ppm;
+        public string Ppm = string.Empty;
         /// <summary>輝度差</summary>
-        public string BrightDiff;
+        public string BrightDiff = string.Empty;
         /// <summary>エリア内(A)か外(B)か</summary>
-        public string AreaIn;
+        public string AreaIn = string.Empty;
         /// <summary>プレート左上</summary>
-        public string Plate_Lpoint;
+        public string Plate_Lpoint = string.Empty;
         /// <summary>プレート右下</summary>
-        public string Plate_Rpoint;
+        public string Plate_Rpoint = string.Empty;
         /// <summary>レベル下限</summary>
-        public string Level_Lo;
+        public string Level_Lo = string.Empty;
         /// <summary>レベル上限</summary>
-        public string Level_Hi;
+        public string Level_Hi = string.Empty;
         /// <summary>スコア</summary>
-        public string Score;
+        public string Score = string.Empty;
         /// <summary>エリア間の時間差</summary>
-        public string AreaTimeDiff;
+        public string AreaTimeDiff = string.Empty;
         /// <summary>プレート種別</summary>
-        public string PlateType;
+        public string PlateType = string.Empty;
         /// <summary>取得開始時刻</summary>
-        public string StartTime;
+        public string StartTime = string.Empty;
         /// <summary>取得終了時刻</summary>
-        public string EndTime;
+        public string EndTime = string.Empty;
     }
 
     /// <summary>

@@ -436,7 +436,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
             {
                 return 0;
             }
-            return (dtEnd - dtStart).TotalSeconds;
+            return (dtEnd - dtStart).Ticks / (double)TimeSpan.TicksPerSecond;
         }
 
         /// <summary>

@@ -1,0 +1,108 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using DeviceStandIn;
+using Lorvolin.Bus.AdminConsole.AcCamCtrl;
+using Lorvolin.Bus.AdminConsole.AcRecCamCtrl;
+using Lorvolin.Bus.AdminConsole.AcSettingCtrl;
+using Xunit;
+
+namespace Lorvolin.Bus.AdminConsole.Tests
+{
+    /// <summary>Plate results live in CamCtrl's statics, so these tests run one after another.</summary>
+    public class CamCtrlLprTests : System.IDisposable
+    {
+        private readonly StandIn<CameraStandIn> m_camera = new StandIn<CameraStandIn>();
+        private readonly CamCtrl m_control = new CamCtrl();
+        private readonly string m_folder = Path.Combine(Path.GetTempPath(), "LprTests_" + System.Guid.NewGuid().ToString("N"));
+
+        public CamCtrlLprTests()
+        {
+            Directory.CreateDirectory(m_folder);
+            m_camera.Device.Plates.Add(new LprPlate { Area = 1, PlateCountId = "11", Pref = "尾張小牧", Hira = "さ", Num3 = "500", Num4 = "1234", Lpoint = "300,200", Rpoint = "420,210", RecogTime = "2024-01-02T03:04:05.100Z", Jpeg = CameraStandIn.Picture(32, 16) });
+            m_camera.Device.Plates.Add(new LprPlate { Area = 2, PlateCountId = "12", Pref = "伊勢志摩", Hira = "あ", Num3 = "300", Num4 = "5678", Lpoint = "50,700", Rpoint = "170,720", RecogTime = "2024-01-02T03:04:05.300Z", Jpeg = CameraStandIn.Picture(40, 20) });
+            m_camera.Device.Plates.Add(new LprPlate { Area = 1, PlateCountId = "13", Detected = false, Type = "0", Lpoint = "0,0", Rpoint = "0,0", RecogTime = "2024-01-02T03:04:05.900Z", Jpeg = CameraStandIn.Picture(24, 12) });
+        }
+
+        public void Dispose()
+        {
+            m_camera.Dispose();
+            Directory.Delete(m_folder, true);
+        }
+
+        private List<LprResultInfo> FetchAndAnalyse()
+        {
+            DevSettingData camera = new DevSettingData();
+            camera.SetItemValue(DevSettingData.DeviceProperty.Name, "SW458");
+            CamCtrl.m_ResultArrayByteList.Clear();
+            Assert.Equal(DeviceCtrl.MakeDllRetCode(200, 0), m_control.LprResultGet(m_camera.Address, m_camera.Port, "admin", "12345", m_folder, ref camera, 5, false));
+            List<LprResultInfo> results = new List<LprResultInfo>();
+            Assert.True(CamCtrl.LprResultAnalysis(CamCtrl.m_ResultArrayByteList[0], results, m_folder, "lpr", 10, null, null, true));
+            return results;
+        }
+
+        [Fact]
+        public void ResultsAreFetchedAnalysedSavedAndReloaded()
+        {
+            List<LprResultInfo> results = FetchAndAnalyse();
+
+            Assert.Equal(new[] { "11", "12", "13" }, results.Select(r => r.PlateCountID));
+            Assert.Equal(new[] { "尾張小牧", "伊勢志摩", "" }, results.Select(r => r.Pref));
+            Assert.Equal(new[] { "さ", "あ", "" }, results.Select(r => r.TypeHiragana));
+            Assert.Equal(new[] { "1234", "5678", "" }, results.Select(r => r.FourNumber));
+            Assert.Equal(new[] { true, true, false }, results.Select(r => r.Detected));
+            Assert.Equal(new[] { "A", "B", "B" }, results.Select(r => r.AreaIn));
+            Assert.Equal(new[] { "120", "120", "0" }, results.Select(r => r.Plate_Width));
+            Assert.Equal(new[] { "4", "9", "" }, results.Select(r => r.Ppm));
+            Assert.Equal(@"\JpegFiles\20240102_030405100_Area1_1234.jpeg", results[0].JpegSavePath);
+            Assert.Equal(m_camera.Device.Plates[1].Jpeg, File.ReadAllBytes(Path.Combine(m_folder, "JpegFiles", "20240102_030405300_Area2_5678.jpeg")));
+
+            byte[] dat = null;
+            Assert.True(m_control.ReLoadLprResultDatFile(Path.Combine(m_folder, "20240102_030405100.dat"), ref dat));
+            Assert.Equal(CamCtrl.m_ResultArrayByteList[0], dat);
+
+            Assert.True(m_control.SaveLprResultFile(m_folder, results, false, "2024-01-02T03:04:05.100Z", "2024-01-02T03:04:05.900Z", 0));
+            List<LprResultInfo> loaded = null;
+            Assert.True(m_control.LoadLprResultFile(m_folder, ref loaded));
+            Assert.Equal(results.Select(r => r.Pref + "|" + r.FourNumber + "|" + r.RecogTime + "|" + r.JpegSavePath),
+                         loaded.Select(r => r.Pref + "|" + r.FourNumber + "|" + r.RecogTime + "|" + r.JpegSavePath));
+        }
+
+        [Fact]
+        public void AGapBetweenResultsOfOneAreaIsCountedAsMissingData()
+        {
+            List<LprResultInfo> results = FetchAndAnalyse();
+            results[2].Detected = true;
+            List<LprMissingDataInfo> missing = new List<LprMissingDataInfo>();
+
+            Assert.True(m_control.MissingDataInfoAnalysis(results, ref missing));
+
+            // Area 1: 05.100 then 05.900, 0.8 s apart: (800 - 100) / 100 = 7 missing.
+            LprMissingDataInfo gap = Assert.Single(missing);
+            Assert.Equal(1, gap.Area);
+            Assert.Equal(7, gap.MisCount);
+            Assert.Equal("2024-01-02T03:04:05.100Z", gap.BreforTime);
+        }
+
+        [Fact]
+        public void SettingAreaPictureIsSaved()
+        {
+            Assert.Equal(DeviceCtrl.MakeDllRetCode(200, 0), m_control.GetSettingAreaJpeg(m_camera.Address, m_camera.Port, "admin", "12345", 5, false));
+
+            Assert.True(m_control.SettingAreaJpegAnalysis(m_control.m_SettingAreaJpeg, m_folder, "Still_ImageWithFrame"));
+            Assert.Equal(m_camera.Device.SettingAreaPicture, File.ReadAllBytes(Path.Combine(m_folder, "Still_ImageWithFrame.jpeg")));
+            Assert.False(m_control.Is4Kmode(m_camera.Address, m_camera.Port, "admin", "12345", false));
+        }
+
+        [Fact]
+        public void AReplyWithNoResultsGivesNone()
+        {
+            m_camera.Device.Plates.Clear();
+
+            List<LprResultInfo> results = FetchAndAnalyse();
+
+            Assert.Empty(results);
+            Assert.False(Directory.Exists(Path.Combine(m_folder, "JpegFiles")));
+        }
+    }
+}
