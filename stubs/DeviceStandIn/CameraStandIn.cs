@@ -1,10 +1,12 @@
 // Stand-in camera: model and version, serial number and version pages, snapshot, easy IP setup,
-// admin registration, firmware update, add-on packages, scene file, settings pages and CA certificate.
+// admin registration, firmware update, add-on packages, scene file, settings pages, CA certificate
+// and log pages. Its FTP side is FtpSide.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Linq;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 
@@ -48,6 +50,9 @@ namespace DeviceStandIn
         /// <summary>The CA certificate taken, as sent.</summary>
         public byte[] CaCertificate;
 
+        /// <summary>System log entries; the syslog pages show them 100 to a page.</summary>
+        public List<string> SystemLog = new List<string>();
+
         /// <summary>Add-on packages by install ID.</summary>
         public Dictionary<string, byte[]> AddOns = new Dictionary<string, byte[]>();
 
@@ -73,6 +78,15 @@ namespace DeviceStandIn
                     return StandInReply.Text(200, "<script>\r\nsSiri = " + SerialNumber + "\r\n</script>");
                 case "GET /admin/conf_ver_disp.html":
                     return StandInReply.Text(200, "<p>MODEL:" + ModelName + "<br>NW:" + NetworkVersion + "<br>FW:" + FirmVersion + "</p>");
+                case "GET /cgi-bin/get_syslog":
+                    int page = "top" == request.QueryItems["list"] ? 0 : int.Parse(request.QueryItems["page"] ?? "0");
+                    if ("next" != request.QueryItems["list"] && null != request.QueryItems["page"])
+                    {
+                        page--;
+                    }
+                    return StandInReply.Text(200, "<script>\r\nvar sSysLog = " + string.Join(",", SystemLog.Skip(page * 100).Take(100).Select(e => "\"" + e + "\"")) + "\r\n</script>");
+                case "GET /live/titlebar_main.html":
+                    return StandInReply.Text(200, "<html><head><title>" + ModelName + "</title></head></html>");
                 case "GET /cgi-bin/adam.cgi":
                     return AddOnRequest(request);
                 case "GET /cgi-bin/get_capability":

@@ -124,6 +124,8 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
         protected const int DLL_ERR_UNSUPPORT = 5008;
         /// <summary>getinfoのエラー分類</summary>
         protected const int DLL_ERR_GETINFO = 5013;
+        /// <summary>FTPのログ取得のエラー分類</summary>
+        protected const int DLL_ERR_FTP_LOG = 5021;
         /// <summary>機器が応答しない(再起動中)</summary>
         protected const int DLL_ERR_DEVICE_RESTARTING = 2018;
 
@@ -517,11 +519,147 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
         }
 
         /// <summary>
-        /// ログをダウンロードする
+        /// ログ取得情報(m_LogInfoList)のログをダウンロードする
         /// </summary>
+        /// <remarks>
+        /// 保存先は savePath\CreateSaveLogFolderName(機種名, IPアドレス, バージョン)\LogSaveRootFolder(スキーム)。
+        /// FTPのログは ftp://アドレス:ポート/ドライブ名(":"なし)/フォルダ を機器のアカウントで取得し、
+        /// LogInfoFtp.SaveFolderName のフォルダに保存する。
+        /// </remarks>
+        /// <returns>処理結果コード(HTTPは各ログのエラー分類/HTTPステータス、FTPは5021/FTP応答コード)</returns>
         public virtual int DownloadLog(IPAddress iPAddr, int httpPortNo, int ftpPortNo, int telnetPortNo, string userName, string password, string savePath, string modelName, ref StGetInfo getInfo, bool bHttps)
         {
-            return MakeDllRetCode(DLL_ERR_UNSUPPORT_CLASS, DLL_ERR_UNSUPPORT);
+            int nRetCode;
+            if (null == getInfo)
+            {
+                nRetCode = GetInfo(DeviceType, iPAddr, httpPortNo, userName, password, modelName, ref getInfo, bHttps);
+                if (false == IsSuccess(nRetCode))
+                {
+                    return nRetCode;
+                }
+            }
+            string strLogRootPath = Path.Combine(savePath, CreateSaveLogFolderName(getInfo.name, iPAddr, getInfo.ver));
+            try
+            {
+                foreach (DeviceLogInfo logInfo in m_LogInfoList)
+                {
+                    string strSaveFolder = Path.Combine(strLogRootPath, LogSaveRootFolder(logInfo.UriScheme));
+                    if (UriSchemes.Http == logInfo.UriScheme)
+                    {
+                        DownloadHttpLog(iPAddr, httpPortNo, userName, password, (LogInfoHttp)logInfo, strSaveFolder, bHttps);
+                    }
+                    else if (UriSchemes.Ftp == logInfo.UriScheme)
+                    {
+                        LogInfoFtp ftpLogInfo = (LogInfoFtp)logInfo;
+                        DownloadFtpLog(iPAddr, ftpPortNo, userName, password, ftpLogInfo, Path.Combine(strSaveFolder, ftpLogInfo.SaveFolderName ?? string.Empty));
+                    }
+                }
+                nRetCode = MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
+            }
+            catch (AdminConsoleException ex)
+            {
+                WriteAppLog(ex);
+                nRetCode = ex.ErrorCode;
+            }
+            return nRetCode;
+        }
+
+        /// <summary>
+        /// HTTPのログ1件(固定、またはページ範囲)を取得して保存する
+        /// </summary>
+        private void DownloadHttpLog(IPAddress iPAddr, int httpPortNo, string userName, string password, LogInfoHttp logInfo, string strSaveFolder, bool bHttps)
+        {
+            ProtocolHttp httpCtrl = CreateHttpCtrl(iPAddr, httpPortNo, userName, password);
+            FileCtrl fileCtrl = new FileCtrl();
+            bool bRange = LogInfoHttp.CGITypes.Range1 == logInfo.CGIType;
+            int nLast = bRange ? logInfo.RangeTo - 1 : 0;
+            for (int nPage = bRange ? logInfo.RangeFrom : 0; nPage <= nLast; nPage++)
+            {
+                WebResult webRes = httpCtrl.HttpGet(string.Format(logInfo.CGIText, nPage), logInfo.CGIResponseType, bHttps);
+                LogInfoHttp.CGIResults result = (null != logInfo.CheckCGIResult) ? logInfo.CheckCGIResult(httpCtrl, webRes)
+                    : (httpCtrl.IsSuccess(webRes.StatusCode) ? LogInfoHttp.CGIResults.Ok : LogInfoHttp.CGIResults.Error);
+                if (LogInfoHttp.CGIResults.Error == result)
+                {
+                    throw new AdminConsoleException(MakeDllRetCode((int)logInfo.ErrorClass, webRes.StatusCode));
+                }
+                string strSavePath = Path.Combine(strSaveFolder, string.Format(logInfo.SaveFileName, nPage));
+                int nRet = (null != webRes.ResponseByteArray) ? fileCtrl.Save(webRes.ResponseByteArray, strSavePath)
+                                                              : fileCtrl.Save(webRes.ResponseString ?? string.Empty, strSavePath);
+                if (false == FileCtrl.IsSuccess(nRet))
+                {
+                    throw new AdminConsoleException(MakeDllRetCode((int)logInfo.ErrorClass, FileCtrl.GetDllErrDetail(nRet)));
+                }
+                if (LogInfoHttp.CGIResults.EmptyContents == result || LogInfoHttp.CGIResults.EndRange == result)
+                {
+                    break;
+                }
+            }
+        }
+
+        /// <summary>
+        /// FTPのログ(フォルダ内のファイル、または1ファイル)を取得して保存する
+        /// </summary>
+        private void DownloadFtpLog(IPAddress iPAddr, int ftpPortNo, string userName, string password, LogInfoFtp logInfo, string strSaveFolder)
+        {
+            string strFolderUri = string.Format("ftp://{0}:{1}/{2}/{3}", ConvertIp.ToString(iPAddr.GetAddressBytes()), ftpPortNo,
+                                                logInfo.DriveName.TrimEnd(':'), ("." == logInfo.FolderName) ? string.Empty : logInfo.FolderName + "/");
+            List<string> fileNames = new List<string>();
+            if (LogInfoFtp.UnitTypes.File == logInfo.UnitType)
+            {
+                fileNames.Add(logInfo.FileName.StartsWith("./") ? logInfo.FileName.Substring(2) : logInfo.FileName);
+            }
+            else
+            {
+                using (StreamReader reader = new StreamReader(FtpResponse(strFolderUri, WebRequestMethods.Ftp.ListDirectory, userName, password)))
+                {
+                    string strLine;
+                    while (null != (strLine = reader.ReadLine()))
+                    {
+                        if (0 < strLine.Length)
+                        {
+                            fileNames.Add(Path.GetFileName(strLine));
+                        }
+                    }
+                }
+            }
+            Directory.CreateDirectory(strSaveFolder);
+            foreach (string strFileName in fileNames)
+            {
+                using (Stream stream = FtpResponse(strFolderUri + strFileName, WebRequestMethods.Ftp.DownloadFile, userName, password))
+                using (FileStream file = File.Create(Path.Combine(strSaveFolder, strFileName)))
+                {
+                    stream.CopyTo(file);
+                }
+            }
+        }
+
+        /// <summary>
+        /// FTP要求の応答本文(失敗は5021/FTP応答コードの例外)
+        /// </summary>
+        private static Stream FtpResponse(string strUri, string strMethod, string userName, string password)
+        {
+            try
+            {
+                FtpWebRequest request = (FtpWebRequest)WebRequest.Create(strUri);
+                request.Method = strMethod;
+                request.Credentials = new NetworkCredential(userName, password);
+                request.UsePassive = true;
+                request.KeepAlive = false;
+                request.Timeout = HttpRecvTimeout;
+                MemoryStream ms = new MemoryStream();
+                using (FtpWebResponse response = (FtpWebResponse)request.GetResponse())
+                using (Stream stream = response.GetResponseStream())
+                {
+                    stream.CopyTo(ms);
+                }
+                ms.Position = 0;
+                return ms;
+            }
+            catch (WebException ex)
+            {
+                FtpWebResponse response = ex.Response as FtpWebResponse;
+                throw new AdminConsoleException(MakeDllRetCode(DLL_ERR_FTP_LOG, (null != response) ? (int)response.StatusCode : (int)ex.Status));
+            }
         }
 
         /// <summary>
