@@ -1,6 +1,6 @@
 // Stand-in camera: model and version, serial number and version pages, snapshot, easy IP setup,
-// admin registration, firmware update, add-on packages, scene file, settings pages, CA certificate
-// and log pages. Its FTP side is FtpSide.
+// admin registration, firmware update, add-on packages, scene file, settings pages, CA certificate,
+// log pages, setup data, network page and FTP switch. Its FTP side is FtpSide.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -50,6 +50,13 @@ namespace DeviceStandIn
         /// <summary>The CA certificate taken, as sent.</summary>
         public byte[] CaCertificate;
 
+        /// <summary>The camera's setup data (lines KEY,"VALUE").</summary>
+        public string Setdata = "NAME,\"camera-1\"\r\nFTPS,\"0\"\r\n";
+        /// <summary>FTP server function: 0 closed, 1 open (set by set_server).</summary>
+        public int FtpServer;
+        /// <summary>Every ftpserver value set, in order.</summary>
+        public List<int> FtpServerChanges = new List<int>();
+
         /// <summary>System log entries; the syslog pages show them 100 to a page.</summary>
         public List<string> SystemLog = new List<string>();
 
@@ -85,6 +92,19 @@ namespace DeviceStandIn
                         page--;
                     }
                     return StandInReply.Text(200, "<script>\r\nvar sSysLog = " + string.Join(",", SystemLog.Skip(page * 100).Take(100).Select(e => "\"" + e + "\"")) + "\r\n</script>");
+                case "GET /cgi-bin/setdata":
+                    return StandInReply.Bytes(200, "application/octet-stream", Encoding.UTF8.GetBytes(Setdata));
+                case "GET /admin/setup_network.html":
+                    return StandInReply.Text(200, "<script>\r\nvar iFtpServer = " + FtpServer + ";\r\nvar giSpeed = 100;\r\n</script>");
+                case "POST /cgi-bin/set_server":
+                    int ftpServer;
+                    if (false == int.TryParse(NameValueList.Parse(request.BodyText)["ftpserver"], out ftpServer))
+                    {
+                        return StandInReply.Text(400, "400 Bad Request");
+                    }
+                    FtpServer = ftpServer;
+                    FtpServerChanges.Add(ftpServer);
+                    return StandInReply.Text(200, "OK\r\n");
                 case "GET /live/titlebar_main.html":
                     return StandInReply.Text(200, "<html><head><title>" + ModelName + "</title></head></html>");
                 case "GET /cgi-bin/adam.cgi":

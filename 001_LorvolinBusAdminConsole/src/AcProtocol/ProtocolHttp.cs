@@ -506,7 +506,10 @@ namespace Lorvolin.Bus.AdminConsole.AcProtocol
                 }
                 if (null != body)
                 {
-                    request.ContentType = strContentType;
+                    if (false == string.IsNullOrEmpty(strContentType))
+                    {
+                        request.ContentType = strContentType;
+                    }
                     request.ContentLength = body.Length;
                     using (Stream stream = request.GetRequestStream())
                     {
