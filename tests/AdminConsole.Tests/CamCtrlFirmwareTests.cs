@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Lorvolin.Bus.AdminConsole.Tests
 {
-    public class CamCtrlFirmwareTests : System.IDisposable
+    public class CamCtrlFirmwareTests : CameraTestBase
     {
         /// <summary>Reaches the protected version check, as the firmware update's caller does.</summary>
         private class FirmwareCamCtrl : CamCtrl
@@ -21,20 +21,7 @@ namespace Lorvolin.Bus.AdminConsole.Tests
             }
         }
 
-        private readonly StandIn<CameraStandIn> m_camera = new StandIn<CameraStandIn>();
         private readonly FirmwareCamCtrl m_control = new FirmwareCamCtrl();
-        private readonly string m_folder = Path.Combine(Path.GetTempPath(), "FirmwareTests_" + System.Guid.NewGuid().ToString("N"));
-
-        public CamCtrlFirmwareTests()
-        {
-            Directory.CreateDirectory(m_folder);
-        }
-
-        public void Dispose()
-        {
-            m_camera.Dispose();
-            Directory.Delete(m_folder, true);
-        }
 
         private string Write(string name, string text)
         {

@@ -7,11 +7,9 @@ using Xunit;
 
 namespace Lorvolin.Bus.AdminConsole.Tests
 {
-    public class CamCtrlLogTests : System.IDisposable
+    public class CamCtrlLogTests : CameraTestBase
     {
-        private readonly StandIn<CameraStandIn> m_camera = new StandIn<CameraStandIn>();
         private readonly CamCtrl m_control = new CamCtrl();
-        private readonly string m_folder = Path.Combine(Path.GetTempPath(), "CameraLogTests_" + System.Guid.NewGuid().ToString("N"));
 
         public CamCtrlLogTests()
         {
@@ -23,12 +21,6 @@ namespace Lorvolin.Bus.AdminConsole.Tests
             File.WriteAllText(Path.Combine(m_folder, "camera", "A", "log", "a1.log"), "a one");
             File.WriteAllText(Path.Combine(m_folder, "camera", "C", "c1.log"), "c one");
             File.WriteAllText(Path.Combine(m_folder, "camera", "C", ".fatal.log"), "fatal");
-        }
-
-        public void Dispose()
-        {
-            m_camera.Dispose();
-            Directory.Delete(m_folder, true);
         }
 
         private string[] Files(string folder)

@@ -10,24 +10,15 @@ using Xunit;
 namespace Lorvolin.Bus.AdminConsole.Tests
 {
     /// <summary>Plate results live in CamCtrl's statics, so these tests run one after another.</summary>
-    public class CamCtrlLprTests : System.IDisposable
+    public class CamCtrlLprTests : CameraTestBase
     {
-        private readonly StandIn<CameraStandIn> m_camera = new StandIn<CameraStandIn>();
         private readonly CamCtrl m_control = new CamCtrl();
-        private readonly string m_folder = Path.Combine(Path.GetTempPath(), "LprTests_" + System.Guid.NewGuid().ToString("N"));
 
         public CamCtrlLprTests()
         {
-            Directory.CreateDirectory(m_folder);
             m_camera.Device.Plates.Add(new LprPlate { Area = 1, PlateCountId = "11", Pref = "尾張小牧", Hira = "さ", Num3 = "500", Num4 = "1234", Lpoint = "300,200", Rpoint = "420,210", RecogTime = "2024-01-02T03:04:05.100Z", Jpeg = CameraStandIn.Picture(32, 16) });
             m_camera.Device.Plates.Add(new LprPlate { Area = 2, PlateCountId = "12", Pref = "伊勢志摩", Hira = "あ", Num3 = "300", Num4 = "5678", Lpoint = "50,700", Rpoint = "170,720", RecogTime = "2024-01-02T03:04:05.300Z", Jpeg = CameraStandIn.Picture(40, 20) });
             m_camera.Device.Plates.Add(new LprPlate { Area = 1, PlateCountId = "13", Detected = false, Type = "0", Lpoint = "0,0", Rpoint = "0,0", RecogTime = "2024-01-02T03:04:05.900Z", Jpeg = CameraStandIn.Picture(24, 12) });
-        }
-
-        public void Dispose()
-        {
-            m_camera.Dispose();
-            Directory.Delete(m_folder, true);
         }
 
         private List<LprResultInfo> FetchAndAnalyse()

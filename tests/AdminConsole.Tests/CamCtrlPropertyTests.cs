@@ -9,21 +9,13 @@ using Xunit;
 
 namespace Lorvolin.Bus.AdminConsole.Tests
 {
-    public class CamCtrlPropertyTests : System.IDisposable
+    public class CamCtrlPropertyTests : CameraTestBase
     {
-        private readonly StandIn<CameraStandIn> m_camera = new StandIn<CameraStandIn>();
         private readonly CamCtrl m_control = new CamCtrl();
-        private readonly string m_folder = Path.Combine(Path.GetTempPath(), "PropertyTests_" + System.Guid.NewGuid().ToString("N"));
 
         public CamCtrlPropertyTests()
         {
             Directory.CreateDirectory(Path.Combine(m_folder, "camera"));
-        }
-
-        public void Dispose()
-        {
-            m_camera.Dispose();
-            Directory.Delete(m_folder, true);
         }
 
         private static byte[] BigEndian(int value)

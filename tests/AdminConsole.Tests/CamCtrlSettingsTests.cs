@@ -7,23 +7,10 @@ using Xunit;
 
 namespace Lorvolin.Bus.AdminConsole.Tests
 {
-    public class CamCtrlSettingsTests : System.IDisposable
+    public class CamCtrlSettingsTests : CameraTestBase
     {
-        private readonly StandIn<CameraStandIn> m_camera = new StandIn<CameraStandIn>();
         private readonly CamCtrl m_control = new CamCtrl();
-        private readonly string m_folder = Path.Combine(Path.GetTempPath(), "SettingsTests_" + System.Guid.NewGuid().ToString("N"));
         private static readonly string Data = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "data");
-
-        public CamCtrlSettingsTests()
-        {
-            Directory.CreateDirectory(m_folder);
-        }
-
-        public void Dispose()
-        {
-            m_camera.Dispose();
-            Directory.Delete(m_folder, true);
-        }
 
         [Fact]
         public void SceneUploadThenTheReadersReturnTheCamerasSettings()

@@ -9,22 +9,9 @@ using Xunit;
 
 namespace Lorvolin.Bus.AdminConsole.Tests
 {
-    public class CamCtrlTests : System.IDisposable
+    public class CamCtrlTests : CameraTestBase
     {
-        private readonly StandIn<CameraStandIn> m_camera = new StandIn<CameraStandIn>();
         private readonly CamCtrl m_control = new CamCtrl();
-        private readonly string m_folder = Path.Combine(Path.GetTempPath(), "CameraTests_" + System.Guid.NewGuid().ToString("N"));
-
-        public CamCtrlTests()
-        {
-            Directory.CreateDirectory(m_folder);
-        }
-
-        public void Dispose()
-        {
-            m_camera.Dispose();
-            Directory.Delete(m_folder, true);
-        }
 
         [Fact]
         public void SerialNumberIsReadWithEachAuthenticationScheme()

@@ -7,19 +7,13 @@ using Xunit;
 
 namespace Lorvolin.Bus.AdminConsole.Tests
 {
-    public class CamCtrlUserAuthTests : System.IDisposable
+    public class CamCtrlUserAuthTests : CameraTestBase
     {
-        private readonly StandIn<CameraStandIn> m_camera = new StandIn<CameraStandIn>();
         private readonly CamCtrl m_control = new CamCtrl();
 
         public CamCtrlUserAuthTests()
         {
             m_camera.Device.AdminRegistered = false;
-        }
-
-        public void Dispose()
-        {
-            m_camera.Dispose();
         }
 
         private static object Item(DevSettingData camera, DevSettingData.DeviceProperty property)

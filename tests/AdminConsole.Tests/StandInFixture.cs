@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using DeviceStandIn;
@@ -37,6 +38,26 @@ namespace Lorvolin.Bus.AdminConsole.Tests
         public void Dispose()
         {
             Server.Dispose();
+        }
+    }
+
+    /// <summary>
+    /// A stand-in camera and a scratch folder for one test.
+    /// </summary>
+    public abstract class CameraTestBase : IDisposable
+    {
+        protected readonly StandIn<CameraStandIn> m_camera = new StandIn<CameraStandIn>();
+        protected readonly string m_folder = Path.Combine(Path.GetTempPath(), "CameraTests_" + Guid.NewGuid().ToString("N"));
+
+        protected CameraTestBase()
+        {
+            Directory.CreateDirectory(m_folder);
+        }
+
+        public void Dispose()
+        {
+            m_camera.Dispose();
+            Directory.Delete(m_folder, true);
         }
     }
 }

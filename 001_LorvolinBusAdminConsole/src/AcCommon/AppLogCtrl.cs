@@ -24,14 +24,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCommon
         private readonly object m_lock = new object();
 
         /// <summary>
-        /// ログファイルのパス
-        /// </summary>
-        public string LogFilePath
-        {
-            get { return m_strLogFilePath; }
-        }
-
-        /// <summary>
         /// コンストラクタ
         /// </summary>
         /// <param name="strLogFilePath">ログファイルのパス</param>

@@ -11,8 +11,6 @@ namespace Lorvolin.Bus.AdminConsole.AcProtocol
         private string m_strName;
         /// <summary>値(ファイル項目ではファイル名)</summary>
         private string m_strValue;
-        /// <summary>暗号化の種類</summary>
-        private ProtocolHttp.EncryptType m_encryptType;
 
         /// <summary>項目の種類</summary>
         public ProtocolHttp.ContentType Type
@@ -32,25 +30,18 @@ namespace Lorvolin.Bus.AdminConsole.AcProtocol
             get { return m_strValue; }
         }
 
-        /// <summary>暗号化の種類</summary>
-        public ProtocolHttp.EncryptType Encrypt
-        {
-            get { return m_encryptType; }
-        }
-
         /// <summary>
         /// コンストラクタ
         /// </summary>
         /// <param name="contentType">項目の種類</param>
         /// <param name="strName">項目名</param>
         /// <param name="strValue">値(ファイル項目ではファイル名)</param>
-        /// <param name="encryptType">暗号化の種類</param>
+        /// <param name="encryptType">暗号化の種類(暗号化しない NONE のみ)</param>
         public HttpContent(ProtocolHttp.ContentType contentType, string strName, string strValue, ProtocolHttp.EncryptType encryptType)
         {
             m_contentType = contentType;
             m_strName = strName;
             m_strValue = strValue;
-            m_encryptType = encryptType;
         }
 
         /// <summary>

@@ -552,7 +552,6 @@ namespace Lorvolin.Bus.AdminConsole.AcProtocol
         {
             webRes.StatusCode = (int)response.StatusCode;
             webRes.Headers = response.Headers;
-            webRes.ContentType = response.ContentType;
             byte[] data;
             using (Stream stream = response.GetResponseStream())
             using (MemoryStream ms = new MemoryStream())

@@ -37,10 +37,5 @@ namespace Lorvolin.Bus.AdminConsole.AcProtocol
         /// 応答ヘッダ
         /// </summary>
         public WebHeaderCollection Headers { get; set; }
-
-        /// <summary>
-        /// 応答のContent-Type
-        /// </summary>
-        public string ContentType { get; set; }
     }
 }

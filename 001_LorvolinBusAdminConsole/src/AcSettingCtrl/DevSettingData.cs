@@ -87,15 +87,6 @@ namespace Lorvolin.Bus.AdminConsole.AcSettingCtrl
         }
 
         /// <summary>
-        /// 項目の変更前の値を取得する
-        /// </summary>
-        /// <returns>値があれば真</returns>
-        public bool GetItemBeforeValue(DeviceProperty property, ref object value)
-        {
-            return m_ItemBeforeValues.TryGetValue(property, out value);
-        }
-
-        /// <summary>
         /// 削除するユーザーの一覧
         /// </summary>
         public List<string> GetSecurityDelUserList()
