@@ -3,8 +3,6 @@
 // log pages, setup data, network page and FTP switch. Its FTP side is FtpSide.
 using System;
 using System.Collections.Generic;
-using System.Drawing;
-using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography.X509Certificates;
@@ -112,7 +110,7 @@ namespace DeviceStandIn
                 case "GET /cgi-bin/get_capability":
                     return StandInReply.Text(200, "video_server.image.h264.resolution=" + Resolution + "\r\n");
                 case "GET /cgi-bin/camera":
-                    return StandInReply.Bytes(200, "image/jpeg", Snapshot());
+                    return StandInReply.Bytes(200, "image/jpeg", Picture(SnapshotWidth, SnapshotHeight));
                 case "POST /cgi-bin/upload":
                     return UpdateFirmware(Multipart.Parse(request));
                 case "POST /cgi-bin/adam_install.cgi":
@@ -301,20 +299,6 @@ namespace DeviceStandIn
             Password = form["Pass"] ?? string.Empty;
             AdminRegistered = true;
             return StandInReply.Text(200, "OK\r\n");
-        }
-
-        /// <summary>A JPEG of the configured size: blue with a white upper-left quarter.</summary>
-        private byte[] Snapshot()
-        {
-            using (Bitmap bitmap = new Bitmap(SnapshotWidth, SnapshotHeight))
-            using (Graphics graphics = Graphics.FromImage(bitmap))
-            using (MemoryStream ms = new MemoryStream())
-            {
-                graphics.Clear(Color.SteelBlue);
-                graphics.FillRectangle(Brushes.White, 0, 0, SnapshotWidth / 2, SnapshotHeight / 2);
-                bitmap.Save(ms, ImageFormat.Jpeg);
-                return ms.ToArray();
-            }
         }
     }
 }

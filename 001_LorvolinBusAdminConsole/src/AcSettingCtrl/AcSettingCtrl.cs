@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Lorvolin.Bus.AdminConsole.AcCamCtrl;
 using Lorvolin.Bus.AdminConsole.AcProtocol;
 using Lorvolin.Bus.AdminConsole.AcRecCamCtrl;
 
@@ -9,8 +10,6 @@ namespace Lorvolin.Bus.AdminConsole.AcSettingCtrl
     /// </summary>
     public class AcSettingCtrl
     {
-        /// <summary>CGIの送信方法: GET</summary>
-        public const int HTTP_METHOD_GET = 0;
         /// <summary>送信に失敗したCGIがある</summary>
         public const int SETTING_ERR_SEND = 25004;
 
@@ -20,7 +19,7 @@ namespace Lorvolin.Bus.AdminConsole.AcSettingCtrl
         /// <summary>
         /// 表のCGIを順に送る(GETは "名前?パラメータ"、POSTはパラメータを本文にする)
         /// </summary>
-        /// <param name="httpMethodsType">CGIの送信方法(GET: 0、それ以外はPOST)</param>
+        /// <param name="httpMethodsType">CGIの送信方法(eHttpMethod.GET、それ以外はPOST)</param>
         /// <param name="protocolHttp">送信に使う通信</param>
         /// <param name="cgiSendTable">送るCGI</param>
         /// <param name="bHttps">HTTPSで送るとき真</param>
@@ -33,7 +32,7 @@ namespace Lorvolin.Bus.AdminConsole.AcSettingCtrl
                 CGIText cgi = cgiSendTable[nIndex];
                 int nHttpState = 0;
                 string strResult = null;
-                int nRet = (HTTP_METHOD_GET == httpMethodsType)
+                int nRet = ((int)eHttpMethod.GET == httpMethodsType)
                     ? protocolHttp.HttpGet(cgi.CGIName + (string.IsNullOrEmpty(cgi.CGIParm) ? string.Empty : "?" + cgi.CGIParm), ref nHttpState, ref strResult, bHttps)
                     : protocolHttp.HttpPost(cgi.CGIName, cgi.CGIParm, ref nHttpState, ref strResult, bHttps);
                 if (false == protocolHttp.IsSuccess(nRet))
