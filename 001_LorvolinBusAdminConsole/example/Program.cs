@@ -8,7 +8,7 @@ using Lorvolin.Bus.AdminConsole.AcRecCtrl;
 namespace Lorvolin.Bus.AdminConsole.Example
 {
     /// <summary>
-    /// 使用例: AdminConsoleExample &lt;recorder|decoder|camera&gt; &lt;IPアドレス&gt; &lt;ポート&gt; &lt;ユーザー名&gt; &lt;パスワード&gt;
+    /// 使用例: AdminConsoleExample &lt;recorder|decoder|camera&gt; &lt;IPアドレス&gt; &lt;ポート&gt; &lt;ユーザー名&gt; &lt;パスワード&gt; [&lt;カメラのFTPポート&gt;]
     /// </summary>
     public static class Program
     {
@@ -16,7 +16,7 @@ namespace Lorvolin.Bus.AdminConsole.Example
         {
             if (5 > args.Length)
             {
-                Console.Error.WriteLine("usage: AdminConsoleExample <recorder|decoder|camera> <ip> <port> <user> <password>");
+                Console.Error.WriteLine("usage: AdminConsoleExample <recorder|decoder|camera> <ip> <port> <user> <password> [<camera's ftp port>]");
                 return 2;
             }
             IPAddress ipAddr = IPAddress.Parse(args[1]);
@@ -48,6 +48,11 @@ namespace Lorvolin.Bus.AdminConsole.Example
                 DeviceCtrl.StGetInfo getInfo = null;
                 Print("camera model and version", DeviceCtrl.GetInfo(SystemAdmin.eSaDeviceKinds.CAMERA, ipAddr, nPortNo, strUser, strPassword, "", ref getInfo));
                 Print("camera snapshot", camera.GetSnapshotCameraImage(ipAddr, nPortNo, strUser, strPassword, Environment.CurrentDirectory, ref getInfo, false));
+                if (5 < args.Length)
+                {
+                    // FTPポートを指定した場合: ログのダウンロード(カレントフォルダの "機種名_IPアドレス_vバージョン" に保存)
+                    Print("camera log download", camera.DownloadLog(ipAddr, nPortNo, int.Parse(args[5]), 23, strUser, strPassword, Environment.CurrentDirectory, "", ref getInfo, false));
+                }
                 return 0;
             }
 

@@ -43,8 +43,6 @@ namespace DeviceStandIn
         };
         /// <summary>Image adjustment line of channels 1 to 4 (after "...image_adjust.html&amp;").</summary>
         public string[] ImageAdjust = { "agc=8", "agc=6", "agc=4", "agc=2" };
-        /// <summary>The last scene file taken.</summary>
-        public byte[] SceneFile;
         /// <summary>The CA certificate taken, as sent.</summary>
         public byte[] CaCertificate;
 
@@ -84,11 +82,8 @@ namespace DeviceStandIn
                 case "GET /admin/conf_ver_disp.html":
                     return StandInReply.Text(200, "<p>MODEL:" + ModelName + "<br>NW:" + NetworkVersion + "<br>FW:" + FirmVersion + "</p>");
                 case "GET /cgi-bin/get_syslog":
-                    int page = "top" == request.QueryItems["list"] ? 0 : int.Parse(request.QueryItems["page"] ?? "0");
-                    if ("next" != request.QueryItems["list"] && null != request.QueryItems["page"])
-                    {
-                        page--;
-                    }
+                    // list=top is the first hundred; page=n, with or without list=next, the n-th.
+                    int page = "top" == request.QueryItems["list"] ? 0 : int.Parse(request.QueryItems["page"] ?? "1") - 1;
                     return StandInReply.Text(200, "<script>\r\nvar sSysLog = " + string.Join(",", SystemLog.Skip(page * 100).Take(100).Select(e => "\"" + e + "\"")) + "\r\n</script>");
                 case "GET /cgi-bin/setdata":
                     return StandInReply.Bytes(200, "application/octet-stream", Encoding.UTF8.GetBytes(Setdata));
@@ -150,7 +145,7 @@ namespace DeviceStandIn
                     {
                         return StandInReply.Text(200, "<script>\r\nvar giVerupState = 3;\r\n</script>");
                     }
-                    SceneFile = sceneFile.Data;
+                    ApplyScene(sceneFile.Text);
                     return StandInReply.Text(200, "OK\r\n");
                 case "GET /cgi-bin/set_basic":
                 case "GET /admin/setup_notice.html":
@@ -197,6 +192,30 @@ namespace DeviceStandIn
                 page.Append(setting.Key).Append(setting.Value).Append("\r\n");
             }
             return page.ToString();
+        }
+
+        /// <summary>
+        /// Takes the scene file's lines that its pages serve ("key" + value): a setting's key sets
+        /// that setting, the n-th image adjustment line channel n's.
+        /// </summary>
+        private void ApplyScene(string scene)
+        {
+            int channel = 0;
+            foreach (string line in scene.Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                if (line.StartsWith(ImageAdjustKey) && channel < ImageAdjust.Length)
+                {
+                    ImageAdjust[channel++] = line.Substring(ImageAdjustKey.Length);
+                    continue;
+                }
+                foreach (string key in Settings.Keys.ToList())
+                {
+                    if (line.StartsWith(key))
+                    {
+                        Settings[key] = line.Substring(key.Length);
+                    }
+                }
+            }
         }
 
         /// <summary>"Invalid" without a readable certificate, "Expried" past its end, else "Valid".</summary>

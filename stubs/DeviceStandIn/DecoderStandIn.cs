@@ -27,7 +27,7 @@ namespace DeviceStandIn
 
         /// <summary>System log lines; the syslog page shows them.</summary>
         public List<string> SystemLog = new List<string> { "boot", "link up" };
-        /// <summary>Network log events; the nwlog pages show them 100 to a page.</summary>
+        /// <summary>Network log events; the nwlog pages show them 100 to a page, a page past them answers 404.</summary>
         public List<string> NetworkLog = new List<string>();
         /// <summary>Log files by number (1..); a gap answers 500, past the last 404.</summary>
         public SortedDictionary<int, KeyValuePair<string, byte[]>> LogFiles = new SortedDictionary<int, KeyValuePair<string, byte[]>>();
@@ -65,6 +65,10 @@ namespace DeviceStandIn
                     return StandInReply.Text(200, "<html><body><pre>\r\n" + string.Join("\r\n", SystemLog) + "\r\n</pre></body></html>");
                 case "GET /cgi-bin/nwlog":
                     int page = int.Parse(request.QueryItems["mt_page"] ?? "1");
+                    if (1 < page && (page - 1) * NetworkLogPageSize >= NetworkLog.Count)
+                    {
+                        return StandInReply.Text(404, string.Empty);
+                    }
                     IEnumerable<string> events = NetworkLog.Skip((page - 1) * NetworkLogPageSize).Take(NetworkLogPageSize).Select(e => "\"" + e + "\"");
                     return StandInReply.Text(200, "<script>\r\nvar LogEvent = " + string.Join(",", events) + "\r\n</script>");
                 case "GET /cgi-bin/getlogfile":

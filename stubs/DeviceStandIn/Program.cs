@@ -1,6 +1,7 @@
 // Stand-in for the cameras, decoders and recorders: starts one device on 127.0.0.1.
-// Usage: DeviceStandIn <port> [recorder|decoder|camera]
+// Usage: DeviceStandIn <port> [recorder|decoder|camera] [<camera's FTP port> [<FTP folder>]]
 using System;
+using System.IO;
 using System.Threading;
 
 namespace DeviceStandIn
@@ -22,6 +23,22 @@ namespace DeviceStandIn
                     break;
                 case "camera":
                     device = new CameraStandIn();
+                    if (2 < args.Length)
+                    {
+                        // The camera's drives as its log download reads them: A:/log, B:/log, and C:
+                        // with its .fatal.log.
+                        string folder = 3 < args.Length ? args[3] : Path.Combine(Path.GetTempPath(), "DeviceStandIn_ftp_" + args[2]);
+                        foreach (string drive in new[] { "A/log", "B/log", "C" })
+                        {
+                            Directory.CreateDirectory(Path.Combine(folder, drive));
+                        }
+                        if (false == File.Exists(Path.Combine(folder, "C", ".fatal.log")))
+                        {
+                            File.WriteAllText(Path.Combine(folder, "C", ".fatal.log"), string.Empty);
+                        }
+                        new FtpSide(device, folder, int.Parse(args[2]));
+                        Console.WriteLine("camera FTP side on ftp://127.0.0.1:{0}/ serving {1}", args[2], folder);
+                    }
                     break;
                 default:
                     Console.Error.WriteLine("unknown device kind: " + kind);

@@ -25,7 +25,7 @@ namespace DeviceStandIn
         /// <summary>Scheme of the last request that carried the account.</summary>
         public string LastAuthScheme;
 
-        /// <summary>How long a restart keeps the device silent.</summary>
+        /// <summary>How long a restart keeps the device from answering (its server refuses connections).</summary>
         public TimeSpan RestartTime = TimeSpan.FromSeconds(3);
 
         /// <summary>"METHOD path?query" of every request answered other than with 401, in order.</summary>
@@ -45,7 +45,7 @@ namespace DeviceStandIn
             get { return DateTime.Now < m_restartUntil; }
         }
 
-        /// <summary>Starts a restart: the device answers nothing for RestartTime.</summary>
+        /// <summary>Starts a restart: the device answers nothing for RestartTime, once its reply is sent.</summary>
         public void Restart()
         {
             m_restartUntil = DateTime.Now + RestartTime;

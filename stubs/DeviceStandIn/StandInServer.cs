@@ -93,24 +93,24 @@ namespace DeviceStandIn
     }
 
     /// <summary>
-    /// Serves one device on http://127.0.0.1:port/.
+    /// Serves one device on http://127.0.0.1:port/; while the device restarts, connections are refused.
     /// </summary>
     public class StandInServer : IDisposable
     {
         private readonly HttpListener m_listener = new HttpListener();
         private readonly StandInDevice m_device;
+        private readonly int m_port;
         private Thread m_thread;
+        private volatile bool m_disposed;
 
-        public int Port { get; private set; }
-
-        public StandInDevice Device
+        public int Port
         {
-            get { return m_device; }
+            get { return m_port; }
         }
 
         public StandInServer(int port, StandInDevice device)
         {
-            Port = port;
+            m_port = port;
             m_device = device;
             m_listener.Prefixes.Add(string.Format("http://127.0.0.1:{0}/", port));
         }
@@ -125,19 +125,16 @@ namespace DeviceStandIn
 
         public void Dispose()
         {
-            try
+            lock (m_listener)
             {
-                m_listener.Stop();
+                m_disposed = true;
                 m_listener.Close();
-            }
-            catch (ObjectDisposedException)
-            {
             }
         }
 
         private void Serve()
         {
-            while (m_listener.IsListening)
+            while (false == m_disposed)
             {
                 HttpListenerContext context;
                 try
@@ -146,7 +143,9 @@ namespace DeviceStandIn
                 }
                 catch (Exception)
                 {
-                    return;
+                    // stopped while the device restarts, or disposed
+                    Thread.Sleep(100);
+                    continue;
                 }
                 ThreadPool.QueueUserWorkItem(state => Answer(context));
             }
@@ -186,6 +185,10 @@ namespace DeviceStandIn
                 context.Response.ContentLength64 = reply.Body.Length;
                 context.Response.OutputStream.Write(reply.Body, 0, reply.Body.Length);
                 context.Response.Close();
+                if (m_device.IsRestarting)
+                {
+                    RefuseWhileRestarting();
+                }
             }
             catch (Exception ex)
             {
@@ -196,6 +199,32 @@ namespace DeviceStandIn
                 }
                 catch (Exception)
                 {
+                }
+            }
+        }
+
+        /// <summary>
+        /// Stops listening until the device's restart ends, so that connections are refused.
+        /// </summary>
+        private void RefuseWhileRestarting()
+        {
+            lock (m_listener)
+            {
+                if (m_disposed || false == m_listener.IsListening)
+                {
+                    return;
+                }
+                m_listener.Stop();
+            }
+            while (m_device.IsRestarting)
+            {
+                Thread.Sleep(100);
+            }
+            lock (m_listener)
+            {
+                if (false == m_disposed)
+                {
+                    m_listener.Start();
                 }
             }
         }

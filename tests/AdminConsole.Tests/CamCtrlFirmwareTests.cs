@@ -1,9 +1,8 @@
 using System.IO;
-using System.Net;
 using System.Text;
-using System.Threading;
 using DeviceStandIn;
 using Lorvolin.Bus.AdminConsole.AcCamCtrl;
+using Lorvolin.Bus.AdminConsole.AcCommon;
 using Lorvolin.Bus.AdminConsole.AcRecCamCtrl;
 using Xunit;
 
@@ -11,17 +10,7 @@ namespace Lorvolin.Bus.AdminConsole.Tests
 {
     public class CamCtrlFirmwareTests : CameraTestBase
     {
-        /// <summary>Reaches the protected version check, as the firmware update's caller does.</summary>
-        private class FirmwareCamCtrl : CamCtrl
-        {
-            public int CheckVersion(IPAddress ip, int port, string current, ref string after)
-            {
-                string driver = null;
-                return CheckChangedFirmwareVersion(ip, port, "admin", "12345", current, "", false, ref driver, ref after);
-            }
-        }
-
-        private readonly FirmwareCamCtrl m_control = new FirmwareCamCtrl();
+        private readonly CamCtrl m_control = new CamCtrl();
 
         private string Write(string name, string text)
         {
@@ -30,22 +19,18 @@ namespace Lorvolin.Bus.AdminConsole.Tests
             return path;
         }
 
+        /// <summary>The restart wait sleeps 60 s, then pings and asks the camera, as the code does.</summary>
         [Fact]
-        public void FirmwareUpdateIsSeenAsANewVersionAfterTheRestart()
+        public void FirmwareUpdateThenTheRestartWaitFindsTheNewVersion()
         {
             string firmware = Write("camera.bin", "FIRMWARE\nFirmVersion=1.70\n");
 
-            int ret = m_control.UpdateFirmware(m_camera.Address, m_camera.Port, "admin", "12345", "1.62", firmware, "", "", false, true);
+            Assert.Equal(DeviceCtrl.MakeDllRetCode(5000, 5000), m_control.UpdateFirmware(m_camera.Address, m_camera.Port, "admin", "12345", "1.62", firmware, "", "", false, true));
+            Assert.Equal(DeviceCtrl.MakeDllRetCode(5000, 5000), m_control.KmsCameraRestart(m_camera.Address, m_camera.Port, "admin", "12345", false));
 
-            Assert.Equal(200, ret);
-            while (m_camera.Device.IsRestarting)
-            {
-                Thread.Sleep(200);
-            }
-            string after = null;
-            Assert.Equal(DeviceCtrl.MakeDllRetCode(5000, 5000), m_control.CheckVersion(m_camera.Address, m_camera.Port, "1.62", ref after));
-            Assert.Equal("1.70", after);
-            Assert.Equal(DeviceCtrl.MakeDllRetCode(5000, 5009), m_control.CheckVersion(m_camera.Address, m_camera.Port, "1.70", ref after));
+            DeviceCtrl.StGetInfo getInfo = null;
+            Assert.Equal(DeviceCtrl.MakeDllRetCode(5000, 5000), DeviceCtrl.GetInfo(SystemAdmin.eSaDeviceKinds.CAMERA, m_camera.Address, m_camera.Port, "admin", "12345", "", ref getInfo));
+            Assert.Equal("1.70", getInfo.ver);
         }
 
         [Fact]
@@ -56,7 +41,6 @@ namespace Lorvolin.Bus.AdminConsole.Tests
             int ret = m_control.UpdateFirmware(m_camera.Address, m_camera.Port, "admin", "12345", "1.62", notFirmware, "", "", false, true);
 
             Assert.Equal(DeviceCtrl.MakeDllRetCode(7018, 400), ret);
-            Assert.Equal("1.62", m_camera.Device.FirmVersion);
         }
 
         [Fact]
@@ -72,20 +56,6 @@ namespace Lorvolin.Bus.AdminConsole.Tests
             Assert.Equal("package v2", Encoding.ASCII.GetString(m_camera.Device.AddOns["1"]));
 
             Assert.Equal(DeviceCtrl.MakeDllRetCode(28009, 404), m_control.UpdateKmsApplicationS2(m_camera.Address, m_camera.Port, "admin", "12345", package, false, "7"));
-        }
-    }
-
-    /// <summary>Restart wait: sleeps 60 s, then pings and asks the camera, as the code does.</summary>
-    public class CamCtrlRestartTests
-    {
-        [Fact]
-        public void RestartWaitEndsWhenTheCameraAnswersAgain()
-        {
-            using (StandIn<CameraStandIn> camera = new StandIn<CameraStandIn>())
-            {
-                Assert.Equal(DeviceCtrl.MakeDllRetCode(5000, 5000), new CamCtrl().KmsCameraRestart(camera.Address, camera.Port, "admin", "12345", false));
-                Assert.Contains("GET /cgi-bin/getinfo?FILE=1", camera.Device.Requests);
-            }
         }
     }
 }

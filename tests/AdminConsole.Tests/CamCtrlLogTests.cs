@@ -16,7 +16,7 @@ namespace Lorvolin.Bus.AdminConsole.Tests
             m_camera.Device.SystemLog.AddRange(Enumerable.Range(1, 250).Select(n => "entry" + n));
             Directory.CreateDirectory(Path.Combine(m_folder, "camera", "B", "log"));
             Directory.CreateDirectory(Path.Combine(m_folder, "camera", "A", "log"));
-            Directory.CreateDirectory(Path.Combine(m_folder, "camera", "C"));
+            Directory.CreateDirectory(Path.Combine(m_folder, "camera", "C", "crash"));
             File.WriteAllText(Path.Combine(m_folder, "camera", "B", "log", "b1.log"), "b one");
             File.WriteAllText(Path.Combine(m_folder, "camera", "A", "log", "a1.log"), "a one");
             File.WriteAllText(Path.Combine(m_folder, "camera", "C", "c1.log"), "c one");
@@ -41,12 +41,15 @@ namespace Lorvolin.Bus.AdminConsole.Tests
 
             Assert.Equal(DeviceCtrl.MakeDllRetCode(5000, 5000), ret);
             string saved = Path.Combine(m_folder, "saved", "SW458_127.0.0.1_v1.62");
+            // C: holds a folder (crash), which is not fetched.
             Assert.Equal(new[] { "Ftp/A_Drive/a1.log", "Ftp/B_Drive/b1.log", "Ftp/C_Drive/.fatal.log", "Ftp/C_Drive/c1.log",
-                                 "Http/setup_syslog_page.html", "Http/setup_syslog_page1.html", "Http/setup_syslog_page2.html", "Http/titlebar_main.html" },
+                                 "Http/setup_syslog_page.html", "Http/setup_syslog_page1.html", "Http/setup_syslog_page2.html", "Http/setup_syslog_page3.html", "Http/titlebar_main.html" },
                          Files(saved));
-            Assert.Contains("\"entry250\"", File.ReadAllText(Path.Combine(saved, "Http", "setup_syslog_page2.html")));
+            string page2 = File.ReadAllText(Path.Combine(saved, "Http", "setup_syslog_page2.html"));
+            Assert.Contains("\"entry101\"", page2);
+            Assert.Contains("\"entry200\"", page2);
+            Assert.Contains("\"entry250\"", File.ReadAllText(Path.Combine(saved, "Http", "setup_syslog_page3.html")));
             Assert.Equal("fatal", File.ReadAllText(Path.Combine(saved, "Ftp", "C_Drive", ".fatal.log")));
-            Assert.DoesNotContain("GET /cgi-bin/get_syslog?list=next&page=3", m_camera.Device.Requests);
         }
 
         [Fact]
@@ -57,7 +60,7 @@ namespace Lorvolin.Bus.AdminConsole.Tests
             int ret = m_control.DownloadLog(m_camera.Address, m_camera.Port, StandIn<CameraStandIn>.FreePort(), 23, "admin", "12345", Path.Combine(m_folder, "saved"), "", ref getInfo, false);
 
             Assert.Equal(5021, DeviceCtrl.GetDllErrClass(ret));
-            Assert.Equal(new[] { "Http/setup_syslog_page.html", "Http/setup_syslog_page1.html", "Http/setup_syslog_page2.html", "Http/titlebar_main.html" },
+            Assert.Equal(new[] { "Http/setup_syslog_page.html", "Http/setup_syslog_page1.html", "Http/setup_syslog_page2.html", "Http/setup_syslog_page3.html", "Http/titlebar_main.html" },
                          Files(Path.Combine(m_folder, "saved", "SW458_127.0.0.1_v1.62")));
         }
     }

@@ -1,5 +1,4 @@
 using System.IO;
-using System.Text;
 using DeviceStandIn;
 using Lorvolin.Bus.AdminConsole.AcCamCtrl;
 using Lorvolin.Bus.AdminConsole.AcRecCamCtrl;
@@ -13,28 +12,32 @@ namespace Lorvolin.Bus.AdminConsole.Tests
         private static readonly string Data = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "data");
 
         [Fact]
-        public void SceneUploadThenTheReadersReturnTheCamerasSettings()
+        public void SceneUploadThenTheReadersReturnTheUploadedSettings()
         {
             string scene = Path.Combine(m_folder, "scene.dat");
-            File.WriteAllText(scene, "SCENE=night");
+            File.WriteAllText(scene, "SCENE=night\r\n"
+                                     + "cgi-bin/param.cgi?active=set&page=logout.html&lang=en\r\n"
+                                     + "cgi-bin/param.cgi?active=set&page=register_addr.html&alarm_out_m=5\r\n"
+                                     + "cgi-bin/param.cgi?active=set&page=image_adjust.html&agc=1\r\n"
+                                     + "cgi-bin/param.cgi?active=set&page=image_adjust.html&agc=3\r\n"
+                                     + "cgi-bin/param.cgi?active=set&page=image_adjust.html&agc=5\r\n");
 
             Assert.Equal(DeviceCtrl.MakeDllRetCode(5000, 5000), m_control.UpdateSceneFileS2(m_camera.Address, m_camera.Port, "admin", "12345", scene, "", false, true));
-            Assert.Equal("SCENE=night", Encoding.ASCII.GetString(m_camera.Device.SceneFile));
 
             string language = null;
             string imageMode = null;
             Assert.True(m_control.GetLanguageInfo(ref language, ref imageMode, false));
-            Assert.Equal("ja", language);
+            Assert.Equal("en", language);
             Assert.Equal("on", imageMode);
             string alarm = null;
             Assert.True(m_control.GetRegistAlarmInfo(ref alarm, false));
-            Assert.Equal("2", alarm);
+            Assert.Equal("5", alarm);
             string[,] channels = null;
             m_control.GetImageAdjustInfo(ref channels, false);
-            Assert.Equal("agc=4", channels[2, 0]);
+            Assert.Equal(new[] { "agc=1", "agc=3", "agc=5", "agc=2" }, new[] { channels[0, 0], channels[1, 0], channels[2, 0], channels[3, 0] });
             string[] single = null;
             m_control.GetImageAdjustInfo(ref single, false);
-            Assert.Equal("agc=8", single[0]);
+            Assert.Equal("agc=1", single[0]);
         }
 
         [Fact]

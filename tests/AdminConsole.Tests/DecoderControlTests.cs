@@ -81,6 +81,12 @@ namespace Lorvolin.Bus.AdminConsole.Tests
             Assert.Contains("event150", File.ReadAllText(Path.Combine(http, "nwlog2.html")));
             Assert.Contains("GET /cgi-bin/getlogfile?FILE=4", m_decoder.Device.Requests);
             Assert.DoesNotContain("GET /cgi-bin/getlogfile?FILE=5", m_decoder.Device.Requests);
+
+            // With 200 events the second page is full; the third answers 404, which ends the list.
+            m_decoder.Device.NetworkLog.AddRange(Enumerable.Range(151, 50).Select(n => "event" + n));
+            Assert.Equal(DeviceCtrl.MakeDllRetCode(5000, 5000), m_control.DownloadLog(m_decoder.Address, m_decoder.Port, 21, 23, "admin", "12345", m_folder, "", ref getInfo, false));
+            Assert.Contains("GET /cgi-bin/nwlog?HTML=mainte_nwlog.html&list=next&mt_page=3", m_decoder.Device.Requests);
+            Assert.Contains("event200", File.ReadAllText(Path.Combine(http, "nwlog2.html")));
         }
     }
 
@@ -107,7 +113,7 @@ namespace Lorvolin.Bus.AdminConsole.Tests
                 Assert.Equal("NTP=on", Encoding.ASCII.GetString(decoder.Device.Settings[1]));
                 Assert.Equal("DATE=YMD", Encoding.ASCII.GetString(decoder.Device.Settings[2]));
                 List<string> requests = decoder.Device.Requests;
-                Assert.True(requests.IndexOf("GET /cgi-bin/sysCtl?CMD=restart") < requests.IndexOf("POST /cgi-bin/getinfo"));
+                Assert.InRange(requests.IndexOf("GET /cgi-bin/sysCtl?CMD=restart"), 0, requests.IndexOf("POST /cgi-bin/getinfo") - 1);
                 File.Delete(userFile);
             }
         }
@@ -117,14 +123,18 @@ namespace Lorvolin.Bus.AdminConsole.Tests
     public class DecoderRebootTests
     {
         [Fact]
-        public void RebootAsksTheDecoderToRestart()
+        public void RebootAsksTheDecoderToRestartAndARestartingDecoderGives2018()
         {
             using (StandIn<DecoderStandIn> decoder = new StandIn<DecoderStandIn>())
             {
-                int ret = new DecoderCtrlGXD400v10x().Reboot(decoder.Address, decoder.Port, "admin", "12345");
+                decoder.Device.RestartTime = System.TimeSpan.FromSeconds(100);
+                DecoderCtrlGXD400v10x control = new DecoderCtrlGXD400v10x();
 
-                Assert.Equal(DeviceCtrl.MakeDllRetCode(5000, 5000), ret);
+                Assert.Equal(DeviceCtrl.MakeDllRetCode(5000, 5000), control.Reboot(decoder.Address, decoder.Port, "admin", "12345"));
                 Assert.Equal(new[] { "GET /cgi-bin/sysCtl?CMD=restart" }, decoder.Device.Requests);
+
+                DeviceCtrl.StGetInfo getInfo = null;
+                Assert.Equal(DeviceCtrl.MakeDllRetCode(5013, 2018), control.GetInfo(decoder.Address, decoder.Port, "admin", "12345", "", ref getInfo));
             }
         }
     }

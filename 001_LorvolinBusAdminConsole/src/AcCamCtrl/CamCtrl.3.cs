@@ -381,6 +381,12 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                     }
                 }
 
+                // 送信に成功した場合は成功コードを返す(HTTP 500が5回続いた場合はその応答のまま)
+                if (p.IsSuccess(ret))
+                {
+                    ret = MakeDllRetCode(5000, 5000);
+                }
+
                 TimeSpan tsUpdateSend = DateTime.Now - dtStart;
 
                 DateTime dtNow = DateTime.Now;

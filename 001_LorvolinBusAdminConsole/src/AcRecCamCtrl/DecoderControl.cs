@@ -873,13 +873,13 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
             }
             else
             {
-                // A status of 500 is read as "no more data". The 404 check runs the status through
-                // GetDllErrClass, which the file-log checker below does not do.
+                // A status of 500 is read as "no more data", and 404 as the page past the last
+                // one, as the file-log checker below does.
                 if (500 == webRes.StatusCode)
                 {
                     return LogInfoHttp.CGIResults.EmptyContents;
                 }
-                else if (404 == ProtocolCommon.GetDllErrClass(webRes.StatusCode))
+                else if (404 == webRes.StatusCode)
                 {
                     return LogInfoHttp.CGIResults.EndRange; //次ページは存在しない  
                 }

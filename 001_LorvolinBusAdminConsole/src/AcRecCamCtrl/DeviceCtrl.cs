@@ -610,15 +610,26 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
             }
             else
             {
-                using (StreamReader reader = new StreamReader(FtpResponse(strFolderUri, WebRequestMethods.Ftp.ListDirectory, userName, password)))
+                // 詳細一覧で "d" から始まる行はフォルダなので取得しない
+                List<string> folderLines = new List<string>();
+                foreach (string strLine in ReadFtpLines(strFolderUri, WebRequestMethods.Ftp.ListDirectoryDetails, userName, password))
                 {
-                    string strLine;
-                    while (null != (strLine = reader.ReadLine()))
+                    if (strLine.StartsWith("d"))
                     {
-                        if (0 < strLine.Length)
-                        {
-                            fileNames.Add(Path.GetFileName(strLine));
-                        }
+                        folderLines.Add(strLine);
+                    }
+                }
+                foreach (string strLine in ReadFtpLines(strFolderUri, WebRequestMethods.Ftp.ListDirectory, userName, password))
+                {
+                    string strFileName = Path.GetFileName(strLine);
+                    bool bFolder = false;
+                    foreach (string strFolderLine in folderLines)
+                    {
+                        bFolder = bFolder || strFolderLine.EndsWith(" " + strFileName);
+                    }
+                    if (false == bFolder)
+                    {
+                        fileNames.Add(strFileName);
                     }
                 }
             }
@@ -631,6 +642,26 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
                     stream.CopyTo(file);
                 }
             }
+        }
+
+        /// <summary>
+        /// FTP要求の応答本文の空でない行
+        /// </summary>
+        private static List<string> ReadFtpLines(string strUri, string strMethod, string userName, string password)
+        {
+            List<string> lines = new List<string>();
+            using (StreamReader reader = new StreamReader(FtpResponse(strUri, strMethod, userName, password)))
+            {
+                string strLine;
+                while (null != (strLine = reader.ReadLine()))
+                {
+                    if (0 < strLine.Length)
+                    {
+                        lines.Add(strLine);
+                    }
+                }
+            }
+            return lines;
         }
 
         /// <summary>
