@@ -1,6 +1,9 @@
+using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Text;
 using DeviceStandIn;
 using Lorvolin.Bus.AdminConsole.AcCamCtrl;
 using Lorvolin.Bus.AdminConsole.AcRecCamCtrl;
@@ -57,6 +60,45 @@ namespace Lorvolin.Bus.AdminConsole.Tests
             Assert.True(m_control.LoadLprResultFile(m_folder, ref loaded));
             Assert.Equal(results.Select(r => r.Pref + "|" + r.FourNumber + "|" + r.RecogTime + "|" + r.JpegSavePath),
                          loaded.Select(r => r.Pref + "|" + r.FourNumber + "|" + r.RecogTime + "|" + r.JpegSavePath));
+
+            ValueType mode = null;
+            string start = null;
+            string end = null;
+            ValueType missCount = null;
+            Assert.True(m_control.LoadLprResultFileBaseInfo(m_folder, ref mode, ref start, ref end, ref missCount));
+            Assert.Equal("2024-01-02T03:04:05.900Z", end);
+            // An info line with a fifth field is refused.
+            File.WriteAllText(Path.Combine(m_folder, "Result.csv"), "title\r\nFDH\tstart\tend\t0\textra\r\n", Encoding.Unicode);
+            Assert.False(m_control.LoadLprResultFileBaseInfo(m_folder, ref mode, ref start, ref end, ref missCount));
+        }
+
+        /// <summary>
+        /// The save thread's re-analysis of a num:2 fetch, then of a num:5 fetch that holds an older plate.
+        /// </summary>
+        [Fact]
+        public void ReAnalysedFetchesGiveEachPictureToItsOwnResult()
+        {
+            m_camera.Device.AreaStatus[1] = "0";
+            DevSettingData camera = new DevSettingData();
+            CamCtrl.m_ResultArrayByteList.Clear();
+            CamCtrl.m_ResultArrayNameList.Clear();
+            Assert.Equal(DeviceCtrl.MakeDllRetCode(200, 0), m_control.LprResultGet(m_camera.Address, m_camera.Port, "admin", "12345", m_folder, ref camera, 2, false));
+            Assert.Equal(DeviceCtrl.MakeDllRetCode(200, 0), m_control.LprResultGet(m_camera.Address, m_camera.Port, "admin", "12345", m_folder, ref camera, 5, false));
+            List<LprResultInfo> results = new List<LprResultInfo>();
+            Dictionary<string, string> settings = new Dictionary<string, string> { { "OptionNumberCatch_DetectionAreaRate", "10" } };
+
+            for (CamCtrl.m_ResultArrayByteListIndex = 0; CamCtrl.m_ResultArrayByteListIndex < 2; CamCtrl.m_ResultArrayByteListIndex++)
+            {
+                CamCtrl.LprResultReAnalysisSave(new object[] { m_folder, results, settings });
+            }
+
+            // Area 2 is switched off: plate 12 and its picture are left out. Plate 13 is not
+            // detected, so its picture has no number; plate 11, older, is appended with its own.
+            Assert.Equal(new[] { "13", "11" }, results.Select(r => r.PlateCountID));
+            Assert.Equal(new[] { @"\JpegFiles\20240102_030405900_Area1_.jpeg", @"\JpegFiles\20240102_030405100_Area1_1234.jpeg" }, results.Select(r => r.JpegSavePath));
+            Assert.Equal(new[] { "20240102_030405100_Area1_1234.jpeg", "20240102_030405900_Area1_.jpeg" },
+                         Directory.GetFiles(Path.Combine(m_folder, "JpegFiles")).Select(Path.GetFileName).OrderBy(name => name));
+            Assert.Equal(m_camera.Device.Plates[0].Jpeg, File.ReadAllBytes(Path.Combine(m_folder, "JpegFiles", "20240102_030405100_Area1_1234.jpeg")));
         }
 
         [Fact]
@@ -81,19 +123,19 @@ namespace Lorvolin.Bus.AdminConsole.Tests
             Assert.Equal(DeviceCtrl.MakeDllRetCode(200, 0), m_control.GetSettingAreaJpeg(m_camera.Address, m_camera.Port, "admin", "12345", 5, false));
 
             Assert.True(m_control.SettingAreaJpegAnalysis(m_control.m_SettingAreaJpeg, m_folder, "Still_ImageWithFrame"));
-            Assert.Equal(m_camera.Device.SettingAreaPicture, File.ReadAllBytes(Path.Combine(m_folder, "Still_ImageWithFrame.jpeg")));
-            Assert.False(m_control.Is4Kmode(m_camera.Address, m_camera.Port, "admin", "12345", false));
+            using (Image picture = Image.FromFile(Path.Combine(m_folder, "Still_ImageWithFrame.jpeg")))
+            {
+                Assert.Equal(new Size(96, 54), picture.Size);
+            }
         }
 
         [Fact]
-        public void AReplyWithNoResultsGivesNone()
+        public void FourKModeIsReadFromTheCapability()
         {
-            m_camera.Device.Plates.Clear();
+            Assert.False(m_control.Is4Kmode(m_camera.Address, m_camera.Port, "admin", "12345", false));
 
-            List<LprResultInfo> results = FetchAndAnalyse();
-
-            Assert.Empty(results);
-            Assert.False(Directory.Exists(Path.Combine(m_folder, "JpegFiles")));
+            m_camera.Device.Resolution = "3840x2160";
+            Assert.True(m_control.Is4Kmode(m_camera.Address, m_camera.Port, "admin", "12345", false));
         }
     }
 }

@@ -538,6 +538,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                     {
                         // 取得結果を格納する
                         m_ResultArrayByteList.Add(resData);
+                        m_ResultArrayNameList.Add(resFileName);
                         retVal = MakeDllRetCode(200, 0);
                     }
 

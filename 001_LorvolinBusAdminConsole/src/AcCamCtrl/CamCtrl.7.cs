@@ -184,6 +184,8 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                     // textタイプのLPR識別結果から正常判定を確認します
                     if (kindOfImage == 0)
                     {
+                        // 前の識別結果のナンバーを画像名に使わない
+                        shortPlateNum = null;
                         string imgBody = strBody.Substring(jpgDataLen, nBodyLength);
                         if (imgBody.IndexOf("Not Detected") >= 0)
                         {
@@ -508,11 +510,12 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                                             break;
                                         }
                                     }
-                                    // When nothing matched, the result is appended, but imgIndex
-                                    // still points to the previous entry.
+                                    // When nothing matched, the result is appended and the next
+                                    // image goes to it.
                                     if (!m_flg)
                                     {
                                         ListLprResult.Add(lprRes);
+                                        imgIndex = ListLprResult.Count - 1;
                                     }
                                 }
                             }
@@ -565,9 +568,15 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                                     if (!m_flg2)
                                     {
                                         ListLprResult.Add(lprRes);
+                                        imgIndex = ListLprResult.Count - 1;
                                     }
                                 }
                             }
+                        }
+                        else
+                        {
+                            // 使用していないエリアの結果は保持しないので、続く画像も保存しない
+                            jpgFileName = null;
                         }
                     }
                     else if (kindOfImage == 1 && ListLprResult.Count != 0 && ListLprResult[imgIndex] != null)

@@ -36,7 +36,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 
         public static bool m_IsAbort = false;
         public static List<byte[]> m_ResultArrayByteList = new List<byte[]>();
-        public static List<string> m_ResultArrayNameList;
+        public static List<string> m_ResultArrayNameList = new List<string>();
         public List<LprResultInfo> m_listResultInfo;
 
         public byte[] m_SettingAreaJpeg; //2013/05/10 No176 KS解析時使用 ADD

@@ -238,11 +238,11 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                 int cameraMode = -1;
                 line = ResultReader.ReadLine();                 //2行目の情報行を記憶
                 String[] elm = line.Split(new Char[] { '\t' });
-                // A wrong field count only sets IsRet false; reading continues, and IsRet is set
-                // true below unless an index or parse exception is thrown.
+                // A wrong field count ends reading with false.
                 if (elm.Length != 4)
                 {
                     IsRet = false;
+                    return IsRet;
                 }
 
                 if (elm[0] == "FDH")
