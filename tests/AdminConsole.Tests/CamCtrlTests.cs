@@ -21,11 +21,14 @@ namespace Lorvolin.Bus.AdminConsole.Tests
             Assert.Equal(DeviceCtrl.MakeDllRetCode(5000, 5000), m_control.GetSerialNo(m_camera.Address, m_camera.Port, "admin", "12345", ref serial, false));
             Assert.Equal("CAM0098765", serial);
 
+            serial = null;
             Assert.Equal(DeviceCtrl.MakeDllRetCode(5000, 5000), m_control.GetSerialNoDigest(m_camera.Address, m_camera.Port, "admin", "12345", ref serial, false));
             Assert.Equal("Digest", m_camera.Device.LastAuthScheme);
+            Assert.Equal("CAM0098765", serial);
             Assert.Equal(DeviceCtrl.MakeDllRetCode(5015, 401), m_control.GetSerialNoBasic(m_camera.Address, m_camera.Port, "admin", "12345", ref serial, false));
 
             m_camera.Device.AuthScheme = "Basic";
+            serial = null;
             Assert.Equal(DeviceCtrl.MakeDllRetCode(5000, 5000), m_control.GetSerialNoBasic(m_camera.Address, m_camera.Port, "admin", "12345", ref serial, false));
             Assert.Equal("Basic", m_camera.Device.LastAuthScheme);
             Assert.Equal("CAM0098765", serial);

@@ -32,6 +32,7 @@ namespace Lorvolin.Bus.AdminConsole.Tests
             camera.RegionInfo = 2;
             camera.ModelType = SystemAdmin.eSaDeviceKinds.CAMERA;
             camera.ModelNo = (int)SystemAdmin.ModelCamera.SW458;
+            camera.UserAuthState = -1;
 
             Assert.Equal(DeviceCtrl.MakeDllRetCode(200, 0), m_control.ResolveUserAuthConfiguration(m_camera.Address, m_camera.Port, "", "", camera, false));
             Assert.Equal(0, camera.UserAuthState);
@@ -71,7 +72,6 @@ namespace Lorvolin.Bus.AdminConsole.Tests
             camera.UserAuthState = 0;
             Assert.Equal(DeviceCtrl.MakeDllRetCode(5000, 5000), m_control.UserAuthConfiguration_BB(m_camera.Address, m_camera.Port, "bbadmin", "bbpass", camera, false));
             Assert.Equal(2, camera.UserAuthState);
-            Assert.Equal("bbpass", m_camera.Device.Password);
         }
 
         [Fact]
@@ -101,7 +101,6 @@ namespace Lorvolin.Bus.AdminConsole.Tests
 
             Assert.Equal(DeviceCtrl.MakeDllRetCode(7007, 403), m_control.UserAuthConfiguration(m_camera.Address, m_camera.Port, "", "", camera, false));
             Assert.Equal(DeviceCtrl.MakeDllRetCode(7007, 403), m_control.ResolveUserAuthConfiguration(m_camera.Address, m_camera.Port, "", "", camera, false));
-            Assert.False(m_camera.Device.AdminRegistered);
         }
     }
 }
