@@ -8,19 +8,14 @@ using System.Threading;
 namespace DeviceStandIn
 {
     /// <summary>
-    /// Runs "/usr/bin/python3 -m pyftpdlib" on 127.0.0.1 with write access to Folder.
+    /// Runs "/usr/bin/python3 -m pyftpdlib" on 127.0.0.1 with write access to the given folder.
     /// </summary>
     public sealed class FtpSide : IDisposable
     {
         private readonly Process m_process;
 
-        public readonly string Folder;
-        public readonly int Port;
-
         public FtpSide(StandInDevice device, string folder, int port)
         {
-            Folder = folder;
-            Port = port;
             ProcessStartInfo start = new ProcessStartInfo("/usr/bin/python3",
                 string.Format("-m pyftpdlib -i 127.0.0.1 -p {0} -w -d \"{1}\" -u \"{2}\" -P \"{3}\"", port, folder, device.UserName, device.Password));
             start.UseShellExecute = false;

@@ -117,12 +117,6 @@ namespace DeviceStandIn
             return ms.ToArray();
         }
 
-        /// <summary>The setting-area picture as served.</summary>
-        public byte[] SettingAreaPicture
-        {
-            get { return Picture(96, 54); }
-        }
-
         private static void Part(MemoryStream ms, string contentType, byte[] body)
         {
             Write(ms, "--lprpart\r\n" + contentType + "\r\nContent-length:" + body.Length + "\r\n");

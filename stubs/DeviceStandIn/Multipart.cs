@@ -11,7 +11,6 @@ namespace DeviceStandIn
     public class MultipartPart
     {
         public string Name;
-        public string FileName;
         public byte[] Data;
 
         public string Text
@@ -55,7 +54,6 @@ namespace DeviceStandIn
                 int nDataEnd = nNext - 2;   // the CRLF before the next delimiter
                 MultipartPart part = new MultipartPart();
                 part.Name = HeaderValue(header, "name=\"");
-                part.FileName = HeaderValue(header, "filename=\"");
                 part.Data = new byte[Math.Max(0, nDataEnd - nDataStart)];
                 Array.Copy(body, nDataStart, part.Data, 0, part.Data.Length);
                 parts.Add(part);

@@ -15,7 +15,6 @@ namespace DeviceStandIn
         private readonly HashSet<string> m_sessions = new HashSet<string>();
 
         public string FirmwareVersion = "2.10";
-        public string HardwareVersion = "1.00";
 
         /// <summary>UIDs of the sessions now logged in.</summary>
         public List<string> Sessions
@@ -60,7 +59,7 @@ namespace DeviceStandIn
                     {
                         return Unauthorized();
                     }
-                    return StandInReply.Text(200, "STATE=CHECK\r\nSOFT_VERSION=" + FirmwareVersion + "\r\nHARD_VERSION=" + HardwareVersion + "\r\n");
+                    return StandInReply.Text(200, "STATE=CHECK\r\nSOFT_VERSION=" + FirmwareVersion + "\r\n");
                 default:
                     return StandInReply.Text(404, "404 Not Found");
             }

@@ -895,7 +895,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             strAdminUserName = m_strAdminUserName;
             int nPortNo = m_nHttpPortNo;
             ProtocolHttp ptcHttp = new ProtocolHttp(ipAddr, nPortNo, strAdminUserName, strAdminPassword);
-            // The new connection replaces protocolHttp, so the next two sends and any later use of
+            // The new connection replaces m_protocolHttp, so the next two sends and any later use of
             // the field authenticate with the new account.
             m_protocolHttp = ptcHttp;
 

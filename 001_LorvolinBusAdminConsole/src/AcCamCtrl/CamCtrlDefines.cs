@@ -132,8 +132,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
     {
         /// <summary>GET</summary>
         GET = 0,
-        /// <summary>POST</summary>
-        POST,
     }
 
     /// <summary>

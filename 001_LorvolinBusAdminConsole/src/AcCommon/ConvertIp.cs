@@ -12,7 +12,12 @@ namespace Lorvolin.Bus.AdminConsole.AcCommon
         /// <returns>"a.b.c.d"形式の文字列</returns>
         public static string ToString(byte[] address)
         {
-            return string.Join(".", System.Array.ConvertAll(address, b => b.ToString()));
+            string[] octets = new string[address.Length];
+            for (int i = 0; i < address.Length; i++)
+            {
+                octets[i] = address[i].ToString();
+            }
+            return string.Join(".", octets);
         }
 
         /// <summary>

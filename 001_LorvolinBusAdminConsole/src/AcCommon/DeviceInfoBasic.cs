@@ -109,8 +109,12 @@ namespace Lorvolin.Bus.AdminConsole.AcCommon
         /// </summary>
         public static string RemoveCharExceptForNumeric(string text)
         {
+            if (null == text)
+            {
+                return string.Empty;
+            }
             StringBuilder digits = new StringBuilder();
-            foreach (char c in text ?? string.Empty)
+            foreach (char c in text)
             {
                 if ('0' <= c && c <= '9')
                 {
@@ -159,10 +163,10 @@ namespace Lorvolin.Bus.AdminConsole.AcCommon
         /// IPv4アドレスとして設定できるか(IPAddress.Address の並び: 第1オクテットが最下位バイト)
         /// </summary>
         /// <param name="nIpAddr">IPv4アドレス</param>
-        /// <param name="nSubnetMask">サブネットマスク(0は確認しない)</param>
-        /// <param name="nGateway">ゲートウェイ(0は確認しない)</param>
+        /// <param name="nSubnetMask">サブネットマスク(呼び出し元はマスクを渡さない)</param>
+        /// <param name="nGateway">ゲートウェイ(呼び出し元はゲートウェイを渡さない)</param>
         /// <param name="nCheckKind">1: アドレスのみ確認する</param>
-        /// <returns>0: 正しい、1: アドレス不正、2: マスクまたはゲートウェイ不正</returns>
+        /// <returns>0: 正しい、1: アドレス不正</returns>
         public static int IpValid(int nIpAddr, int nSubnetMask, int nGateway, int nCheckKind)
         {
             int nFirst = nIpAddr & 0xFF;
@@ -170,13 +174,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCommon
             if (0 == nFirst || 224 <= nFirst || 255 == nLast || 0 == nLast)
             {
                 return 1;
-            }
-            if (1 != nCheckKind && 0 != nSubnetMask)
-            {
-                if (0 == (nIpAddr & ~nSubnetMask) || (0 != nGateway && (nGateway & nSubnetMask) != (nIpAddr & nSubnetMask)))
-                {
-                    return 2;
-                }
             }
             return 0;
         }

@@ -25,8 +25,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCommon
         /// </summary>
         public enum eProgressDeviceStates
         {
-            /// <summary>未処理</summary>
-            NotStarted = 0,
             /// <summary>完了</summary>
             Completed,
         }

@@ -19,8 +19,6 @@ namespace Lorvolin.Bus.AdminConsole.AcFileIO
         public const int FILE_ERR_NOT_FOUND = 3019;
         /// <summary>ファイルを書けない</summary>
         public const int FILE_ERR_WRITE = 3020;
-        /// <summary>ファイルを読めない</summary>
-        public const int FILE_ERR_READ = 3021;
 
         /// <summary>
         /// バイト列をファイルに保存する(フォルダが無ければ作る)

@@ -69,7 +69,14 @@ namespace Lorvolin.Bus.AdminConsole.AcProtocol
         public class CertificateData
         {
             /// <summary>証明書の有効期限</summary>
-            public DateTime ServerExpirationDate { get; set; }
+            private DateTime m_dtServerExpirationDate;
+
+            /// <summary>証明書の有効期限</summary>
+            public DateTime ServerExpirationDate
+            {
+                get { return m_dtServerExpirationDate; }
+                set { m_dtServerExpirationDate = value; }
+            }
         }
 
         #endregion
@@ -314,7 +321,7 @@ namespace Lorvolin.Bus.AdminConsole.AcProtocol
         /// <returns>HTTPステータス、または通信エラーの値</returns>
         public int HttpPost(string strUri, string strContentType, string strBody, ref int nHttpState, ref string strResult, bool bHttps)
         {
-            byte[] body = Encoding.UTF8.GetBytes(strBody ?? string.Empty);
+            byte[] body = Encoding.UTF8.GetBytes((null != strBody) ? strBody : string.Empty);
             return ToState(Send("POST", strUri, strContentType, body, ResponseTypes.HtmlToUtf8Normalized, bHttps, AuthSchemes.Any), ref nHttpState, ref strResult);
         }
 
@@ -482,17 +489,11 @@ namespace Lorvolin.Bus.AdminConsole.AcProtocol
                 m_certValidData = null;
                 if (bUseHttps)
                 {
-                    // 機器の証明書は自己署名のため検証せず、有効期限だけ記録する
-                    request.ServerCertificateValidationCallback = (sender, cert, chain, errors) =>
-                    {
-                        m_certValidData = new CertificateData();
-                        m_certValidData.ServerExpirationDate = DateTime.Parse(cert.GetExpirationDateString());
-                        return true;
-                    };
+                    request.ServerCertificateValidationCallback = new System.Net.Security.RemoteCertificateValidationCallback(ValidateServerCertificate);
                 }
                 if (null != m_strUserName && AuthSchemes.None != authScheme)
                 {
-                    NetworkCredential credential = new NetworkCredential(m_strUserName, m_strPassword ?? string.Empty);
+                    NetworkCredential credential = new NetworkCredential(m_strUserName, (null != m_strPassword) ? m_strPassword : string.Empty);
                     if (AuthSchemes.Any == authScheme)
                     {
                         request.Credentials = credential;
@@ -546,6 +547,17 @@ namespace Lorvolin.Bus.AdminConsole.AcProtocol
         }
 
         /// <summary>
+        /// 機器の証明書は自己署名のため検証せず、有効期限だけ記録する
+        /// </summary>
+        private bool ValidateServerCertificate(object sender, System.Security.Cryptography.X509Certificates.X509Certificate cert,
+                                               System.Security.Cryptography.X509Certificates.X509Chain chain, System.Net.Security.SslPolicyErrors errors)
+        {
+            m_certValidData = new CertificateData();
+            m_certValidData.ServerExpirationDate = DateTime.Parse(cert.GetExpirationDateString());
+            return true;
+        }
+
+        /// <summary>
         /// 応答のステータス、ヘッダ、本文を読む
         /// </summary>
         private void ReadResponse(HttpWebResponse response, ResponseTypes responseType, WebResult webRes)
@@ -566,7 +578,7 @@ namespace Lorvolin.Bus.AdminConsole.AcProtocol
                 return;
             }
             Encoding encoding = Encoding.UTF8;
-            string strContentType = response.ContentType ?? string.Empty;
+            string strContentType = (null != response.ContentType) ? response.ContentType : string.Empty;
             int nCharset = strContentType.IndexOf("charset=", StringComparison.OrdinalIgnoreCase);
             if (0 <= nCharset)
             {

@@ -10,8 +10,6 @@ namespace Lorvolin.Bus.AdminConsole.AcProtocol
         /// </summary>
         public enum OptionCharset
         {
-            /// <summary>ASCII</summary>
-            Ascii = 0,
         }
     }
 }

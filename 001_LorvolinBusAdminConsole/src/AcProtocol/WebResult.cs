@@ -18,24 +18,49 @@ namespace Lorvolin.Bus.AdminConsole.AcProtocol
             public const int GatewayTimeout = 504;
         }
 
+        /// <summary>HTTPステータス</summary>
+        private int m_nStatusCode;
+        /// <summary>応答本文(テキスト)</summary>
+        private string m_strResponseString;
+        /// <summary>応答本文(バイト列)</summary>
+        private byte[] m_ResponseByteArray;
+        /// <summary>応答ヘッダ</summary>
+        private WebHeaderCollection m_Headers;
+
         /// <summary>
         /// HTTPステータス(応答が無いときは System.Net.WebExceptionStatus の値)
         /// </summary>
-        public int StatusCode { get; set; }
+        public int StatusCode
+        {
+            get { return m_nStatusCode; }
+            set { m_nStatusCode = value; }
+        }
 
         /// <summary>
         /// 応答本文(テキストで受けたとき)
         /// </summary>
-        public string ResponseString { get; set; }
+        public string ResponseString
+        {
+            get { return m_strResponseString; }
+            set { m_strResponseString = value; }
+        }
 
         /// <summary>
         /// 応答本文(バイト列で受けたとき)
         /// </summary>
-        public byte[] ResponseByteArray { get; set; }
+        public byte[] ResponseByteArray
+        {
+            get { return m_ResponseByteArray; }
+            set { m_ResponseByteArray = value; }
+        }
 
         /// <summary>
         /// 応答ヘッダ
         /// </summary>
-        public WebHeaderCollection Headers { get; set; }
+        public WebHeaderCollection Headers
+        {
+            get { return m_Headers; }
+            set { m_Headers = value; }
+        }
     }
 }

@@ -10,6 +10,7 @@ using System.Net;
 
 // namespaceのソース実装上の制約により他クラスとの依存関係を記述
 using Lorvolin.Bus.AdminConsole.AcCommon;
+using Lorvolin.Bus.AdminConsole.AcSettingCtrl;
 using Lorvolin.Bus.AdminConsole.AcProtocol;
 using Lorvolin.Bus.AdminConsole.AcFileIO;
 

@@ -187,13 +187,31 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
         protected bool[] UploadCam = new bool[(int)AcCamCtrl.eCamClasses.Max];
 
         /// <summary>機種名</summary>
-        public string ModelName { get; set; }
+        private string m_strModelName;
         /// <summary>ナンバー認識結果の取得件数</summary>
-        public int LprResultNum { get; set; }
+        private int m_nLprResultNum;
 
         #endregion
 
         #region プロパティ
+
+        /// <summary>
+        /// 機種名
+        /// </summary>
+        public string ModelName
+        {
+            get { return m_strModelName; }
+            set { m_strModelName = value; }
+        }
+
+        /// <summary>
+        /// ナンバー認識結果の取得件数
+        /// </summary>
+        public int LprResultNum
+        {
+            get { return m_nLprResultNum; }
+            set { m_nLprResultNum = value; }
+        }
 
         /// <summary>
         /// 機器の種類
@@ -551,7 +569,8 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
                     else if (UriSchemes.Ftp == logInfo.UriScheme)
                     {
                         LogInfoFtp ftpLogInfo = (LogInfoFtp)logInfo;
-                        DownloadFtpLog(iPAddr, ftpPortNo, userName, password, ftpLogInfo, Path.Combine(strSaveFolder, ftpLogInfo.SaveFolderName ?? string.Empty));
+                        string strFolderName = (null != ftpLogInfo.SaveFolderName) ? ftpLogInfo.SaveFolderName : string.Empty;
+                        DownloadFtpLog(iPAddr, ftpPortNo, userName, password, ftpLogInfo, Path.Combine(strSaveFolder, strFolderName));
                     }
                 }
                 nRetCode = MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
@@ -584,7 +603,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
                 }
                 string strSavePath = Path.Combine(strSaveFolder, string.Format(logInfo.SaveFileName, nPage));
                 int nRet = (null != webRes.ResponseByteArray) ? fileCtrl.Save(webRes.ResponseByteArray, strSavePath)
-                                                              : fileCtrl.Save(webRes.ResponseString ?? string.Empty, strSavePath);
+                                                              : fileCtrl.Save((null != webRes.ResponseString) ? webRes.ResponseString : string.Empty, strSavePath);
                 if (false == FileCtrl.IsSuccess(nRet))
                 {
                     throw new AdminConsoleException(MakeDllRetCode((int)logInfo.ErrorClass, FileCtrl.GetDllErrDetail(nRet)));

@@ -17,9 +17,9 @@ namespace Lorvolin.Bus.AdminConsole.AcSettingCtrl
         private List<int> m_SendErrorList = new List<int>();
 
         /// <summary>
-        /// 表のCGIを順に送る(GETは "名前?パラメータ"、POSTはパラメータを本文にする)
+        /// 表のCGIを順に "名前?パラメータ" のGETで送る
         /// </summary>
-        /// <param name="httpMethodsType">CGIの送信方法(eHttpMethod.GET、それ以外はPOST)</param>
+        /// <param name="httpMethodsType">CGIの送信方法(eHttpMethod.GETのみ)</param>
         /// <param name="protocolHttp">送信に使う通信</param>
         /// <param name="cgiSendTable">送るCGI</param>
         /// <param name="bHttps">HTTPSで送るとき真</param>
@@ -32,9 +32,7 @@ namespace Lorvolin.Bus.AdminConsole.AcSettingCtrl
                 CGIText cgi = cgiSendTable[nIndex];
                 int nHttpState = 0;
                 string strResult = null;
-                int nRet = ((int)eHttpMethod.GET == httpMethodsType)
-                    ? protocolHttp.HttpGet(cgi.CGIName + (string.IsNullOrEmpty(cgi.CGIParm) ? string.Empty : "?" + cgi.CGIParm), ref nHttpState, ref strResult, bHttps)
-                    : protocolHttp.HttpPost(cgi.CGIName, cgi.CGIParm, ref nHttpState, ref strResult, bHttps);
+                int nRet = protocolHttp.HttpGet(cgi.CGIName + (string.IsNullOrEmpty(cgi.CGIParm) ? string.Empty : "?" + cgi.CGIParm), ref nHttpState, ref strResult, bHttps);
                 if (false == protocolHttp.IsSuccess(nRet))
                 {
                     m_SendErrorList.Add(nIndex);

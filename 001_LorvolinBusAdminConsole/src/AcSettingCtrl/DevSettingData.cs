@@ -35,8 +35,6 @@ namespace Lorvolin.Bus.AdminConsole.AcSettingCtrl
 
         /// <summary>項目ごとの現在値</summary>
         private Dictionary<DeviceProperty, object> m_ItemValues = new Dictionary<DeviceProperty, object>();
-        /// <summary>項目ごとの変更前の値</summary>
-        private Dictionary<DeviceProperty, object> m_ItemBeforeValues = new Dictionary<DeviceProperty, object>();
 
         /// <summary>登録する管理者ユーザー名</summary>
         public string UserAuth_User;
@@ -56,8 +54,6 @@ namespace Lorvolin.Bus.AdminConsole.AcSettingCtrl
         public List<CGIText> CgiSendTable = new List<CGIText>();
         /// <summary>送信に失敗したCGI(CgiSendTableの位置)</summary>
         public List<int> CgiSendError = new List<int>();
-        /// <summary>削除するユーザー</summary>
-        public List<string> SecurityDelUserList = new List<string>();
         /// <summary>ナンバー認識結果</summary>
         public List<LprResultInfo> ListLprResultInfo = new List<LprResultInfo>();
 
@@ -70,28 +66,33 @@ namespace Lorvolin.Bus.AdminConsole.AcSettingCtrl
         }
 
         /// <summary>
-        /// 項目の変更前の値を設定する
+        /// 項目の変更前の値を設定する(変更前の値を読む処理は無いので保持しない)
         /// </summary>
         public void SetItemBeforeValue(DeviceProperty property, object value)
         {
-            m_ItemBeforeValues[property] = value;
         }
 
         /// <summary>
-        /// 項目の現在値を取得する
+        /// 項目の現在値を取得する(項目が無ければ value はそのまま)
         /// </summary>
         /// <returns>値があれば真</returns>
         public bool GetItemValue(DeviceProperty property, ref object value)
         {
-            return m_ItemValues.TryGetValue(property, out value);
+            object itemValue;
+            if (false == m_ItemValues.TryGetValue(property, out itemValue))
+            {
+                return false;
+            }
+            value = itemValue;
+            return true;
         }
 
         /// <summary>
-        /// 削除するユーザーの一覧
+        /// 削除するユーザーの一覧(削除するユーザーを登録する処理は無いので空)
         /// </summary>
         public List<string> GetSecurityDelUserList()
         {
-            return new List<string>(SecurityDelUserList);
+            return new List<string>();
         }
     }
 }

@@ -1,10 +1,11 @@
-// Stand-in plug-in for the runner: not part of the real SDK. Its Run() writes one line to
-// SamplePlugin.log beside its own assembly, so that a run can be seen.
+// Sample plug-in for the runner, in its own assembly as a real plug-in is: not part of the SDK.
+// Its Run() writes one line to SamplePlugin.log beside its own assembly, so that a run can be seen.
 using System;
 using System.IO;
 using System.Reflection;
+using ASM300PluginSDK;
 
-namespace ASM300PluginSDK
+namespace ASM300SamplePlugin
 {
     /// <summary>
     /// Sample plug-in that records each run.
