@@ -1,5 +1,5 @@
 // Stand-in for the cameras, decoders and recorders: starts one device on 127.0.0.1.
-// Usage: DeviceStandIn <port> [recorder|decoder|camera] [<camera's FTP port> [<FTP folder>]]
+// Usage: DeviceStandIn <port> [recorder|decoder|camera] [<camera's FTP port>]
 using System;
 using System.IO;
 using System.Threading;
@@ -27,7 +27,7 @@ namespace DeviceStandIn
                     {
                         // The camera's drives as its log download reads them: A:/log, B:/log, and C:
                         // with its .fatal.log.
-                        string folder = 3 < args.Length ? args[3] : Path.Combine(Path.GetTempPath(), "DeviceStandIn_ftp_" + args[2]);
+                        string folder = Path.Combine(Path.GetTempPath(), "DeviceStandIn_ftp_" + args[2]);
                         foreach (string drive in new[] { "A/log", "B/log", "C" })
                         {
                             Directory.CreateDirectory(Path.Combine(folder, drive));

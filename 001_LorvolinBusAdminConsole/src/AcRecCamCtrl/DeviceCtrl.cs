@@ -644,7 +644,11 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
                     bool bFolder = false;
                     foreach (string strFolderLine in folderLines)
                     {
-                        bFolder = bFolder || strFolderLine.EndsWith(" " + strFileName);
+                        if (strFolderLine.EndsWith(" " + strFileName))
+                        {
+                            bFolder = true;
+                            break;
+                        }
                     }
                     if (false == bFolder)
                     {
