@@ -12,7 +12,7 @@ namespace ASM300RunPlugin
     {
         private void Application_Startup(object sender, StartupEventArgs e)
         {
-            // Missing arguments, an unknown type name or a failed cast all end in the empty catch.
+            // Missing arguments, an unknown type name or a failed cast are shown, and the program ends.
             try
             {
                 // Resolved against the executable's folder, not the working directory.
@@ -22,9 +22,10 @@ namespace ASM300RunPlugin
                 ASM300PluginSDK.IASM300OpePlugin plugin = (ASM300PluginSDK.IASM300OpePlugin)Activator.CreateInstance(Assembly.LoadFile(pluginPath).GetType(e.Args[1]));
                 plugin.Run();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                MessageBox.Show(ex.Message, "ASM300RunPlugin", MessageBoxButton.OK, MessageBoxImage.Error);
+                Shutdown(1);
             }
         }
     }

@@ -297,7 +297,7 @@ namespace DeviceStandIn
         }
 
         /// <summary>
-        /// Set with Func=Admin: ID/Pass register the first admin; once one exists they answer 401.
+        /// Set with Func=Admin: ID/Pass (URL-encoded) register the first admin; once one exists they answer 401.
         /// Without ID it answers whether the credentials are the admin's (checked before).
         /// </summary>
         private StandInReply SetAdmin(NameValueList form)
@@ -314,8 +314,8 @@ namespace DeviceStandIn
             {
                 return StandInReply.Text(401, "401 Unauthorized");
             }
-            UserName = form["ID"];
-            Password = form["Pass"] ?? string.Empty;
+            UserName = Uri.UnescapeDataString(form["ID"].Replace('+', ' '));
+            Password = Uri.UnescapeDataString((form["Pass"] ?? string.Empty).Replace('+', ' '));
             AdminRegistered = true;
             return StandInReply.Text(200, "OK\r\n");
         }

@@ -105,15 +105,13 @@ namespace DeviceStandIn
             return ms.ToArray();
         }
 
-        /// <summary>The setting-area reply: its area lines and the frame picture, headers with a space.</summary>
+        /// <summary>The setting-area reply: its area lines and the frame picture, in the parts the results use.</summary>
         private byte[] SettingArea()
         {
             MemoryStream ms = new MemoryStream();
             string text = string.Format("Area1.recogarea_lpoint={0}\r\nArea1.recogarea_rpoint={1}\r\n", RecogArea[0, 0], RecogArea[0, 1]);
-            Write(ms, "Content-Type: text/plain\r\nContent-length: " + text.Length + "\r\n" + text);
-            byte[] jpeg = Picture(96, 54);
-            Write(ms, "Content-Type: image/jpeg\r\nContent-length: " + jpeg.Length + "\r\n");
-            ms.Write(jpeg, 0, jpeg.Length);
+            Part(ms, "Content-Type:text/plain", Encoding.ASCII.GetBytes(text));
+            Part(ms, "Content-Type:image/jpeg", Picture(96, 54));
             return ms.ToArray();
         }
 

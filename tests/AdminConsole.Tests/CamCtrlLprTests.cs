@@ -101,6 +101,28 @@ namespace Lorvolin.Bus.AdminConsole.Tests
             Assert.Equal(m_camera.Device.Plates[0].Jpeg, File.ReadAllBytes(Path.Combine(m_folder, "JpegFiles", "20240102_030405100_Area1_1234.jpeg")));
         }
 
+        /// <summary>
+        /// Area 1 is switched off: the pictures of plates 11 and 13 belong to no kept result, and
+        /// plate 12 has a type but no corner points.
+        /// </summary>
+        [Fact]
+        public void APictureOfAResultThatIsNotKeptMarksNoOtherResult()
+        {
+            m_camera.Device.AreaStatus[0] = "0";
+            m_camera.Device.Plates[1].Lpoint = null;
+            m_camera.Device.Plates[1].Rpoint = null;
+            DevSettingData camera = new DevSettingData();
+            CamCtrl.m_ResultArrayByteList.Clear();
+            Assert.Equal(DeviceCtrl.MakeDllRetCode(200, 0), m_control.LprResultGet(m_camera.Address, m_camera.Port, "admin", "12345", m_folder, ref camera, 5, false));
+            List<LprResultInfo> results = new List<LprResultInfo> { new LprResultInfo() };
+
+            CamCtrl.LprResultAnalysis(CamCtrl.m_ResultArrayByteList[0], results, m_folder, "lpr", 10, null, null, false);
+
+            Assert.Equal(new[] { "", "12" }, results.Select(r => r.PlateCountID));
+            Assert.Equal(new[] { false, true }, results.Select(r => r.Jpeg));
+            Assert.Equal("", results[1].Ppm);
+        }
+
         [Fact]
         public void AGapBetweenResultsOfOneAreaIsCountedAsMissingData()
         {

@@ -56,21 +56,21 @@ namespace Lorvolin.Bus.AdminConsole.Tests
         {
             DevSettingData camera = new DevSettingData();
             camera.UserAuth_User = "bbadmin";
-            camera.UserAuth_Password = "bbpass";
+            camera.UserAuth_Password = "bb&pass=1%";
 
             Assert.Equal(DeviceCtrl.MakeDllRetCode(5000, 5000), m_control.UserAuthConfiguration_BB(m_camera.Address, m_camera.Port, "", "", camera, false));
             Assert.Equal(2, camera.UserAuthState);
             Assert.Equal("bbadmin", Item(camera, DevSettingData.DeviceProperty.CameraUserAuth1));
-            Assert.Equal("bbpass", m_camera.Device.Password);
+            Assert.Equal("bb&pass=1%", m_camera.Device.Password);
 
-            Assert.Equal(DeviceCtrl.MakeDllRetCode(200, 0), m_control.ResolveUserAuthConfiguration_BB(m_camera.Address, m_camera.Port, "bbadmin", "bbpass", camera, false));
+            Assert.Equal(DeviceCtrl.MakeDllRetCode(200, 0), m_control.ResolveUserAuthConfiguration_BB(m_camera.Address, m_camera.Port, "bbadmin", "bb&pass=1%", camera, false));
             Assert.Equal((int)DeviceCtrl.eUserAuthState.Auth_succeeds, camera.UserAuthState);
             Assert.Equal(DeviceCtrl.MakeDllRetCode(200, 0), m_control.ResolveUserAuthConfiguration_BB(m_camera.Address, m_camera.Port, "bbadmin", "wrong", camera, false));
             Assert.Equal((int)DeviceCtrl.eUserAuthState.Auth_fails, camera.UserAuthState);
 
             // Once an admin exists the camera answers 401, which the code takes as done.
             camera.UserAuthState = 0;
-            Assert.Equal(DeviceCtrl.MakeDllRetCode(5000, 5000), m_control.UserAuthConfiguration_BB(m_camera.Address, m_camera.Port, "bbadmin", "bbpass", camera, false));
+            Assert.Equal(DeviceCtrl.MakeDllRetCode(5000, 5000), m_control.UserAuthConfiguration_BB(m_camera.Address, m_camera.Port, "bbadmin", "bb&pass=1%", camera, false));
             Assert.Equal(2, camera.UserAuthState);
         }
 

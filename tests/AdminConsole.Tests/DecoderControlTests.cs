@@ -34,6 +34,9 @@ namespace Lorvolin.Bus.AdminConsole.Tests
 
             Assert.Equal(DeviceCtrl.MakeDllRetCode(5000, 5000), ret);
             Assert.Equal("GXD0012345", serial);
+            // A refused request reports its status and leaves the serial number alone.
+            Assert.Equal(DeviceCtrl.MakeDllRetCode(5015, 401), m_control.GetSerialNo(m_decoder.Address, m_decoder.Port, "admin", "wrong", ref serial));
+            Assert.Equal("GXD0012345", serial);
         }
 
         [Fact]

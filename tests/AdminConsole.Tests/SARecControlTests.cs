@@ -40,6 +40,8 @@ namespace Lorvolin.Bus.AdminConsole.Tests
             int ret = m_control.Login(m_recorder.Address, m_recorder.Port, "admin", "wrong", ref uid);
 
             Assert.Equal(DeviceCtrl.MakeDllRetCode(6001, 401), ret);
+            // The login scrambles at most 32 characters.
+            Assert.Equal(DeviceCtrl.MakeDllRetCode(6001, 5001), m_control.Login(m_recorder.Address, m_recorder.Port, "admin", new string('x', 33), ref uid));
         }
 
         [Fact]

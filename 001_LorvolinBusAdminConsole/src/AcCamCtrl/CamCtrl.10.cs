@@ -441,8 +441,8 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                     byte_post_data_len = null;
                     byte_video_head_len = null;
                     byte_video_data_len = null;
-                    // The stream is closed only on this path. An exception after it opens goes to
-                    // the handlers below.
+                    // An exception after the stream opens goes to the handlers below, and the
+                    // finally block closes the stream.
                     fileStream.Close();
                 //成功
                     iRet = MakeDllRetCode(
@@ -472,6 +472,11 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             }
             finally
             {
+                // 例外で抜けた場合もファイルを閉じる
+                if (null != fileStream)
+                {
+                    fileStream.Close();
+                }
                 if (( IsSuccess(iRet) ) == true)
                 {
                     sBoolean = "OK";
@@ -768,6 +773,11 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             }
             finally
             {
+                // 例外で抜けた場合もファイルを閉じる
+                if (null != fileStream)
+                {
+                    fileStream.Close();
+                }
                 if ((IsSuccess(iRet)) == true)
                 {
                     sBoolean = "OK";

@@ -36,6 +36,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             string startof = String.Empty;
             int total_Size = 0;
             byte[] addNumSize = null;
+            System.IO.FileStream fs = null;
 
             try
             {
@@ -46,10 +47,8 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                     // Every offset below counts from the file start, so this must match the header
                     // actually written.
                     int dataPos = 28;
-                    // string.Format with no arguments still parses its text. A '{' or '}' in the
-                    // path or name throws FormatException, and the method returns the failure
-                    // code.
-                    string EvrInfoFilePath = string.Format(strWinSavePath + @"\" + strWinSaveFileName + ".dat");
+                    // The path and name go in as arguments, so braces in them are kept as they are.
+                    string EvrInfoFilePath = string.Format("{0}\\{1}.dat", strWinSavePath, strWinSaveFileName);
                     int evrByteCnt = 0;
                     byte[] evrInfoData = null;
                     // The environment file is optional. When it is absent, its section is empty
@@ -114,10 +113,10 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                                 byte[] actualSetDataLen = (byte[])sizeDataList[i];
                                 byte[] camData = (byte[])bCamEvrList[i];
 
-                                // With a null key block, both setting values are 0, so this is 0
-                                // as well. Example: a 100-byte .dat and a 50-byte key block give
+                                // The records follow the header, the .dat and the key block, which
+                                // may be absent. Example: a 100-byte .dat and a 50-byte key block give
                                 // 128 + 50 = 178.
-                                addDataPos = settingDataPos + settingDataSize;
+                                addDataPos = evrByteCnt + 28 + settingDataSize;
                                 addDataSize = actualSetDataLen.Length + camData.Length - 1 + (lenData.Length + addDataSize);
                             }
                             else
@@ -147,10 +146,10 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                         // 保存先が存在できた場合
 
                         // 編集ツールで読み込むPCSファイルのファル名（拡張子含む）
-                        string strFileName = string.Format(strWinSavePath + @"\" + strWinSaveFileName + ".pcs");
+                        string strFileName = string.Format("{0}\\{1}.pcs", strWinSavePath, strWinSaveFileName);
 
                         // FileMode.Create truncates an existing .pcs of the same name.
-                        System.IO.FileStream fs = new System.IO.FileStream(strFileName,
+                        fs = new System.IO.FileStream(strFileName,
                             System.IO.FileMode.Create,
                             System.IO.FileAccess.Write);
 
@@ -350,6 +349,11 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             finally
             {
                 string resultStr;
+                // 例外で抜けた場合もファイルを閉じる
+                if (null != fs)
+                {
+                    fs.Close();
+                }
                 // This runs on every path, including the missing-directory case where retCode is
                 // still 0. Debug.WriteLine is conditional on DEBUG, so release builds log nothing
                 // here.
@@ -384,6 +388,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             string startof = String.Empty;
             int total_Size = 0;
             byte[] addNumSize = null;
+            System.IO.FileStream fs = null;
 
 
             try
@@ -394,7 +399,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                     UInt16 version = 2; // 2バイト固定
                     // Must stay equal to the 28-byte header written below, as in version 1.
                     int dataPos = 28;
-                    string EvrInfoFilePath = string.Format(strWinSavePath + @"\" + strWinSaveFileName + ".dat");
+                    string EvrInfoFilePath = string.Format("{0}\\{1}.dat", strWinSavePath, strWinSaveFileName);
                     int evrByteCnt = 0;
                     byte[] evrInfoData = null;
                     if (System.IO.File.Exists(EvrInfoFilePath) == true)
@@ -450,7 +455,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                                 byte[] actualSetDataLen = (byte[])sizeDataList[i];
                                 byte[] camData = (byte[])bCamEvrList[i];
 
-                                addDataPos = settingDataPos + settingDataSize;
+                                addDataPos = evrByteCnt + 28 + settingDataSize;
                                 addDataSize = actualSetDataLen.Length + camData.Length - 1 + (lenData.Length + addDataSize);
                             }
                             else
@@ -478,10 +483,10 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                         // 保存先が存在できた場合
 
                         // 編集ツールで読み込むPCSファイルのファル名（拡張子含む）
-                        string strFileName = string.Format(strWinSavePath + @"\" + strWinSaveFileName + ".pcs");
+                        string strFileName = string.Format("{0}\\{1}.pcs", strWinSavePath, strWinSaveFileName);
 
                         // FileMode.Create truncates an existing .pcs of the same name.
-                        System.IO.FileStream fs = new System.IO.FileStream(strFileName,
+                        fs = new System.IO.FileStream(strFileName,
                             System.IO.FileMode.Create,
                             System.IO.FileAccess.Write);
 
@@ -671,6 +676,11 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             finally
             {
                 string resultStr;
+                // 例外で抜けた場合もファイルを閉じる
+                if (null != fs)
+                {
+                    fs.Close();
+                }
                 // Also reached when the directory is missing and retCode is still 0.
                 if (IsSuccess(retCode))
                 {
@@ -702,6 +712,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             string startof = String.Empty;
             int total_Size = 0;
             byte[] addNumSize = null;
+            System.IO.FileStream fs = null;
 
 
             try
@@ -712,7 +723,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                     UInt16 version = 3; // 2バイト固定
                     // Must stay equal to the 28-byte header written below.
                     int dataPos = 28;
-                    string EvrInfoFilePath = string.Format(strWinSavePath + @"\" + strWinSaveFileName + ".dat");
+                    string EvrInfoFilePath = string.Format("{0}\\{1}.dat", strWinSavePath, strWinSaveFileName);
                     int evrByteCnt = 0;
                     byte[] evrInfoData = null;
                     if (System.IO.File.Exists(EvrInfoFilePath) == true)
@@ -769,7 +780,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                                 byte[] camData = (byte[])bCamEvrList[i];
 
                                 // Example: a 100-byte .dat and a 50-byte key block give 178.
-                                addDataPos = settingDataPos + settingDataSize;
+                                addDataPos = evrByteCnt + 28 + settingDataSize;
                                 addDataSize = actualSetDataLen.Length + camData.Length - 1 + (lenData.Length + addDataSize);
                             }
                             else
@@ -796,10 +807,10 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                         // 保存先が存在できた場合
 
                         // 編集ツールで読み込むPCSファイルのファル名（拡張子含む）
-                        string strFileName = string.Format(strWinSavePath + @"\" + strWinSaveFileName + ".pcs");
+                        string strFileName = string.Format("{0}\\{1}.pcs", strWinSavePath, strWinSaveFileName);
 
                         // FileMode.Create truncates an existing .pcs of the same name.
-                        System.IO.FileStream fs = new System.IO.FileStream(strFileName,
+                        fs = new System.IO.FileStream(strFileName,
                             System.IO.FileMode.Create,
                             System.IO.FileAccess.Write);
 
@@ -989,6 +1000,11 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             finally
             {
                 string resultStr;
+                // 例外で抜けた場合もファイルを閉じる
+                if (null != fs)
+                {
+                    fs.Close();
+                }
                 // Also reached when the directory is missing and retCode is still 0.
                 // Debug.WriteLine is compiled out of non-DEBUG builds.
                 if (IsSuccess(retCode))

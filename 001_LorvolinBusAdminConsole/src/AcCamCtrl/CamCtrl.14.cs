@@ -768,8 +768,8 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 							}
 
 							// Reads the character just before the hit to tell whether the hit
-							// starts a line.
-							strWorkTrgt = strSetData.Substring(iHitPos - 1, 1);
+							// starts a line; a hit at the start of the text does.
+							strWorkTrgt = (0 == iHitPos) ? "\n" : strSetData.Substring(iHitPos - 1, 1);
 							if (strWorkTrgt == "\n")
 							{
 								// The value starts one character after the key and stops two
@@ -961,7 +961,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 								break;
 							}
 
-							strWorkTrgt = strSetData.Substring(iHitPos - 1, 1);
+							strWorkTrgt = (0 == iHitPos) ? "\n" : strSetData.Substring(iHitPos - 1, 1);
 							if (strWorkTrgt == "\n")
 							{
 								// Skips one character after the key and drops the two characters

@@ -331,7 +331,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                                                                 "Randomnum",
                                                                 "9999999999999999"));
                     // At most 5 attempts are made. Only an HTTP 500 leads to another try, after a
-                    // 60000 ms pause, so five 500 replies take about 5 minutes of pauses alone.
+                    // 60000 ms pause, so five 500 replies take about 4 minutes of pauses alone.
                     while (nTransferRetry < 5)
                     {
                         ret = p.HttpPostFirmUp("/cgi-bin/upload",
@@ -347,9 +347,9 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                         {
                             break;
                         }
-                        // Any failure other than HTTP 500 is logged and ends the loop at once with
-                        // code 7017.
-                        if (nHttpErr == 500)
+                        // Any failure other than HTTP 500, or a fifth 500, is logged and ends the
+                        // loop at once with code 7017.
+                        if (nHttpErr == 500 && nTransferRetry < 5)
                         {
                             Thread.Sleep(60000);
                             continue;
@@ -381,7 +381,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                     }
                 }
 
-                // 送信に成功した場合は成功コードを返す(HTTP 500が5回続いた場合はその応答のまま)
+                // 送信に成功した場合は成功コードを返す
                 if (p.IsSuccess(ret))
                 {
                     ret = MakeDllRetCode(5000, 5000);

@@ -79,7 +79,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                                     strInstallID,
                                     ProtocolHttp.EncryptType.NONE));
                 strIP = ConvertIp.ToString(iPAddr.GetAddressBytes());
-                SharedInstance.AppLog.Write(string.Format("IP:{0} after /cgi-bin/addon_update?InstallID=" + strInstallID, strIP));
+                SharedInstance.AppLog.Write(string.Format("IP:{0} after /cgi-bin/addon_update?InstallID={1}", strIP, strInstallID));
                 nRetCode = m_protocolHttp.HttpPost(
                                     "/cgi-bin/addon_update",
                                     new ReadOnlyCollection<HttpContent>(listContents),

@@ -70,6 +70,10 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                 SharedInstance.AppLog.Write(ex.ToString());
                 ret = MakeDllRetCode(7007, 5002);
             }
+            finally
+            {
+                bmp.Dispose();
+            }
 
             return ret;
         }
@@ -138,7 +142,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             if (0 <= nChNo && nChNo <= 3) cgiParm = string.Format("/cgi-bin/camera?resolution={0:d}&page={1:d}&ch={2:d}", nSize, nPage, nChNo + 1);
             else cgiParm = string.Format("/cgi-bin/camera?resolution={0:d}&page={1:d}", nSize, nPage);
             // 大大0＋大1＋中0＋中1固定のCGIパラメータ
-            var cgiParamSizeAllconst = string.Format("/cgi-bin/camera?ch={0:d}", nChNo + 1);
+            var cgiParamSizeAllconst = string.Format("/cgi-bin/camera?ch={0:d}", Math.Max(0, nChNo) + 1);
 
             try
             {
@@ -196,6 +200,12 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             finally
             {
                 string tmpStr;
+
+                // 取得した画像はBitmapへ複製済みなので解放する
+                if (null != image)
+                {
+                    image.Dispose();
+                }
 
                 // This runs after any catch block has set ret, so an exception is logged as NG.
                 if (true == IsSuccess(ret))
@@ -659,9 +669,9 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                 // CGI送信用のパラメータを生成
                 userAuthUser = camera.UserAuth_User;
                 userAuthPassword = camera.UserAuth_Password;
-                // This form puts ID and Pass in as they are, with no Base64 or URL encoding,
-                // unlike UserAuthConfiguration.
-                postParam = string.Format("Func=Admin&Kind=1&Mode=3&ID={0}&Pass={1}", userAuthUser, userAuthPassword);
+                // This form puts ID and Pass in URL-encoded, with no Base64, unlike
+                // UserAuthConfiguration.
+                postParam = string.Format("Func=Admin&Kind=1&Mode=3&ID={0}&Pass={1}", System.Web.HttpUtility.UrlEncode(userAuthUser), System.Web.HttpUtility.UrlEncode(userAuthPassword));
 
                 // The request goes to the relative path "Set" rather than a cgi-bin path.
                 ret = Http.HttpPost("Set", "application/x-www-form-urlencoded", postParam, ref httpState, ref httpRes, bHttps);

@@ -35,7 +35,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             bool IsFirst = true;
             string type = null;
             string jpgWriteName = null;
-            int imgIndex = 0;
+            int imgIndex = -1;
             string plateindex = null;
             string shortPlateNum = null;
             int area = 0;
@@ -144,8 +144,8 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                     else
                     {
                         // An unknown part type clears the name, plate number, area and .dat name
-                        // carried over from earlier parts. kindOfImage is not reset here and keeps
-                        // its previous value.
+                        // carried over from earlier parts, and its body is skipped.
+                        kindOfImage = -1;
                         jpgFileName = null;
                         shortPlateNum = null;
                         area = 0;
@@ -405,7 +405,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                             lprRes.Plate_Width = nDiv.ToString();
                         }
 
-                        if (!string.IsNullOrEmpty(type1))
+                        if (!string.IsNullOrEmpty(type1) && !string.IsNullOrEmpty(right) && !string.IsNullOrEmpty(left))
                         {
                             double XX;
                             double XX1;
@@ -414,8 +414,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                             double XD;
                             double YD;
                             double atn;
-                            // right and left are split without a null check. Only type1 was
-                            // tested, so a type without corner points throws and ends parsing.
+                            // The angle needs both corner points; a type without them leaves Ppm empty.
                             string[] arrright = right.Split(',');
                             string[] arrleft = left.Split(',');
                             // Both corners at 0,0 (no plate position) give no angle.
@@ -577,9 +576,10 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                         {
                             // 使用していないエリアの結果は保持しないので、続く画像も保存しない
                             jpgFileName = null;
+                            imgIndex = -1;
                         }
                     }
-                    else if (kindOfImage == 1 && ListLprResult.Count != 0 && ListLprResult[imgIndex] != null)
+                    else if (kindOfImage == 1 && 0 <= imgIndex && ListLprResult[imgIndex] != null)
                     {
                         ListLprResult[imgIndex].Jpeg = true;
 
@@ -842,11 +842,11 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                     }
 
                     // metaデータが内包する画像タイプを特定する。
-                    if (type.CompareTo(" /text/plain") == 0)
+                    if (type.Trim().CompareTo("text/plain") == 0)
                     {
                         kindOfImage = 0;
                     }
-                    else if (type.CompareTo(" image/jpeg") == 0)
+                    else if (type.Trim().CompareTo("image/jpeg") == 0)
                     {
                         kindOfImage = 1;
                     }

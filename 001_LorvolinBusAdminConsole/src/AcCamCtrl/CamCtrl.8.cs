@@ -794,12 +794,12 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 
                     // A part type that matches neither value keeps the type of the previous part,
                     // because iMpegType is not reset between parts.
-                    if (data.CompareTo((" " + "/text/plain")) == 0)
+                    if (data.Trim().CompareTo("text/plain") == 0)
                     {
                         iMpegType = 0;
 
                     }
-                    else if (data.CompareTo((" " + "image/jpeg")) == 0)
+                    else if (data.Trim().CompareTo("image/jpeg") == 0)
                     {
                         iMpegType = 1;
 
@@ -851,11 +851,12 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                     // 画像取得
                     else if (iMpegType == 1 && iLength != 0)
                     {
-                        // The image decoder keeps reading from its stream, and the stream is
-                        // closed right after decoding; the image may depend on the stream staying
-                        // open.
+                        // The decoded image is copied into a Bitmap of its own, so it no longer
+                        // needs the stream, which is closed right after.
                         memoryStream = new System.IO.MemoryStream(resData, speObjId + iBoundary, iLength);
-                        image = Image.FromStream(memoryStream);
+                        Image decoded = Image.FromStream(memoryStream);
+                        image = new Bitmap(decoded);
+                        decoded.Dispose();
                         memoryStream.Close();
                     }
 

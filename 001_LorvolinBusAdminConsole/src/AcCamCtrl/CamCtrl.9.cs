@@ -213,6 +213,11 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                 if (!IsSuccess(ret))
                 {
                     dllRet = ret;
+                    // 開放したFTPポートを閉塞してから返す
+                    if (!camNwInfo.CanAccessFtp)
+                    {
+                        SetFTPserver(ipAddr, (int)eCgiValueFtpserver.eClose, bHttps);
+                    }
                     return dllRet;
                 }
 
@@ -271,6 +276,11 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                 {
                     //Ver2
                     ret = CreatePCSFileVer2(strWinSavePath, strWinSaveFileName, ref bSetdata, ref bData4, ref bData3, ref bData2, ref bData1);
+                }
+                if (!IsSuccess(ret))
+                {
+                    dllRet = ret;
+                    return dllRet;
                 }
 
 
@@ -436,6 +446,11 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                 if (!IsSuccess(ret))
                 {
                     dllRet = ret;
+                    // 開放したFTPポートを閉塞してから返す
+                    if (!camNwInfo.CanAccessFtp)
+                    {
+                        SetFTPserver(ipAddr, (int)eCgiValueFtpserver.eClose, bHttps);
+                    }
                     return dllRet;
                 }
 
@@ -528,6 +543,11 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                 {
                     //Ver2
                     ret = CreatePCSFile_MultiVer2(strWinSavePath, strWinSaveFileName, ref bSetdata, ref arrbData3, ref arrbData2, ref arrbData1, ref arrbData);
+                }
+                if (!IsSuccess(ret))
+                {
+                    dllRet = ret;
+                    return dllRet;
                 }
 
                 // The comparison copy goes into a ViewingData subfolder, created on first use.

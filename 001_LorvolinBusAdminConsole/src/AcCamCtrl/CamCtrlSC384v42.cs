@@ -337,8 +337,8 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             finally
             {
                 // The anonymous-user registration is undone only if this method turned it on and
-                // the upload did not complete. This also runs after an early return, and it
-                // overwrites the returned code with the success code from 5000, 5000.
+                // the upload did not complete. This also runs after an early return, and the
+                // failure code is kept.
                 if (!bUploadAnonymous && !bUploaded)
                 {
                     // 匿名ユーザー登録を元に戻す
@@ -352,7 +352,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                     httpRes = String.Empty;
                     strBody = "user=0";
                     m_protocol.HttpPost("/cgi-bin/reg_user", "application/x-www-form-urlencoded", strBody, ref httpState, ref httpRes, bHttps);
-                    nRet = DeviceCtrl.MakeDllRetCode(5000, 5000);
                 }
             }
 

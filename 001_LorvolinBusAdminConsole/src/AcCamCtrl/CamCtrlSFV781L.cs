@@ -316,9 +316,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                     message = string.Empty;
                     postParameters = "user=0";
                     iProtHttp.HttpPost("/cgi-bin/reg_user", "application/x-www-form-urlencoded", postParameters, out rbCount, out message, bHttps);
-
-                    nRetCode = DeviceCtrl.MakeDllRetCode(5000, 5000);
-
                 }
 
             }

@@ -273,8 +273,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 			finally
 			{
 				// Turns user authentication back off only when this method turned it on and the
-				// upload did not finish. In that case the result becomes success, whatever
-				// happened before.
+				// upload did not finish. The failure code is kept.
 				if (!bAuthType && !bUploaded)
 				{
 					this.protHttps = new ProtocolHttp(iPAddr, nHttpPortNo, strUserName, strPassword);
@@ -286,7 +285,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 					userOffResponse = string.Empty;
 					string userOffParam = "user=0";
 					this.protHttps.HttpPost("/cgi-bin/reg_user", "application/x-www-form-urlencoded", userOffParam, ref userOffStatus, ref userOffResponse, bHttps);
-					ret = DeviceCtrl.MakeDllRetCode(5000, 5000);
 				}
 			}
 			return ret;

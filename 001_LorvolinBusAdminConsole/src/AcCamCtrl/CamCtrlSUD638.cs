@@ -329,9 +329,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                     targetUrl = "/cgi-bin/reg_user";
 
                     // カメラ起動時に接続ID=2になる問題を回避するため、セットデータ更新後、あるいはカメラ再起動後に reg_user.cgi で0を登録しておく
-                    dllRetCode = base.m_ProtocolHttp.HttpPost(targetUrl, "application/x-www-form-urlencoded", postMessage, ref iStatus, ref sRes, bHttps);
-                    dllRetCode = DeviceCtrl.MakeDllRetCode((int)StdCamCtrl.DllReturnCode.Success,
-                                                            (int)StdCamCtrl.DllReturnCode.Success);
+                    base.m_ProtocolHttp.HttpPost(targetUrl, "application/x-www-form-urlencoded", postMessage, ref iStatus, ref sRes, bHttps);
                 }
             }
             return dllRetCode;
@@ -388,8 +386,8 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                 // have passed after the initial sleep.
                 if( maxWaitTime < (int)ts.TotalSeconds * 1000 )
                 {
-                    nRet = DeviceCtrl.MakeDllRetCode((int)SubControl.DllReturnCode.Err_SPO_ZZZ_ZZZZZ_100017,
-                                                    (int)SubControl.FunctionId.FidSubPowerOn);
+                    nRet = DeviceCtrl.MakeDllRetCode((int)SubControl.FunctionId.FidSubPowerOn,
+                                                    (int)SubControl.DllReturnCode.Err_SPO_ZZZ_ZZZZZ_100017);
                     return nRet;
                 }
 

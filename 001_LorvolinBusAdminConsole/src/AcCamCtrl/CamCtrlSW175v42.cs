@@ -389,10 +389,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                     string param = "user=0";
                     oHttp.HttpPost("/cgi-bin/reg_user",
                                         "application/x-www-form-urlencoded", param, ref state, ref strResult, bHttps);
-
-                    // 2021/09/20 ユーザアカウント登録済みなののステータスを接続成功に変更する
-                    httpRet = DeviceCtrl.MakeDllRetCode((int)DeviceCtrl.DllFuncCode.Common, (int)DeviceCtrl.HttpStateCode.OK);
-
                 }
 
             } // try

@@ -554,7 +554,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             }
             finally
             {
-                // The user=0 POST ignores its own result, and ret is then set to the success code.
+                // The user=0 POST's own result does not replace the failure code.
                 if ((false == bDoReguser) && (false == bUploaded))
                 {
                     ProtocolHttp ph4 = new ProtocolHttp(iPAddr, nHttpPortNo, strUserName, strPassword);
@@ -566,9 +566,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                     string httpRes = string.Empty;
                     string param = "user=0";
                     ph4 = (ProtocolHttp)acProt;
-                    ret = ph4.HttpPost("/cgi-bin/reg_user", "application/x-www-form-urlencoded", param, ref httpState, ref httpRes, bHttps);
-
-                    ret = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                    ph4.HttpPost("/cgi-bin/reg_user", "application/x-www-form-urlencoded", param, ref httpState, ref httpRes, bHttps);
                 }
             }//finally
             return ret;
@@ -659,7 +657,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                                     ProtocolHttp.ContentType.Text, "methodName", "restoreApplicationPreference",
                                     ProtocolHttp.EncryptType.Custom));
 
-                string filepath = m_AI_Ext_InstallID1;
+                string filepath = installId;
                 param = String.Format(null, "/cgi-bin/adam_restoreAppPref.cgi?methodName=restoreApplicationPreference&installId={0:s}&preferenceInfo={1:s}", filepath, sendfilename);
 
                 // POST送信

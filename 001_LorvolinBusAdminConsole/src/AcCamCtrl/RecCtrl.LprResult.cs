@@ -586,11 +586,10 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                     if (iPosStart >= 0)
                     {
                         strTemp = strRet.Substring(iPosStart);
-                        // The capability text must use CRLF endings; if the resolution line has no
-                        // CRLF after it, IndexOf returns -1, Substring throws and the result is
-                        // false.
+                        // The resolution line ends at CRLF, or at the end of the text when it is
+                        // the last line.
                         iPosEnd = strTemp.IndexOf("\r\n");
-                        strTemp = strTemp.Substring(0, iPosEnd);
+                        strTemp = (0 > iPosEnd) ? strTemp : strTemp.Substring(0, iPosEnd);
                         
                         // Only a 3840x2160 entry on the resolution line counts as 4K.
                         if (strTemp.IndexOf("3840x2160") >= 0)

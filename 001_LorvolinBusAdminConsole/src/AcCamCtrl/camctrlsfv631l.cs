@@ -395,7 +395,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                     string httpString = string.Empty;
                     string contentString = "user=0";
                     m_ProtocolHttp.HttpPost("/cgi-bin/reg_user", "application/x-www-form-urlencoded", contentString, ref httpStatus, ref httpString, bHttps);
-                    iRet = DeviceCtrl.MakeDllRetCode(5000, 5000);
                 }
             }
             return iRet;
@@ -435,8 +434,8 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             int iAuthenticationType = 2;
             bool bRestartWebServer = false;
             // bIsMasterMemUploadBefore holds the caller's UploadCam[1] value so it can be put back
-            // after UploadSetdata3.
-            bool bIsMasterMemUploadBefore = false;
+            // after UploadSetdata3, and in finally on any other way out.
+            bool bIsMasterMemUploadBefore = DeviceCtrl.UploadCam[1];
 
             // 認証を設定
             m_strAdminUserName = strUserName;
@@ -465,7 +464,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                 }
                 // For model 193, UploadCam[1] is forced to true so that the H.264 multicast calls
                 // are left out of the re-apply step. The flag is restored right after
-                // UploadSetdata3.
+                // UploadSetdata3, or in finally.
                 if (nModelNo == 193)
                 {
                     bIsMasterMemUploadBefore = DeviceCtrl.UploadCam[1];
@@ -612,6 +611,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             }
             finally
             {
+                DeviceCtrl.UploadCam[1] = bIsMasterMemUploadBefore;
                 // 認証を戻す
                 if (!bAuthenticationRequire && !bRestartWebServer)
                 {
@@ -625,7 +625,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                     string httpString = string.Empty;
                     string contentString = "user=0";
                     m_ProtocolHttp.HttpPost("/cgi-bin/reg_user", "application/x-www-form-urlencoded", contentString, ref httpStatus, ref httpString, bHttps);
-                    iRet = DeviceCtrl.MakeDllRetCode(5000, 5000);
                 }
             }
             return iRet;

@@ -59,10 +59,10 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
 
             // 送信 "/cgi-bin/getinfo?FILE=1"
             WebResult webRes = httpCtrl.HttpGet("/cgi-bin/getinfo?FILE=1", ProtocolHttp.ResponseTypes.HtmlToUtf8Normalized);
-            // "Success"が無ければ
-            if (false == httpCtrl.IsSuccess(webRes.StatusCode) && 404 == webRes.StatusCode)
+            // "Success"が無ければ(404以外はそのステータスを返す)
+            if (false == httpCtrl.IsSuccess(webRes.StatusCode))
             {
-                return MakeDllRetCode(5015, 3026);
+                return MakeDllRetCode(5015, 404 == webRes.StatusCode ? 3026 : webRes.StatusCode);
             }
 
             // ｼﾘｱﾙ番号抽出
@@ -348,9 +348,9 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
                 {
                     SharedInstance.AppLog.Write(string.Format("Error : Update Firmware. ip:{0:s} Please check the sent http contents.", ConvertIp.ToString(iPAddr.GetAddressBytes())));
                     SharedInstance.AppLog.Write(strHttpRes);
-                    // A match at index 0 is not counted, because the test is "0 < IndexOf". Only a
-                    // match later in the body maps to detail 401; anything else maps to 5013.
-                    if (0 < strHttpRes.IndexOf("Authorization error", StringComparison.CurrentCultureIgnoreCase))
+                    // A match anywhere in the body, its start included, maps to detail 401;
+                    // anything else maps to 5013.
+                    if (0 <= strHttpRes.IndexOf("Authorization error", StringComparison.CurrentCultureIgnoreCase))
                     {
                         throw new AcCommon.AdminConsoleException(DeviceCtrl.MakeDllRetCode((int)eRetClass.FirmwareUpdate, 401));
                     }

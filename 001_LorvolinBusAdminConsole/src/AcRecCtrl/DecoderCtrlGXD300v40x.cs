@@ -144,7 +144,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
                     }
                     else
                     {
-                        protocolHttp = new ProtocolHttp(iPAddr, httpsPortNo, userName, password);
+                        protocolHttp = new ProtocolHttp(iPAddr, portNo, userName, password);
                         if (bHttps == true)
                             protocolHttp.HostAddressHttps = ConvertIp.ToString(iPAddr.GetAddressBytes());
                     }
@@ -166,13 +166,14 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
                                                             listHttpData
                                                        ),
                                                        uploadFileName, StdProtocolCommon.ResponseTypes.HTM);
-                    // A failed HTTP status is logged and thrown with the status code as the error
-                    // detail, before the reload is ever asked for.
+                    // A failed HTTP status is logged, the session logged out, and the status thrown
+                    // as the error detail, before the reload is ever asked for.
                     if (false == protocolHttp.IsSuccess(webCgiResult.StatusCode))
                     {
                         SharedInstance.AppLog.Write(String.Format("Error : Upload {0:s}. ip:{1:s} HttpState:{2:d}", Path.GetFileName(uploadFileName),
                                                                                                                     ConvertIp.ToString(iPAddr.GetAddressBytes()),
                                                                                                                     webCgiResult.StatusCode));
+                        Logout(iPAddr, bHttps ? portNo : httpPortNo, uid, bHttps);
                         throw new AdminConsoleException(DeviceCtrl.MakeDllRetCode(DeviceCtrl.UPLOAD_ERR_TYPE, webCgiResult.StatusCode));
                     }
                     //セットアップファイルのチェックサム取得
@@ -200,9 +201,9 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
                     }
                     else
                     {
-                        retCode = ReloadSetupFile(iPAddrInt, httpsPortNo, userName, password, myArgs, bHttps);
+                        retCode = ReloadSetupFile(iPAddrInt, portNo, userName, password, myArgs, bHttps);
 
-                        Logout(iPAddr, httpsPortNo, uid, bHttps);
+                        Logout(iPAddr, portNo, uid, bHttps);
                     }
 
                     if (false == DeviceCtrl.IsSuccess(retCode))
@@ -303,8 +304,8 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
                     m_IPAddress = ipAddr;
                     uid = null;
 
-                    // This sets m_nHttpPortNo on the instance, so the port change remains after
-                    // this call returns. That is why the fallback path restores the saved port.
+                    // This sets m_nHttpPortNo on the instance; the fallback path and the finally
+                    // block put the saved port back.
                     if (0 != httpsPortNo)
                     {
                         bHttps = true;
@@ -391,6 +392,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
                     {
                         this.Logout(IPv4Addr, this.m_nHttpPortNo, uid, bHttps);
                     }
+                    this.m_nHttpPortNo = httpPortNo;
                 }
             }//end if (false == bCGIDownload) else
 

@@ -103,7 +103,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
                     }
                     else
                     {
-                        oProtocol = new ProtocolHttp(iPAddr, httpsPortNo, userName, password);
+                        oProtocol = new ProtocolHttp(iPAddr, httpPort, userName, password);
                         if (bHttps == true)
                         {
                             oProtocol.HostAddressHttps = Lorvolin.Bus.AdminConsole.AcCommon.ConvertIp.ToString(
@@ -136,6 +136,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
                         // NX100、NX100P2のアップロード失敗時
                         SharedInstance.AppLog.Write(String.Format("Error : Upload {0:s}. ip:{1:s} HttpState:{2:d}",
                             Path.GetFileName(uploadFileName), ConvertIp.ToString(iPAddr.GetAddressBytes()), oWebResult.StatusCode));
+                        Logout(iPAddr, bHttps ? httpPort : httpPortNo, sUid, bHttps);
                         throw new AdminConsoleException(
                                                     DeviceCtrl.MakeDllRetCode(error: 6019,
                                                                             errDetail: oWebResult.StatusCode));
@@ -163,13 +164,13 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
                     else
                     {
                         retValue = ReloadSetupFile(iIPAddr,
-                                                    httpsPortNo,
+                                                    httpPort,
                                                     userName,
                                                     password,
                                                     strArgv,
                                                     bHttps);
 
-                        iRetCode = Logout(iPAddr, httpsPortNo, sUid, bHttps);
+                        iRetCode = Logout(iPAddr, httpPort, sUid, bHttps);
                     }
 
                     // A reload failure is returned as is, and the logout result is ignored in that
@@ -251,6 +252,9 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
 
                 FileCtrl cFile = null;
 
+                // ログインする際に自動算出して使う。代入で一括更新することはない。
+                int http_port_no = m_nHttpPortNo;
+
                 // This starts as the success code. The catch blocks overwrite it on any exception,
                 // so the finally block only logs out after a failure.
                 retValue = DeviceCtrl.MakeDllRetCode(error: 5000, errDetail: 5000);
@@ -295,16 +299,12 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
                     // block can run with a null UID.
                     sUID = null;
 
-                    // ログインする際に自動算出して使う。代入で一括更新することはない。
-                    int http_port_no = m_nHttpPortNo;
-
                     //https通信を強制するかどうか
                     if (httpsPortNo != 0)
                     {
                         bHttps = true;
-                        // The HTTPS port is written into the instance field, not a local. After a
-                        // successful HTTPS login it stays there, and later calls on this instance
-                        // see it as the HTTP port.
+                        // The HTTPS port is written into the instance field, not a local. The
+                        // finally block puts the saved HTTP port back.
                         m_nHttpPortNo = httpsPortNo;
                     }
 
@@ -460,6 +460,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
                         int iHttpPortNo = m_nHttpPortNo;
                         Logout(this.IPv4Addr, iHttpPortNo, sUID, bHttps);
                     }
+                    m_nHttpPortNo = http_port_no;
                 }
             }
             return retValue;

@@ -80,7 +80,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
 					// object, the reload request and the logout all use that same port.
 					if (bHttps == true)
 					{
-						httpCtrl = new ProtocolHttp(iPAddr, httpsPortNo, userName, password);
+						httpCtrl = new ProtocolHttp(iPAddr, wPort, userName, password);
 						httpCtrl.HostAddressHttps = ConvertIp.ToString(iPAddr.GetAddressBytes());
 					}
 					else
@@ -114,13 +114,14 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
 					httpStat = httpCtrl.HttpPostSetData("/cgi-bin/fileupload.cgi", new ReadOnlyCollection<HttpContent>(content), uploadFileName, ProtocolHttp.ResponseTypes.AlwaysOnlyBody);
 
 					// A non-success HTTP status is logged with the file name, address and status,
-					// then raised with the status carried in the error code.
+					// the session logged out, then raised with the status carried in the error code.
 					if (!httpCtrl.IsSuccess(httpStat.StatusCode))
 					{
 						SharedInstance.AppLog.Write(string.Format(null,
 													"Error : Upload {0:s}. ip:{1:s} HttpState:{2:d}",
 													Path.GetFileName(uploadFileName),
 													AcCommon.ConvertIp.ToString(iPAddr.GetAddressBytes()), httpStat.StatusCode));
+						this.Logout(iPAddr, bHttps ? wPort : httpPortNo, UID, bHttps);
 						throw new AdminConsoleException(DeviceCtrl.MakeDllRetCode(6019, httpStat.StatusCode));
 
 					}
@@ -148,7 +149,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
 						}
 						else
 						{
-							ret = this.ReloadSetupFile(ipInt, httpsPortNo, userName, password, options, bHttps);
+							ret = this.ReloadSetupFile(ipInt, wPort, userName, password, options, bHttps);
 						}
 					}
 
@@ -161,7 +162,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
 					}
 					else
 					{
-						ret2 = this.Logout(iPAddr, httpsPortNo, UID, bHttps);
+						ret2 = this.Logout(iPAddr, wPort, UID, bHttps);
 					}
 					// A reload failure takes precedence over a logout failure.
 					if (!DeviceCtrl.IsSuccess(ret))
@@ -363,7 +364,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
 						{
 							bHttps = true;
 							// m_nHttpPortNo is left at the port that logged in, and both logout
-							// calls read it from there.
+							// calls read it from there; the finally block puts wPort back.
 							m_nHttpPortNo = httpsPortNo;
 						}
 						//ログイン
@@ -528,6 +529,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
 						//ログアウト
 						Logout(this.IPv4Addr, _logoutPort, UID, bHttps);
 					}
+					m_nHttpPortNo = wPort;
                 }
 			}
 

@@ -145,7 +145,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
             {
                 if(bHttps)
                 {
-                    _httpCtrl = new ProtocolHttp(iPAddr, httpsPortNo, userName, password);
+                    _httpCtrl = new ProtocolHttp(iPAddr, activePort, userName, password);
                     httpCtrl = _httpCtrl;
 
                     if(bHttps)
@@ -183,6 +183,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
             {
                 SharedInstance.AppLog.Write(string.Format(null, "Error : Upload {0:s}. ip:{1:s} HttpState:{2:d}",
                     Path.GetFileName(uploadFileName), ConvertIp.ToString(iPAddr.GetAddressBytes()), wr.StatusCode));
+                Logout(iPAddr, bHttps ? activePort : httpPortNo, strUID, bHttps);
                 throw new AdminConsoleException(DeviceCtrl.MakeDllRetCode(6019, wr.StatusCode));
             }
 
@@ -208,7 +209,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
                 }
                 else
                 {
-                    ret = ReloadSetupFile(nRet, httpsPortNo, userName, password, urlPara, bHttps);
+                    ret = ReloadSetupFile(nRet, activePort, userName, password, urlPara, bHttps);
                 }
             }
 
@@ -218,7 +219,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
             }
             else
             {
-                nRet = Logout(iPAddr, httpsPortNo, strUID, bHttps);
+                nRet = Logout(iPAddr, activePort, strUID, bHttps);
             }
 
             if(!DeviceCtrl.IsSuccess(ret))
@@ -487,6 +488,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
                     _nHttpPortNo = m_nHttpPortNo;
                     Logout(IPv4Addr, _nHttpPortNo, strFilePath, bHttps);
                 }
+                m_nHttpPortNo = nSetupBackUpHttpPortNo;
             }
 
             return nRet;

@@ -156,7 +156,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
                     }
                     else
                     {
-                        oSetupHttp = new ProtocolHttp(iPAddr, httpsPortNo, userName, password);
+                        oSetupHttp = new ProtocolHttp(iPAddr, nPortNo, userName, password);
 
                         //証明書検証有効の場合
                         if (true == bHttps)
@@ -196,8 +196,8 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
                                                         new System.Collections.ObjectModel.ReadOnlyCollection<HttpContent>(cContentList),
                                                         uploadFileName,
                                                         ProtocolHttp.ResponseTypes.Part);
-                // On a failing status the exception leaves this method before any reload or logout
-                // is sent.
+                // On a failing status the session is logged out and the exception leaves this
+                // method before any reload is sent.
                 if (false == oSetupHttp.IsSuccess(oWebAnswer.StatusCode))
                 {
                     SharedInstance.AppLog.Write(string.Format(
@@ -206,6 +206,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
                         Path.GetFileName(uploadFileName),
                         ConvertIp.ToString(iPAddr.GetAddressBytes()),
                         oWebAnswer.StatusCode));
+                    Logout(iPAddr, bHttps ? nPortNo : httpPortNo, strUID, bHttps);
                     throw new AdminConsoleException(DeviceCtrl.MakeDllRetCode((int)DeviceCtrl.eDeviceFuncNo.UploadCGI,
                                                                               oWebAnswer.StatusCode));
                 }
@@ -234,7 +235,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
                     }
                     else
                     {
-                        nRetCode = ReloadSetupFile(iPWord, httpsPortNo, userName, password, oArg, bHttps);
+                        nRetCode = ReloadSetupFile(iPWord, nPortNo, userName, password, oArg, bHttps);
                     }
                 }
 
@@ -255,7 +256,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
                 else
                 {
                     nRet = Logout(iPAddr,
-                                  httpsPortNo,
+                                  nPortNo,
                                   strUID,
                                   bHttps);
                 }
@@ -356,8 +357,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
             AdminConsoleException appEx = null;
             Exception ex = null;
 
-            // Kept so the plain-HTTP retry can restore the port. After an HTTPS login,
-            // m_nHttpPortNo still holds the HTTPS port when this method returns.
+            // Kept so the plain-HTTP retry and the finally block can restore the port.
             nHttpPortNoTemp = m_nHttpPortNo;
 
             try
@@ -584,6 +584,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
                     // Loginの失敗のみの対応です。
                     Logout(IPv4Addr, m_nHttpPortNo, strUIDWork, bHttps);
                 }
+                m_nHttpPortNo = nHttpPortNoTemp;
             }
             return iRetCode;
         }

@@ -106,6 +106,12 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
                 nRetCode = strTmp.IndexOf("\"");
                 key = strTmp.Substring(0, nRetCode);
 
+                // 暗号化できるのは32文字まで
+                if (32 < strUserName.Length || 32 < strPassword.Length)
+                {
+                    return MakeDllRetCode(6001, 5001);
+                }
+
                 //ユーザと一致するパスワードを暗号化
                 encryptedUserName = LoginEncryption(key, strUserName);
                 encryptedPassword = LoginEncryption(key, strPassword);
