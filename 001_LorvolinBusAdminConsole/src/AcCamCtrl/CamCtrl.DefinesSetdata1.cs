@@ -15,7 +15,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 	///
 	public partial class CamCtrl : DeviceCtrl
 	{
-		#region flegs, enums
+		#region flags, enums
 
 		/// <summary>外部設定ファイル取り込みタイプ
 		/// </summary>
@@ -689,7 +689,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 
 		#endregion
 
-		#region existing methods
+		#region メソッド
 
 		#region Setdata1 Methods
 		/// <summary>Setdata1パラメータの切り出し　SW316L Lv.18
