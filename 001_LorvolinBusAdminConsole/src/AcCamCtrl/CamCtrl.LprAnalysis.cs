@@ -432,8 +432,8 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                                 double.TryParse(arrleft[0], out XX1);
                                 double.TryParse(arrright[1], out YY);
                                 double.TryParse(arrleft[1], out YY1);
-                                XD = Module1.abs((XX - XX1));
-                                YD = Module1.abs((YY - YY1));
+                                XD = Math.Abs(XX - XX1);
+                                YD = Math.Abs(YY - YY1);
                                 // The angle of the line between the plate corners, in degrees
                                 // (57.2958 degrees per radian), truncated to int. Example: XD =
                                 // 100, YD = 10 gives atan(0.1) = 0.0997 rad, about 5.71, stored as

@@ -141,20 +141,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCommon
     }
 
     /// <summary>
-    /// 数値計算
-    /// </summary>
-    public static class Module1
-    {
-        /// <summary>
-        /// 絶対値
-        /// </summary>
-        public static double abs(double value)
-        {
-            return Math.Abs(value);
-        }
-    }
-
-    /// <summary>
     /// 設定値の確認
     /// </summary>
     public static class CheckParam
