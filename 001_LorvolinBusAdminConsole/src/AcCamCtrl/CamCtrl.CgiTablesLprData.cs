@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Net;
-using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
 using System.Web;
@@ -230,7 +229,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
         //---------------------------------------------------------------------------
         /// MissingDataAdvice
         //---------------------------------------------------------------------------
-        [return: MarshalAs(UnmanagedType.U1)]
         public Boolean MissingDataInfoAnalysis(List<LprResultInfo> ListLprResult, ref List<LprMissingDataInfo> ListLprAdviceInfo)
         {
             Int32 i = 0;
@@ -530,7 +528,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
         //------------------------------------------------------------------------------'
         /// BackUp
         //------------------------------------------------------------------------------'
-        [return: MarshalAs(UnmanagedType.U1)]
         public Boolean ReLoadLprResultDatFile(string path, ref byte[] resData)
         {
             FileStream fileStream = null;
@@ -719,7 +716,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
         //------------------------------------------------------------------------------'
         // 処理概要：マルチパート応答データからJPEG画像を取得
         //------------------------------------------------------------------------------'
-        [return: MarshalAs(UnmanagedType.U1)]
         public Boolean AreaJpegByteToImage(Byte[] resData, ref Image image)
         {
             string strPreData = null;

@@ -4,7 +4,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 	using System.Collections.Generic;
 	using System.Diagnostics;
 	using System.Net;
-	using System.Runtime.InteropServices;
 	using System.Windows.Forms;
 	using Lorvolin.Bus.AdminConsole.AcCommon;
 	using Lorvolin.Bus.AdminConsole.AcProtocol;
@@ -1099,7 +1098,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 		#region エリアチェック
 		/// <summary>指定したバーコード読取エリアのチェック（Ａの中にＢがあるか）
 		/// </summary>
-		[return: MarshalAs(UnmanagedType.U1)]
 		protected static bool IsInAreaA(String areaLpoint, String areaRpoint, String plateLpoint, String plateRpoint, double rateX)
 		{
 
@@ -1161,7 +1159,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 		///
 		protected int GetStatus(IPAddress ipAddr,
 								ref Byte[] resData,
-								[MarshalAs(UnmanagedType.U1)]bool bHttps)
+								bool bHttps)
 		{
 			// Fetches /cgi-bin/get_status over HTTP or HTTPS. resData is set only when the HTTP
 			// status is a success. On success it returns 5000/5000.

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using System.Runtime.InteropServices;
 using System.Threading;
 using System.Diagnostics;
 using System.Xml.Serialization;
@@ -42,7 +41,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                                             , string strUserName
                                             , string strPassword
                                             , DevSettingData camera
-                                            , [MarshalAs(UnmanagedType.U1)] bool bHttps)
+                                            , bool bHttps)
         {
             int nRet = 0;
 
@@ -195,7 +194,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                                             , string strUserName
                                             , string strPassword
                                             , int* deviceState
-                                            , [MarshalAs(UnmanagedType.U1)] bool bHttps)
+                                            , bool bHttps)
         {
             // deviceState is written on every path that reaches a status check. On an exception it
             // is left unchanged, so callers should set it before the call when they need a defined
@@ -364,7 +363,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                                             , int nHttpPortNo
                                             , string strUserName
                                             , string strPassword
-                                            , [MarshalAs(UnmanagedType.U1)] bool bHttps)
+                                            , bool bHttps)
         {
 
             // A fixed 60,000 ms (one minute) wait comes before polling. This leaves time for the
@@ -405,7 +404,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                                             , string strPath
                                             , ref DevSettingData camera
                                             , int nLprResultNum
-                                            , [MarshalAs(UnmanagedType.U1)] bool bHttps)
+                                            , bool bHttps)
         {
             int retVal = 0;
 

@@ -3,7 +3,6 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Collections.Generic;
-using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using System.Diagnostics;
@@ -22,7 +21,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 	public partial class CamCtrl : DeviceCtrl
 	{
 
-        public int GetSerialNoDigest(System.Net.IPAddress ipAddr, int httpPortNo, string userName, string password, ref String serialNo, [MarshalAs(UnmanagedType.U1)] bool bHttps)
+        public int GetSerialNoDigest(System.Net.IPAddress ipAddr, int httpPortNo, string userName, string password, ref String serialNo, bool bHttps)
         {
             int ret = -1;
             const bool ENABLED = true;
@@ -88,7 +87,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             return ret;
         }
 
-        public int GetSerialNoBasic(System.Net.IPAddress ipAddr, int httpPortNo, string userName, string password, ref String serialNo, [MarshalAs(UnmanagedType.U1)] bool bHttps)
+        public int GetSerialNoBasic(System.Net.IPAddress ipAddr, int httpPortNo, string userName, string password, ref String serialNo, bool bHttps)
         {
             int ret = -1;
             const bool ENABLED = true;
@@ -145,7 +144,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             return ret;
         }
 
-        public int GetConfVerDispDigest(IPAddress ipAddr, int httpPortNo, string userName, string password, ref string version, [MarshalAs(UnmanagedType.U1)] bool bHttps)
+        public int GetConfVerDispDigest(IPAddress ipAddr, int httpPortNo, string userName, string password, ref string version, bool bHttps)
         {
             const bool ENABLED = true;
             version = String.Empty;
@@ -196,7 +195,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             }
         }
 
-        public int GetConfVerDispBasic(IPAddress ipAddr, int httpPortNo, string userName, string password, ref string version, [MarshalAs(UnmanagedType.U1)] bool bHttps)
+        public int GetConfVerDispBasic(IPAddress ipAddr, int httpPortNo, string userName, string password, ref string version, bool bHttps)
         {
             const bool ENABLED = true;
             version = String.Empty;
@@ -253,8 +252,8 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                                             String strFirmDataFile,
                                             string strBinDataFile,
                                             string modelName,
-                                            [MarshalAs(UnmanagedType.U1)] bool bHttps,
-                                            [MarshalAs(UnmanagedType.U1)] bool bAuth)
+                                            bool bHttps,
+                                            bool bAuth)
         {
             const bool ENABLED = true;
 
@@ -446,7 +445,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                                             String strUserName,
                                             String strPassword,
                                             String strExtentionFile,
-                                            [MarshalAs(UnmanagedType.U1)] bool bHttps)
+                                            bool bHttps)
         {
             const bool ENABLED = true;
 

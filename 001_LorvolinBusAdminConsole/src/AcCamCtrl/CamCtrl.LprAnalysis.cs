@@ -5,7 +5,6 @@ using Lorvolin.Bus.AdminConsole.AcSettingCtrl;
 using System;
 using System.Collections.Generic;
 using System.Net;
-using System.Runtime.InteropServices;
 using System.Text;
 using static Lorvolin.Bus.AdminConsole.AcRecCamCtrl.DeviceCtrl;
 using System.Diagnostics;
@@ -20,8 +19,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
         /// </summary>
         /// <param name="resData">カメラからの応答バイト列</param>
         /// <param name="ListLprResult">解析結果を格納するリスト。<c>Null</c>の場合、メソッドの対象外となる。</param>
-        [return: MarshalAs(UnmanagedType.U1)]
-        public static bool LprResultAnalysis(byte[] resData, List<LprResultInfo> ListLprResult, string savePath, string strFileName, double AreaInX, string lastTime1, string lastTime2, [MarshalAs(UnmanagedType.U1)] bool isSaveDat)
+        public static bool LprResultAnalysis(byte[] resData, List<LprResultInfo> ListLprResult, string savePath, string strFileName, double AreaInX, string lastTime1, string lastTime2, bool isSaveDat)
         {
             string strBody = null;
             LprResultInfo lprRes = null;
@@ -671,7 +669,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             string strUserName,
             string strPassword,
             int nLprResultNum,
-            [MarshalAs(UnmanagedType.U1)] bool bHttps)
+            bool bHttps)
         {
             int nRet = 0;
             string stResult = null;
@@ -786,7 +784,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
         /// Each JPEG part overwrites the same file, so the last one remains. Returns true when all
         /// parts were read without an exception, even if no JPEG was written.
         /// </summary>
-        [return: MarshalAs(UnmanagedType.U1)]
         public bool SettingAreaJpegAnalysis(byte[] resData, string savePath, string strFileName)
         {
             if (resData == null)

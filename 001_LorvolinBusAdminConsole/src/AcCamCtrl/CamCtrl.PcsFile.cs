@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Text;
 using System.Xml.Schema;
-using System.Runtime.InteropServices;
 using System.Net;
 using Ionic.Zip;
 using Lorvolin.Bus.AdminConsole.AcCommon;
@@ -22,7 +21,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
         /// <param name="ipAddr">[I/ ]IP アドレス</param>
         /// <param name="resData">[ /O]取得データ</param>
         /// <returns>戻り値</returns>
-        protected int GetSetdataFirmUp(IPAddress ipAddr, ref byte[] resData, [MarshalAs(UnmanagedType.U1)]bool bHttps)
+        protected int GetSetdataFirmUp(IPAddress ipAddr, ref byte[] resData, bool bHttps)
         {
             // Stays 0 if the directory check below fails; the exception handlers replace it with
             // an error code.
@@ -122,7 +121,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
         /// <param name="ipAddr">[I/ ]IP アドレス</param>
         /// <param name="resData">[ /O]取得データ</param>
         /// <returns>戻り値</returns>
-        protected virtual int GetSetdata_Mask(IPAddress ipAddr, ref byte[] resData, [MarshalAs(UnmanagedType.U1)]bool bHttps)
+        protected virtual int GetSetdata_Mask(IPAddress ipAddr, ref byte[] resData, bool bHttps)
         {
             // The base class always reports 5006 / 5008 and leaves resData untouched. Derived
             // camera classes override this.
@@ -137,7 +136,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
         /// <param name="ipAddr">[I/ ]IP アドレス</param>
         /// <param name="resData">[ /O]取得データ</param>
         /// <returns>戻り値</returns>
-        protected virtual int GetSetdata_iVMDBitmap(IPAddress ipAddr, ref byte[] resData, [MarshalAs(UnmanagedType.U1)]bool bHttps)
+        protected virtual int GetSetdata_iVMDBitmap(IPAddress ipAddr, ref byte[] resData, bool bHttps)
         {
             // The base class reports success without filling resData, so callers must allow
             // resData to still be null after an OK result.
@@ -155,7 +154,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
         /// <param name="sizeData">[ /O]取得データのサイズ情報</param>
         /// <param name="resData">[ /O]取得データ</param>
         /// <returns>戻り値</returns>
-        protected virtual int GetCamEvr(IPAddress ipAddr, ref byte[] numData, ref byte[] addData, ref byte[] sizeData, ref byte[] resData, [MarshalAs(UnmanagedType.U1)]bool bHttps)
+        protected virtual int GetCamEvr(IPAddress ipAddr, ref byte[] numData, ref byte[] addData, ref byte[] sizeData, ref byte[] resData, bool bHttps)
         {
             // The base class always reports 5006 / 5008 and leaves every output array untouched.
             return MakeDllRetCode(

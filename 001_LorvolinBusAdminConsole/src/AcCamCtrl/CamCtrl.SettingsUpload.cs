@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Net;
-using System.Runtime.InteropServices;
 using Lorvolin.Bus.AdminConsole.AcCommon;
 using Lorvolin.Bus.AdminConsole.AcProtocol;
 using Lorvolin.Bus.AdminConsole.AcRecCamCtrl;
@@ -21,7 +20,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
         /// <param name="strExtentionFile">アップロードSceneFilePath</param>
         /// <returns>0:正常  0以外:異常終了</returns>
         public virtual int UpdateSceneFileS2(IPAddress iPAddr, int nHttpPortNo, string strUserName, string strPassword
-                                           , string strExtentionFile, string modelName, [MarshalAs(UnmanagedType.U1)] bool bHttps, [MarshalAs(UnmanagedType.U1)] bool bAuth)
+                                           , string strExtentionFile, string modelName, bool bHttps, bool bAuth)
         {
             // Uploads a scene file as a multipart POST to /cgi-bin/data_upload and returns a code
             // built by MakeDllRetCode. Every failure is caught here, so callers get a return code
@@ -119,8 +118,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
         /// <param name="language">言語</param>
         /// <param name="imagemode">画像モード</param>
         /// <returns>true:正常,false異常</returns>
-        [return: MarshalAs(UnmanagedType.U1)]
-        public virtual bool GetLanguageInfo(ref string language, ref string imagemode, [MarshalAs(UnmanagedType.U1)] bool bHttps)
+        public virtual bool GetLanguageInfo(ref string language, ref string imagemode, bool bHttps)
         {
             // Reads language and image mode from /cgi-bin/set_basic over the connection stored in
             // m_protocolHttp, so a method that sets that field must run first. A successful
@@ -185,8 +183,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
         /// </summary>
         /// <param name="alarm">登録アドレス</param>
         /// <returns>true:正常,false異常</returns>
-        [return: MarshalAs(UnmanagedType.U1)]
-        public virtual bool GetRegistAlarmInfo(ref string alarm, [MarshalAs(UnmanagedType.U1)] bool bHttps)
+        public virtual bool GetRegistAlarmInfo(ref string alarm, bool bHttps)
         {
             // Reads the registered alarm address from admin/setup_notice.html. Unlike the CGI
             // paths, this path has no leading slash. It returns true on an HTTP success even when
@@ -217,7 +214,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
         /// 現在の画質調整情報取得
         /// </summary>
         /// <param name="imageArry">画質調整情報 0:Gain 1:DNR</param>
-        public void GetImageAdjustInfo(ref string[,] imageArry, [MarshalAs(UnmanagedType.U1)] bool bHttps)
+        public void GetImageAdjustInfo(ref string[,] imageArry, bool bHttps)
         {
             string Gain = string.Empty;
             string DNR = string.Empty;
@@ -269,7 +266,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             }
         }
 
-        public void GetImageAdjustInfo(ref string[] imageArry, [MarshalAs(UnmanagedType.U1)] bool bHttps)
+        public void GetImageAdjustInfo(ref string[] imageArry, bool bHttps)
         {
             string Gain = string.Empty;
             string DNR = string.Empty;
@@ -295,7 +292,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
         /// <param name="iPAddr">カメラ部のIPアドレス</param>
         /// <param name="strFile">アップロードCAファイルPath</param>
         /// <returns>0:正常  0以外:異常終了</returns>
-        public int UploadIEEE802_1xCA(IPAddress iPAddr, string strFile, [MarshalAs(UnmanagedType.U1)] bool bHttps)
+        public int UploadIEEE802_1xCA(IPAddress iPAddr, string strFile, bool bHttps)
         {
             // Installs an IEEE 802.1x CA certificate, then reads /cgi-bin/get_portauth to confirm
             // it was accepted. The upload runs under the ExecutiveParallel lock.
@@ -461,7 +458,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
         /// <param name="camNwInfo">カメラのネットワーク情報</param>
         /// <param name="bHttps">HTTPSフラグ(FTPには使わない)</param>
         /// <returns>5000/5000: 正常、5005/FTP応答コード: 失敗</returns>
-        public virtual int UploadFTPInfoLanguage(IPAddress ipAddr, string uploadFileName, CamNetworkInfo camNwInfo, [MarshalAs(UnmanagedType.U1)] bool bHttps)
+        public virtual int UploadFTPInfoLanguage(IPAddress ipAddr, string uploadFileName, CamNetworkInfo camNwInfo, bool bHttps)
         {
             try
             {
@@ -519,7 +516,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
         /// 60033:ACPからのログインに失敗
         /// 60034:ACAからのログインに失敗
         /// </returns>
-        public virtual int UploadSetdata1(IPAddress ipAddr, string strSetData, [MarshalAs(UnmanagedType.U1)] bool bHttps)
+        public virtual int UploadSetdata1(IPAddress ipAddr, string strSetData, bool bHttps)
         {
             // This model does not support this upload, so the method always returns UNSUPPORT
             // without contacting the camera.
@@ -558,7 +555,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
         /// 70033:ACPからのログインに失敗
         /// 70034:ACAからのログインに失敗
         /// </returns>
-        public virtual int UploadCamEvr(IPAddress ipAddr, ref int idataNum, ref string[] strEEPROM, ref string[] strByte, ref string[] strCamEvr, [MarshalAs(UnmanagedType.U1)] bool bHttps)
+        public virtual int UploadCamEvr(IPAddress ipAddr, ref int idataNum, ref string[] strEEPROM, ref string[] strByte, ref string[] strCamEvr, bool bHttps)
         {
             // Writes EEPROM entries one POST at a time. idataNum must not exceed the length of any
             // of the three arrays, or indexing throws and the result is DevUnknown.
@@ -661,7 +658,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
         /// 60033:ACPからのログインに失敗
         /// 60034:ACAからのログインに失敗</returns>
         public virtual int UploadFTPInfo(IPAddress ipAddr, byte[] getsyscfgData, string[] strFileDataAll, CamNetworkInfo camNwInfo
-                                        , [MarshalAs(UnmanagedType.U1)] bool bHttps)
+                                        , bool bHttps)
         {
             // This model does not support FTP info upload, so the method always returns UNSUPPORT.
             return MakeDllRetCode(5005, (int)uShortHttpState.UNSUPPORT);
@@ -696,7 +693,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
         /// 60032:指定NW内制限3台以上異常
         /// 60033:ACPからのログインに失敗
         /// 60034:ACAからのログインに失敗</returns>
-        public virtual int UploadSetdata3(IPAddress ipAddr, string strSetData, CamNetworkInfo camNwInfo, long mergeFlg, [MarshalAs(UnmanagedType.U1)] bool bHttps)
+        public virtual int UploadSetdata3(IPAddress ipAddr, string strSetData, CamNetworkInfo camNwInfo, long mergeFlg, bool bHttps)
         {
             // This model does not support this settings upload, so the method always returns
             // UNSUPPORT.
@@ -712,7 +709,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
         /// <param name="password">パスワード</param>
         /// <param name="serialNo">カメラ部のシリアル番号</param>
         /// <returns>0:正常  0以外:異常終了</returns>
-        public virtual int GetSerialNo(IPAddress ipAddr, int httpPortNo, string userName, string password, ref string serialNo, [MarshalAs(UnmanagedType.U1)] bool bHttps)
+        public virtual int GetSerialNo(IPAddress ipAddr, int httpPortNo, string userName, string password, ref string serialNo, bool bHttps)
         {
             
             // serialNo is cleared first so that every return leaves it empty unless a value was

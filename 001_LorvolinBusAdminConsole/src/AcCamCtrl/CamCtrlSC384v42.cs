@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Net;
 using System.Collections.ObjectModel;
 using System.Security.Cryptography.X509Certificates;
-using System.Runtime.InteropServices;
 using System.Globalization;
 using Lorvolin.Bus.AdminConsole.AcFileIO;
 using Lorvolin.Bus.AdminConsole.AcCommon;
@@ -43,7 +42,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
         /// <param name="strWinSavePath">PCに保存する時の保存先のパス（本デヴァイスから保存パスを渡す）</param>
         /// <param name="strWinSaveFileName">PCに保存する時のファイル名</param>
         /// <returns>処理結果(メンバ変数 RetCode のプロパティも参照)</returns>
-        public override Int32 DownloadSetupFile(IPAddress ipAddr, string strWinSavePath, string strWinSaveFileName, [MarshalAs(UnmanagedType.U1)] Boolean bHttps)
+        public override Int32 DownloadSetupFile(IPAddress ipAddr, string strWinSavePath, string strWinSaveFileName, Boolean bHttps)
         {
             Int32 nRet;
             String setdataDir, newText;
@@ -99,7 +98,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
         /// <param name="strWinSavePath">PCに保存する時の保存先のパス（本デヴァイスから保存パスを渡す）</param>
         /// <param name="strWinSaveFileName">PCに保存する時のファイル名(これを元に、末尾に「-テンキー値」を付け足し、３つの拡張子ファイルを作る)</param>
         /// <returns>処理結果(メンバ変数 RetCode のプロパティも参照)</returns>
-        public override Int32 DownloadSceneFile(IPAddress ipAddr, string strWinSavePath, string strWinSaveFileName, [MarshalAs(UnmanagedType.U1)] Boolean bHttps)
+        public override Int32 DownloadSceneFile(IPAddress ipAddr, string strWinSavePath, string strWinSaveFileName, Boolean bHttps)
         {
             // Scene-file download is not available for this model and always returns the code
             // built from 5006 and 3015.
@@ -118,7 +117,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
         /// <param name="password"></param>
         /// <param name="bHttps"></param>
         /// <returns></returns>
-        protected override int WaitForEndofUpdateFirmware(IPAddress iPAddress, int httpPortNo, string userName, string password, [MarshalAs(UnmanagedType.U1)] Boolean bHttps)
+        protected override int WaitForEndofUpdateFirmware(IPAddress iPAddress, int httpPortNo, string userName, string password, Boolean bHttps)
         {
             //カメラが再起動に入り、リセット通信が出来なくなる時間待機する
             Thread.Sleep(60000);
@@ -144,7 +143,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
         /// <param name="bHttps">通信でのhttps対応可否</param>
         /// <returns>処理結果(メンバ変数 RetCode のプロパティも参照)</returns>
 
-		protected override Int32 UploadPropertyS2(IPAddress iPAddr, Int32 nHttpPortNo, String strUserName, String strPassword, String strExtentionFile, String modelName, [MarshalAs(UnmanagedType.U1)] Boolean bHttps)
+		protected override Int32 UploadPropertyS2(IPAddress iPAddr, Int32 nHttpPortNo, String strUserName, String strPassword, String strExtentionFile, String modelName, Boolean bHttps)
         {
             Byte[] setdata = null;
             String setdataString = null;
@@ -392,7 +391,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
         /// <param name="nType"></param>
         /// <param name="bHttps"></param>
         /// <returns></returns>
-		protected Int32 DownloadFile_S2(IPAddress ipAddr, Int32 nHttpPortNo, String strUserName, String strPassword, String strWinSavePath, String strWinSaveFileName, Int32 nType, [MarshalAs(UnmanagedType.U1)] Boolean bHttps)
+		protected Int32 DownloadFile_S2(IPAddress ipAddr, Int32 nHttpPortNo, String strUserName, String strPassword, String strWinSavePath, String strWinSaveFileName, Int32 nType, Boolean bHttps)
         {
             Boolean bHttp200 = true;
             ProtocolHttp http = new ProtocolHttp(ipAddr,nHttpPortNo, strUserName, strPassword); //カメラへHTTP送信するプロトコル
@@ -484,7 +483,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
         /// <param name="bHttps"></param>
         /// <param name="bAuth"></param>
         /// <returns></returns>
-		protected Int32 UpdateSetdataS2(IPAddress iPAddr, Int32 nHttpPortNo, String strUserName, String strPassword, String strExtentionFile, String modelName, [MarshalAs(UnmanagedType.U1)] Boolean bHttps, [MarshalAs(UnmanagedType.U1)]bool bAuth)
+		protected Int32 UpdateSetdataS2(IPAddress iPAddr, Int32 nHttpPortNo, String strUserName, String strPassword, String strExtentionFile, String modelName, Boolean bHttps, bool bAuth)
         {
             Int32 result;
             List<HttpContent> httpContentlist = null;

@@ -6,7 +6,6 @@ using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Net.NetworkInformation;
-using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
 using Lorvolin.Bus.AdminConsole.AcCommon;
@@ -39,7 +38,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 		/// Saves "&lt;name&gt;.pcs" first, then a readable settings copy under "ViewingData". If
 		/// the first step fails, no copy is written.
 		/// </summary>
-		public override int DownloadSetupFile(IPAddress ipAddr, string strWinSavePath, string strWinSaveFileName, [MarshalAs(UnmanagedType.U1)] bool bHttps)
+		public override int DownloadSetupFile(IPAddress ipAddr, string strWinSavePath, string strWinSaveFileName, bool bHttps)
 		{
 			string viewingDataPath;
 			string strSetdata;
@@ -70,13 +69,13 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 			return ret;
 		}
 
-		public override int DownloadSceneFile(IPAddress ipAddr, string strWinSavePath, string strWinSaveFileName, [MarshalAs(UnmanagedType.U1)] bool bHttps)
+		public override int DownloadSceneFile(IPAddress ipAddr, string strWinSavePath, string strWinSaveFileName, bool bHttps)
 		{
 			// This model has no scene file, so this always returns the same fixed result code.
 			return DeviceCtrl.MakeDllRetCode(5006, 3015);
 		}
 
-		protected override int WaitForEndofUpdateFirmware(IPAddress iPAddress, int httpPortNo, string userName, string password, [MarshalAs(UnmanagedType.U1)] bool bHttps)
+		protected override int WaitForEndofUpdateFirmware(IPAddress iPAddress, int httpPortNo, string userName, string password, bool bHttps)
 		{
 			// Waits a fixed 60 seconds before the base class starts its own checks, so a camera
 			// still restarting is not polled too early.
@@ -95,7 +94,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 		/// Uploads a ".pcs" file. It turns user authentication on if it is off, waits for the
 		/// restart, then writes back the settings read before the upload.
 		/// </summary>
-		protected override int UploadPropertyS2(IPAddress iPAddr, int nHttpPortNo, string strUserName, string strPassword, string strExtentionFile, string modelName, [MarshalAs(UnmanagedType.U1)] bool bHttps)
+		protected override int UploadPropertyS2(IPAddress iPAddr, int nHttpPortNo, string strUserName, string strPassword, string strExtentionFile, string modelName, bool bHttps)
 		{
 			int ret;
 			string keyword;
@@ -298,7 +297,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 		/// <summary>
 		/// nType 0 is the only kind handled. It saves "&lt;name&gt;.pcs" into the given folder.
 		/// </summary>
-		private int DownloadFile_S2(IPAddress ipAddr, int nHttpPortNo, string strUserName, string strPassword, string strWinSavePath, string strWinSaveFileName, int nType, [MarshalAs(UnmanagedType.U1)] bool bHttps)
+		private int DownloadFile_S2(IPAddress ipAddr, int nHttpPortNo, string strUserName, string strPassword, string strWinSavePath, string strWinSaveFileName, int nType, bool bHttps)
 		{
 			int ret;
 			WebResult webResult = null;
@@ -366,7 +365,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 			return ret;
 		}
 
-		private int UpdateSetdataS2(IPAddress iPAddr, int nHttpPortNo, string strUserName, string strPassword, string strExtentionFile, string modelName, [MarshalAs(UnmanagedType.U1)] bool bHttps, [MarshalAs(UnmanagedType.U1)] bool bAuth)
+		private int UpdateSetdataS2(IPAddress iPAddr, int nHttpPortNo, string strUserName, string strPassword, string strExtentionFile, string modelName, bool bHttps, bool bAuth)
 		{
 			int ret;
 			List<HttpContent> httpContents = null;

@@ -7,7 +7,6 @@ using System.Threading;
 using System.Net;
 using System.IO;
 using System.Diagnostics;
-using System.Runtime.InteropServices;
 using Ionic.Zip;
 using System.Security.Cryptography;
 
@@ -216,7 +215,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                                                     int httpPortNo,
                                                     string userName,
                                                     string password,
-                                                    [MarshalAs(UnmanagedType.U1)] bool bHttps)
+                                                    bool bHttps)
         {
             // Sleeps a fixed 300000 ms (5 × 60 × 1000) before the base class starts polling, so
             // every firmware update on this model takes at least five minutes.
@@ -271,7 +270,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                             string strPassword,
                             string strExtentionFile,
                             string modelName,
-                            [MarshalAs(UnmanagedType.U1)]bool bHttps)
+                            bool bHttps)
         {
             int ret; //戻り値
 
@@ -597,8 +596,8 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                             string strExtentionFile,
                             string modelName,
                             string installId,
-                            [MarshalAs(UnmanagedType.U1)]bool bHttps,
-                            [MarshalAs(UnmanagedType.U1)]bool bAuth)
+                            bool bHttps,
+                            bool bAuth)
         {
             int ret; //戻り値
             object[] parray;
@@ -766,7 +765,7 @@ Debug.WriteLine(time_d.ToString() + string.Format(" IP:{0}", hostAddress) + " �
                                                     int httpPortNo,
                                                     string userName,
                                                     string password,
-                                                    [MarshalAs(UnmanagedType.U1)] bool bHttps)
+                                                    bool bHttps)
         {
             int ret;
 
@@ -838,7 +837,7 @@ Debug.WriteLine(time_d.ToString() + string.Format(" IP:{0}", hostAddress) + " �
                                                 , int httpPort
                                                 , string userName
                                                 , string password
-                                                , [MarshalAs(UnmanagedType.U1)] bool bHttps)
+                                                , bool bHttps)
         {
 
             int ret;

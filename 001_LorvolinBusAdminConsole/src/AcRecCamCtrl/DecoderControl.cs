@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Collections.ObjectModel;
 using System.Threading;
-using System.Runtime.InteropServices;
 using System.Net;
 
 // namespaceのソース実装上の制約により他クラスとの依存関係を記述
@@ -477,7 +476,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
         /// <param name="getInfo">getinfoで取得した機器情報を設定したクラスのインスタンスを指定</param>
         /// <param name="bHttps">HTTPSで通信する場合は真</param>
         /// <returns>エラーコード</returns>
-        public override Int32 DownloadLog(System.Net.IPAddress iPAddr, Int32 httpPortNo, Int32 ftpPortNo, Int32 telnetPortNo, String userName, String password, String savePath, String modelName, ref DeviceCtrl.StGetInfo getInfo, [MarshalAs(UnmanagedType.U1)] Boolean bHttps)
+        public override Int32 DownloadLog(System.Net.IPAddress iPAddr, Int32 httpPortNo, Int32 ftpPortNo, Int32 telnetPortNo, String userName, String password, String savePath, String modelName, ref DeviceCtrl.StGetInfo getInfo, Boolean bHttps)
         {
             Int32 nRetCode;
 
@@ -711,7 +710,6 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
         /// <param name="strHttpRes">ファーム更新時のHTTP結果</param>
         /// <returns>ファーム更新成功条件</returns>
         /// 各モデルでHtml解析方法が異なるので実装必須
-        [return: MarshalAs(UnmanagedType.U1)]
         protected virtual Boolean IsSuccessVersionUpSystemSoftware(String strHttpRes)
         {
             return (false);
@@ -739,7 +737,6 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
         /// <param name="nModelNo1"></param>
         /// <param name="nModelNo2"></param>
         /// <returns>「真 : 同じ種類、偽 : 異なる種類」</returns>
-        [return: MarshalAs(UnmanagedType.U1)]
         protected Boolean IsFriendFirmwareType(Int32 nModelNo1, Int32 nModelNo2)
         {
             return DeviceCtrl.IsFriendFirmwareType(SystemAdmin.eSaDeviceKinds.Decoder, nModelNo1, nModelNo2);

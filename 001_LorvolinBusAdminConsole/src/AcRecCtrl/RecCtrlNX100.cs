@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Runtime.InteropServices;
 using System.Diagnostics;
 using Lorvolin.Bus.AdminConsole.AcCommon;
 using Lorvolin.Bus.AdminConsole.AcDocument;
@@ -30,7 +29,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
         /// <param name="modelName">機種名</param>
         /// <param name="fileName">取得ファイル名</param>
         /// <param name="getInfo">プロパティ情報＆同時接続閲覧情報</param>
-        public override int DownloadProperty(IPAddress iPAddr, int httpPortNo, int ftpPortNo, string userName, string password, string rootSavePath, string modelName, ref string fileName, ref DeviceCtrl.StGetInfo getInfo, [MarshalAs(UnmanagedType.U1)]bool bHttps, int httpsPortNo)
+        public override int DownloadProperty(IPAddress iPAddr, int httpPortNo, int ftpPortNo, string userName, string password, string rootSavePath, string modelName, ref string fileName, ref DeviceCtrl.StGetInfo getInfo, bool bHttps, int httpsPortNo)
         {
             bool NxUxFlg = true;
             int nResult;

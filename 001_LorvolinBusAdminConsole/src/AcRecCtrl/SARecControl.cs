@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Net;
-using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
 using Lorvolin.Bus.AdminConsole.AcCommon;
@@ -375,7 +374,6 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
         /// <param name="firmwareVersion">解析済みファームウェアバージョン文字列</param>
         /// <param name="hardVersion">解析済みハードウェアバージョン文字列</param>
         /// <returns>解析結果(true:解析ＯＫ,false:解析失敗)</returns>
-        [return: MarshalAs(UnmanagedType.U1)]
         protected virtual bool GetCurrentFirmwareSystemVersion(string httpCgiResponse, ref string firmwareVersion, ref string hardVersion)
         {
             return false;
@@ -385,7 +383,6 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
         /// <param name="httpCgiResponse">CGIレスポンス内容</param>
         /// <param name="firmwareVersion">解析済みファームウェアバージョン文字列</param>
         /// <returns>解析結果(true:解析ＯＫ,false:解析失敗)</returns>
-        [return: MarshalAs(UnmanagedType.U1)]
         protected virtual bool GetCurrentFirmwareSystemVersion(string httpCgiResponse, ref string firmwareVersion)
         {
             return false;
@@ -482,7 +479,6 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
         /// <summary>機器名称取得サポート機種納品かチェックする</summary>
         /// <param name="modelNo">機種名</param>
         /// <returns>判定結果（サポート：true、未サポート：false）</returns>
-        [return: MarshalAs(UnmanagedType.U1)]
         protected bool IsModelRecorderHD300Series(SystemAdmin.ModelRecorder modelNo)
         {
             // 機種別処理
@@ -506,7 +502,6 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
 
         /// <summary>NDサポート機器モデル判定</summary>
         /// <returns>判定結果</returns>
-        [return: MarshalAs(UnmanagedType.U1)]
         protected bool IsModelRecorderND300Series(SystemAdmin.ModelRecorder modelNo)
         {
             bool bRetCode = false;
@@ -526,7 +521,6 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
         /// <param name="filePath">読み込み対象フ?イル</param>
         /// <param name="fileType">0:SAファーム、1:ND4Vファーム</param>
         /// <returns>実行結果</returns>
-        [return: MarshalAs(UnmanagedType.U1)]
         private bool GetFirmwareFileType(string filePath, ref int fileType)
         {
 
@@ -564,7 +558,6 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
         /// <param name="data2">byte配列２</param>
         /// <param name="length">比較データ長</param>
         /// <returns>判定結果</returns>
-        [return: MarshalAs(UnmanagedType.U1)]
         private bool ByteArrayCompare(byte[] data1, byte[] data2, int length)
         {
             if (null == data1 || null == data2 || length < 0)
@@ -664,7 +657,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
         /// </summary>
         /// <param name="bSwitch">true:Dispose()から呼び出された、false:ファイナライザから呼び出された</param>
         ///<seealso cref="Dispose()"/>
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool bSwitch)
+        protected virtual void Dispose(bool bSwitch)
         {
         }
 
