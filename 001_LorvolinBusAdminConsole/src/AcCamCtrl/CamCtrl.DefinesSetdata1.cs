@@ -1201,7 +1201,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 				if (false == http.IsSuccess(result.StatusCode))
 				{
 					throw new AdminConsoleException(MakeDllRetCode(7016,
-						((int)result.StatusCode)));
+						result.StatusCode));
 				}
 
 				resData = result.ResponseByteArray;

@@ -259,7 +259,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                 CameraMode = (int)cameraMode;
                 StartTime = elm[1];
                 EndTime = elm[2];
-                MissCount = (int)int.Parse(elm[3]);
+                MissCount = int.Parse(elm[3]);
 
                 IsRet = true;
             }

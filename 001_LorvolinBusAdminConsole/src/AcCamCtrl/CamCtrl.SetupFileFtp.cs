@@ -79,15 +79,13 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
         protected int CheckChangedFirmwareVersion(IPAddress iPAddr, int nHttpPortNo, string strUserName, string strPassword, string strCurFirmVer, string modelName, bool bHttps, ref string strDrvFirmVer
                                                 , ref string strAfterVersion)
         {
-            bool bflg = true;
             int nRetcode;
             DeviceCtrl.StGetInfo stInfo = null;
             string strDrvVer;
             string strVer;
 
             nRetcode = GetInfo(DeviceType, iPAddr, nHttpPortNo, strUserName, strPassword, modelName, ref stInfo, bHttps);
-            // bflg is always true, so this is simply a success test on the GetInfo result.
-            if (bflg == IsSuccess(nRetcode))
+            if (IsSuccess(nRetcode))
             {
                 strDrvVer = stInfo.drvVer;
                 // The caller's driver version is replaced only by a non-empty value, otherwise
@@ -101,7 +99,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                 // whether or not it changed.
                 strAfterVersion = strVer;
                 //ファームウェアバージョン
-                if (bflg == IsSameVersion(strCurFirmVer, strVer))
+                if (IsSameVersion(strCurFirmVer, strVer))
                 {
                     // Detail 5009 means the version did not change; 5000/5000 below means it did.
                     return MakeDllRetCode(5000, 5009);
@@ -110,7 +108,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             }
             // A failed query becomes 7005 with the detail taken from GetDllErrDetail, and neither
             // ref argument is touched.
-            return MakeDllRetCode(7005, (Int32)GetDllErrDetail(nRetcode));
+            return MakeDllRetCode(7005, GetDllErrDetail(nRetcode));
         }
 
         #endregion
@@ -122,7 +120,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
         /// </summary>
         protected int DownloadSetupFile_FtpPort(IPAddress ipAddr, string strWinSavePath, string strWinSaveFileName, bool bKeepOpenFtpPort, int intSetVer, bool bHttps)
         {
-            bool bflg = true;
             int ret;
             int dllRet;
             string diffFilePath;
@@ -143,7 +140,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             {
                 // All argument checks throw the same 5006/5001 code; the catch below turns it into
                 // the return value, so bad arguments never escape as exceptions.
-                if (bflg == string.IsNullOrEmpty(strWinSavePath))
+                if (string.IsNullOrEmpty(strWinSavePath))
                 {
                     throw new AdminConsoleException(MakeDllRetCode(5006, 5001));
                 }
@@ -342,7 +339,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
         /// </summary>
         protected int DownloadSetupFile_Multi(IPAddress ipAddr, string strWinSavePath, string strWinSaveFileName, bool bKeepOpenFtpPort, int intSetVer, bool bHttps)
         {
-            bool bflg = true;
             int ret;
             int dllRet;
             string diffFilePath;
@@ -378,7 +374,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 
                 // Argument checks match the single-read variant and return 5006/5001 through the
                 // catch below.
-                if (bflg == string.IsNullOrEmpty(strWinSavePath))
+                if (string.IsNullOrEmpty(strWinSavePath))
                 {
                     throw new AdminConsoleException(MakeDllRetCode(5006, 5001));
                 }
@@ -608,7 +604,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
         /// </summary>
         protected int CheckedFTPpermission(IPAddress ipAddr, ref CamNetworkInfo camNwInfo, bool bHttps)
         {
-            bool bflg = true;
             int iRet = default(int);
             string opeStatus;
             CamNetworkInfo camBufNwInfo;
@@ -630,7 +625,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                 // Credentials and HTTP port come from the members, not from parameters, so they
                 // must be set before this call.
                 ctrl = new ProtocolHttp(ipAddr, portNo, userName, password);
-                if (bflg == bHttps)
+                if (bHttps)
                 {
                     //https
                     ctrl.HostAddressHttps = ConvertIp.ToString(ipAddr.GetAddressBytes());
@@ -665,7 +660,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             {
                 // The finally block only writes a timing line to the debug output and does not
                 // change the result.
-                if (bflg == IsSuccess(iRet))
+                if (IsSuccess(iRet))
                 {
                     opeStatus = "OK";
                 }
@@ -693,11 +688,8 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
         protected int SetFTPserver(IPAddress ipAddr, int setftpserver, bool bHttps)
         {
             int nRetcode = default(int);
-            double dParam2;
-            bool bflg = true;
             string opeStatus;
             ProtocolHttp ctrl;
-            AdminConsoleException errX = null;
             string password;
             int httpState;
             string httpTex;
@@ -705,7 +697,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             Int32 portNo;
             DateTime dtStart = System.DateTime.Now;
             TimeSpan timeSpanTime;
-            Exception errG = null;
             httpTex = null;
             try
             {
@@ -713,7 +704,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                 userName = m_strAdminUserName;
                 portNo = m_nHttpPortNo;
                 ctrl = new ProtocolHttp(ipAddr, portNo, userName, password);
-                if (bflg == bHttps)
+                if (bHttps)
                 {
                     //https
                     ctrl.HostAddressHttps = ConvertIp.ToString(ipAddr.GetAddressBytes());
@@ -731,24 +722,21 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                     // OS error to help trace a failed switch.
                     SharedInstance.AppLog.Write(string.Format(CultureInfo.CurrentCulture, "CGI Err: Uri:{0:s} cgi:{1:s} cgiParm:{2:s} httpState:{3:d} httpRes:{4:s} .NetErrText{5:s}",
                         new object[] { ctrl.UriText, "/cgi-bin/set_server", string.Format("ftpserver={0}", setftpserver), httpState, httpTex, ctrl.LastOsError }));
-                    dParam2 = nRetcode;
                     // Transport failures become 7002 with ProtocolHttp's code as the detail.
-                    return MakeDllRetCode(7002, (int)dParam2);
+                    return MakeDllRetCode(7002, nRetcode);
                 }
                 nRetcode = MakeDllRetCode(5000, 5000);
                 return nRetcode;
             }
-            catch (AdminConsoleException errX1)
+            catch (AdminConsoleException errX)
             {
                 //検知された復帰情報はそのまま返す
-                errX = errX1;
                 WriteAppLog(errX);
                 // Thrown codes fall through to the return after the finally block.
                 nRetcode = errX.ErrorCode;
             }
-            catch (Exception errG1)
+            catch (Exception errG)
             {
-                errG = errG1;
                 WriteAppLog(errG);
                 // Unexpected exceptions are reported as 5006/5002.
                 nRetcode = MakeDllRetCode(5006, 5002);
@@ -756,7 +744,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             }
             finally
             {
-                if (bflg == IsSuccess(nRetcode))
+                if (IsSuccess(nRetcode))
                 {
                     opeStatus = "OK";
                 }
@@ -789,17 +777,14 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
         protected int GetSetdata(IPAddress ipAddr, ref byte[] resData, bool bHttps)
         {
             int nRetcode = default(int);
-            bool bflg = true;
             WebResult webResult;
             string opeStatus;
             ProtocolHttp ctrl;
-            AdminConsoleException errX = null;
             string password;
             string userName;
             Int32 portNo;
             DateTime dtStart = System.DateTime.Now;
             TimeSpan timeSpanTime;
-            Exception errG = null;
             try
             {
                 webResult = null;
@@ -807,7 +792,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                 userName = m_strAdminUserName;
                 portNo = m_nHttpPortNo;
                 ctrl = new ProtocolHttp(ipAddr, portNo, userName, password);
-                if (bflg == bHttps)
+                if (bHttps)
                 {
                     //https
                     ctrl.HostAddressHttps = ConvertIp.ToString(ipAddr.GetAddressBytes());
@@ -818,22 +803,20 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                 if (!ctrl.IsSuccess(webResult.StatusCode))
                 {
                     // A non-success HTTP status becomes 7016 with the status value as the detail.
-                    throw new AdminConsoleException(MakeDllRetCode(7016, (int)webResult.StatusCode));
+                    throw new AdminConsoleException(MakeDllRetCode(7016, webResult.StatusCode));
                 }
                 resData = webResult.ResponseByteArray;
                 nRetcode = MakeDllRetCode(5000, 5000);
                 return nRetcode;
             }
             //検知された復帰情報はそのまま返す
-            catch (AdminConsoleException errX1)
+            catch (AdminConsoleException errX)
             {
-                errX = errX1;
                 WriteAppLog(errX);
                 nRetcode = errX.ErrorCode;
             }
-            catch (Exception errG1)
+            catch (Exception errG)
             {
-                errG = errG1;
                 WriteAppLog(errG);
                 // Unexpected exceptions here use 7016/5002, not the 5006/5002 used by the other
                 // calls, so the failing step can still be told apart.
@@ -842,7 +825,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             }
             finally
             {
-                if (bflg == IsSuccess(nRetcode))
+                if (IsSuccess(nRetcode))
                 {
                     opeStatus = "OK";
                 }
