@@ -77,7 +77,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                                 // A 4xx or 5xx reply ends the wait with the same code as a
                                 // successful return, because the camera answered over HTTP and so
                                 // is taken to be running again.
-                                rstResult = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                                rstResult = DeviceCtrl.MakeDllRetCode(DeviceCtrl.DLL_RET_SUCCESS, DeviceCtrl.DLL_RET_SUCCESS);
                                 return rstResult;
                             }
                         }
@@ -100,7 +100,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             }
 
             // Reached only through the break after a successful information request.
-            rstResult = DeviceCtrl.MakeDllRetCode(5000, 5000);
+            rstResult = DeviceCtrl.MakeDllRetCode(DeviceCtrl.DLL_RET_SUCCESS, DeviceCtrl.DLL_RET_SUCCESS);
             return rstResult;
         }
 

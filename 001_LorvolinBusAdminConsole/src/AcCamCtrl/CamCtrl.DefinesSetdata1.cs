@@ -854,7 +854,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 				#endregion
 
 				//成功の場合
-				dRet = MakeDllRetCode(5000, 5000);
+				dRet = MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
 			}
 			catch (AdminConsole.AcCommon.AdminConsoleException axe)
 			{
@@ -1038,7 +1038,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 				#endregion
 
 				//成功の場合
-				dRet = MakeDllRetCode(5000, 5000);
+				dRet = MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
 			}
 			catch (AdminConsole.AcCommon.AdminConsoleException axe)
 			{
@@ -1206,7 +1206,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 
 				resData = result.ResponseByteArray;
 
-				dRet = DeviceCtrl.MakeDllRetCode(5000, 5000);
+				dRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.DLL_RET_SUCCESS, DeviceCtrl.DLL_RET_SUCCESS);
 			}
 			catch (AdminConsole.AcCommon.AdminConsoleException axe)
 			{

@@ -242,7 +242,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                         // through deviceState with the same code as a normal result, so callers
                         // must read deviceState and not just nRet to tell booting, unregistered
                         // and initial apart.
-                        nRet = MakeDllRetCode(5000, 5000);
+                        nRet = MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
                         return nRet;
 
                     }
@@ -254,7 +254,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                     {
                         //--工場出荷状態(404エラー)
                         *deviceState = (int)eDeviceState.NotRegState;
-                        nRet = MakeDllRetCode(5000, 5000);
+                        nRet = MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
                         return nRet;
                     }
 
@@ -320,7 +320,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 
                     //--カメラが初期状態であることを確認
                     *deviceState = (int)eDeviceState.InitialState;
-                    nRet = MakeDllRetCode(5000, 5000);
+                    nRet = MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
                 }
             }
             catch (AdminConsoleException ace)
@@ -382,7 +382,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                 // WaitForEndofUpdateFirmware would give.
                 return nretval;
             }
-            return MakeDllRetCode(5000, 5000);
+            return MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
         }
 
         /// <summary>

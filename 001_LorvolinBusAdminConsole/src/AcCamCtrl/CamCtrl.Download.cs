@@ -133,7 +133,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 
                 // 5000 with 5000 is the success code that every method here returns on the normal
                 // path.
-                nRetCode = MakeDllRetCode(5000, 5000);
+                nRetCode = MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
                 return nRetCode;
             }
             catch (AdminConsoleException aplExc)

@@ -73,7 +73,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 
                 // Success only means the page was fetched, so the code is 5000 even when neither
                 // keyword matched and serialNo is still empty.
-                ret = MakeDllRetCode(5000, 5000);
+                ret = MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
             }
             //HTTP通信に失敗した場合
             else
@@ -132,7 +132,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                 }
 
                 // As with Digest, 5000 is returned even if no serial keyword was found.
-                ret = MakeDllRetCode(5000, 5000);
+                ret = MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
             }
             //HTTP通信に失敗した場合
             else
@@ -185,7 +185,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                 // and the code is still 5000.
                 version = SaCamStdafx2.get_Item_ss2(strRes, SD_NETWORK_VERSION_KEYWORD);
 
-                return MakeDllRetCode(5000, 5000);
+                return MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
             }
             //HTTP通信に失敗した場合
             else
@@ -234,7 +234,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                 const string SD_NETWORK_VERSION_KEYWORD = "NW:";
                 version = SaCamStdafx2.get_Item_ss2(strRes, SD_NETWORK_VERSION_KEYWORD);
 
-                return MakeDllRetCode(5000, 5000);
+                return MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
             }
             //HTTP通信に失敗した場合
             else
@@ -383,7 +383,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                 // 送信に成功した場合は成功コードを返す
                 if (p.IsSuccess(ret))
                 {
-                    ret = MakeDllRetCode(5000, 5000);
+                    ret = MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
                 }
 
                 TimeSpan tsUpdateSend = DateTime.Now - dtStart;

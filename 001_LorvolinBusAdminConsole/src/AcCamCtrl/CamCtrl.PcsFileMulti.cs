@@ -21,7 +21,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
         /// <summary>
         /// Writes &lt;name&gt;.pcs into strWinSavePath. The file holds a 28-byte header, the
         /// optional &lt;name&gt;.dat bytes, bsetData, then a record total and the per-camera
-        /// records. Returns MakeDllRetCode(5000, 5000) after the file is closed, and
+        /// records. Returns MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS) after the file is closed, and
         /// MakeDllRetCode(7019, 5002) on any exception. If strWinSavePath does not exist, nothing
         /// is written and 0 is returned. numDataList must not be null. sizeDataList and bCamEvrList
         /// need at least as many entries as numDataList, and so does addDataList when the total is
@@ -330,7 +330,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 
                         // Success is set only after the stream is closed. An exception before this
                         // leaves the code set by a catch.
-                        retCode = MakeDllRetCode(5000, 5000);
+                        retCode = MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
                     }
                 }
             }
@@ -658,7 +658,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                         fs.Close();
 
                         // Set only after the stream is closed.
-                        retCode = MakeDllRetCode(5000, 5000);
+                        retCode = MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
                     }
                 }
             }
@@ -982,7 +982,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                         fs.Close();
 
                         // Set only after the stream is closed.
-                        retCode = MakeDllRetCode(5000, 5000);
+                        retCode = MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
                     }
                 }
             }

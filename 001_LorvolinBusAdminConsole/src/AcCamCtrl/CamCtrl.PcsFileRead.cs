@@ -164,7 +164,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                     getsyscfgData = new byte[intSystemcfgLen];
                     for (cnt = intSystemcfgOffset; cnt < (intSystemcfgLen + intSystemcfgOffset); cnt++)
                     { getsyscfgData[index++] = originalData[cnt]; }	//ネットワーク部設定情報
-                    retCode = MakeDllRetCode(5000, 5000);
+                    retCode = MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
                     return retCode;
                 }
                 #endregion
@@ -343,12 +343,12 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                     }
 
                     strSetData = s_Setdata;
-                    retCode = MakeDllRetCode(5000, 5000);
+                    retCode = MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
                     return retCode;
                 }
                 else
                 {
-                    retCode = MakeDllRetCode(5000, 5000);
+                    retCode = MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
                     return retCode;
                 }
             }
@@ -550,7 +550,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                     // A count of zero is success, and the three arrays are left as passed in.
                     if (dataCount == 0)
                     {
-                        retCode = MakeDllRetCode(5000, 5000);
+                        retCode = MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
                         return retCode;
                     }
                     else
@@ -628,13 +628,13 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                         }
                         #endregion
 
-                        retCode = MakeDllRetCode(5000, 5000);
+                        retCode = MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
                         return retCode;
                     }
                 }
                 else
                 {
-                    retCode = MakeDllRetCode(5000, 5000);
+                    retCode = MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
                     return retCode;
                 }
             }
@@ -690,7 +690,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
         {
             // The base sends nothing and always reports success. Models that upload EEPROM values
             // override it.
-            return MakeDllRetCode(5000, 5000);
+            return MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
         }
 
         /// ************************************************************* <summary>
@@ -710,7 +710,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             // the same path, overwriting any existing copy. It then asks the camera to back up its
             // SD-card settings. The copy runs outside the try, so file-system exceptions reach the
             // caller instead of becoming a DLL code.
-            int retCode = MakeDllRetCode(5000, 5000);
+            int retCode = MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
             string modelName = string.Empty;
             AdminConsoleException ex = null;
             Exception exNo = null;
@@ -787,7 +787,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                     SharedInstance.AppLog.Write(string.Format("sdcard?cmd=bkup_settings {0}", httpStatus.StatusCode));
                 }
 
-                retCode = MakeDllRetCode(5000, 5000);
+                retCode = MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
                 #endregion
             }
             #region "例外処理"
@@ -937,7 +937,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                 CGISendError = retCode;
             }
 
-            return MakeDllRetCode(5000, 5000);
+            return MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
         }
 
         /// ************************************************************* <summary>

@@ -476,7 +476,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                 }
                 using (FtpWebResponse response = (FtpWebResponse)request.GetResponse())
                 {
-                    return MakeDllRetCode(5000, 5000);
+                    return MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
                 }
             }
             catch (WebException ex)

@@ -54,7 +54,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                     return MakeDllRetCode(5027, retCode);
                 }
             }
-            return MakeDllRetCode(5000, 5000);
+            return MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
         }
         #endregion
 
@@ -104,7 +104,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                     // Detail 5009 means the version did not change; 5000/5000 below means it did.
                     return MakeDllRetCode(5000, 5009);
                 }
-                return MakeDllRetCode(5000, 5000);
+                return MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
             }
             // A failed query becomes 7005 with the detail taken from GetDllErrDetail, and neither
             // ref argument is touched.
@@ -305,7 +305,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                 diffFile = Path.Combine(strWinSavePath, diffFile);
                 FileCtrl.RemoveFile(diffFile);
 
-                dllRet = MakeDllRetCode(5000, 5000);
+                dllRet = MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
                 return dllRet;
             }
             //検知された復帰情報はそのまま返す
@@ -567,7 +567,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                 diffFile = Path.Combine(strWinSavePath, diffFile);
                 FileCtrl.RemoveFile(diffFile);
 
-                dllRet = MakeDllRetCode(5000, 5000);
+                dllRet = MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
                 return dllRet;
             }
             //検知された復帰情報はそのまま返す
@@ -640,7 +640,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                     // Thrown so the failure code is logged and returned through the catch below.
                     throw new AdminConsoleException(iRet);
                 }
-                iRet = MakeDllRetCode(5000, 5000);
+                iRet = MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
                 return iRet;
             }
             //検知された復帰情報はそのまま返す
@@ -725,7 +725,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                     // Transport failures become 7002 with ProtocolHttp's code as the detail.
                     return MakeDllRetCode(7002, nRetcode);
                 }
-                nRetcode = MakeDllRetCode(5000, 5000);
+                nRetcode = MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
                 return nRetcode;
             }
             catch (AdminConsoleException errX)
@@ -806,7 +806,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                     throw new AdminConsoleException(MakeDllRetCode(7016, webResult.StatusCode));
                 }
                 resData = webResult.ResponseByteArray;
-                nRetcode = MakeDllRetCode(5000, 5000);
+                nRetcode = MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
                 return nRetcode;
             }
             //検知された復帰情報はそのまま返す

@@ -56,7 +56,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                 bmp.Save(strSaveFilePath, System.Drawing.Imaging.ImageFormat.Jpeg);
                 // 5000/5000 is the success code. Both catch blocks below return the same
                 // 7007/5002, so an invalid path and a GDI+ write error look alike to the caller.
-                ret = MakeDllRetCode(5000, 5000);
+                ret = MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
             }
             catch (System.ArgumentNullException args)
             {
@@ -167,7 +167,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                     // The encryption state is recorded only after a successful fetch, so a failed
                     // call leaves the previous value in m_nEncryptState.
                     m_nEncryptState = nEncryptState;
-                    ret = MakeDllRetCode(5000, 5000);
+                    ret = MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
                 }
                 else
                 {
@@ -182,7 +182,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                         imageBitmap = new System.Drawing.Bitmap(image);
                         nEncryptState = Http.EncryptState;
                         m_nEncryptState = nEncryptState;
-                        ret = MakeDllRetCode(5000, 5000);
+                        ret = MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
                     }
                     else
                     {
@@ -270,7 +270,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                 }
                 else
                 {
-                    ret = MakeDllRetCode(5000, 5000);
+                    ret = MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
                 }
             }
             catch (AcCommon.AdminConsoleException adminEx)
@@ -392,7 +392,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                         camera.UserAuthState = 2;
 
                         // 成功を返す
-                        ret = MakeDllRetCode(5000, 5000);
+                        ret = MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
                     }
                     else if (ret == 403) // Forbidden(403)
                     {
@@ -443,7 +443,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                         }
 
                         // 成功を返す
-                        ret = MakeDllRetCode(5000, 5000);
+                        ret = MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
                     }
                     else
                     {
@@ -686,7 +686,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                         camera.UserAuthState = 2;
 
                         // 成功を返す
-                        ret = MakeDllRetCode(5000, 5000);
+                        ret = MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
                     }
                     else if (ret == 403) // Forbidden(403)
                     {
@@ -719,7 +719,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                     );
 
                     // 成功を返す
-                    ret = MakeDllRetCode(5000, 5000);
+                    ret = MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
                 }
             }
             catch (AcCommon.AdminConsoleException wrightCgiEx)

@@ -486,7 +486,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                         }
 
                         //戻り値：成功
-				        nRetCode = MakeDllRetCode(5000, 5000);
+				        nRetCode = MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
                     }
                     else
                     {
@@ -655,7 +655,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                         }
 
                         //戻り値：成功
-                        nRetCode = MakeDllRetCode(5000, 5000);
+                        nRetCode = MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
                     }
                     else if (languageKind == 2 && deviceKindS2 == (int)ModelCameraUniphierS.NETWORK_600_LPR)
                     {
@@ -690,7 +690,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                         }
 
                         //戻り値：成功
-                        nRetCode = MakeDllRetCode(5000, 5000);
+                        nRetCode = MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
                     }
                     else
                     {

@@ -290,7 +290,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                     httpRes = String.Empty;
                     strBody = "user=1";
                     http.HttpPost("/cgi-bin/reg_user", "application/x-www-form-urlencoded", strBody, ref httpState, ref httpRes, bHttps);
-                    nRet = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                    nRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.DLL_RET_SUCCESS, DeviceCtrl.DLL_RET_SUCCESS);
 
                     DeviceCtrl.StGetInfo info = null;
                     DeviceCtrl.GetInfo(iPAddr, nHttpPortNo, strUserName, strPassword, modelName, ref info, bHttps);
@@ -452,7 +452,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                     }
 
                 }
-                result = DeviceCtrl.MakeDllRetCode(5000, 5000); //カメラから戻ってきた処理結果IDをMakeDllResultに渡して結果取得
+                result = DeviceCtrl.MakeDllRetCode(DeviceCtrl.DLL_RET_SUCCESS, DeviceCtrl.DLL_RET_SUCCESS); //カメラから戻ってきた処理結果IDをMakeDllResultに渡して結果取得
             }
             catch (AdminConsoleException e)
             {
@@ -562,7 +562,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                 TimeSpan resetTime = DateTime.Now - nowReset;
                 DateTime test3 = DateTime.Now;
                 SharedInstance.AppLog.Write(String.Format("{0} IP:{1} 設定アップロードに伴う、カメラの自発的再起動待ち所要時間:{2}", test3.ToString(), ipAdr, resetTime.ToString()));
-                result = DeviceCtrl.MakeDllRetCode(5000, 5000); //カメラから戻ってきた処理結果IDをMakeDllResultに渡して結果取得
+                result = DeviceCtrl.MakeDllRetCode(DeviceCtrl.DLL_RET_SUCCESS, DeviceCtrl.DLL_RET_SUCCESS); //カメラから戻ってきた処理結果IDをMakeDllResultに渡して結果取得
             }
             catch (AdminConsoleException e)
             {

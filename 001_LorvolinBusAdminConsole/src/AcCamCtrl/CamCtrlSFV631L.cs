@@ -352,7 +352,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                     string uri = "/cgi-bin/reg_user";
                     string contentString = "user=1";
                     iRet = methodHttp.HttpPost(uri, "application/x-www-form-urlencoded", contentString, ref httpStatus, ref httpString, bHttps);
-                    iRet = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                    iRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.DLL_RET_SUCCESS, DeviceCtrl.DLL_RET_SUCCESS);
                     DeviceCtrl.StGetInfo getStruct = null;
                     DeviceCtrl.GetInfo(ipAddr, httpPortNo, userName, password, modelName, ref getStruct, bHttps);
                 }
@@ -417,7 +417,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
         {
             // 再起動まで90000ms待つ
             Thread.Sleep(90000);
-            return DeviceCtrl.MakeDllRetCode(5000, 5000);
+            return DeviceCtrl.MakeDllRetCode(DeviceCtrl.DLL_RET_SUCCESS, DeviceCtrl.DLL_RET_SUCCESS);
         }
 
         /// <summary>
@@ -564,7 +564,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                     string uri = "/cgi-bin/reg_user";
                     string contentString = "user=1";
                     iRet = methodHttp.HttpPost(uri, "application/x-www-form-urlencoded", contentString, ref httpStatus, ref httpString, bHttps);
-                    iRet = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                    iRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.DLL_RET_SUCCESS, DeviceCtrl.DLL_RET_SUCCESS);
                     DeviceCtrl.StGetInfo getStruct = null;
                     DeviceCtrl.GetInfo(iPAddr, nHttpPortNo, strUserName, strPassword, modelName, ref getStruct, bHttps);
                 }
@@ -877,7 +877,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                 DateTime fetimeRtb = DateTime.Now;
                 SharedInstance.AppLog.Write(string.Format("{0} IP:{1} 設定アップロードに伴う、カメラの自発的再起動待ち所要時間:{2}", fetimeRtb.ToString(), ipAddress, totalRebootTime.ToString()));
 
-                iRet = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                iRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.DLL_RET_SUCCESS, DeviceCtrl.DLL_RET_SUCCESS);
             }
             catch (AdminConsoleException ex)
             {
@@ -981,7 +981,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                                                                             FileCtrl.GetDllErrDetail(httpRetval)));
                     }
                 }
-                httpRetval = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                httpRetval = DeviceCtrl.MakeDllRetCode(DeviceCtrl.DLL_RET_SUCCESS, DeviceCtrl.DLL_RET_SUCCESS);
                 return httpRetval;
             }
             catch (AdminConsoleException ex)
@@ -1050,7 +1050,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                 {
                     SharedInstance.AppLog.Write(string.Format("sdcard?cmd=bkup_settings {0}", webres.StatusCode));
                 }
-                iRet = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                iRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.DLL_RET_SUCCESS, DeviceCtrl.DLL_RET_SUCCESS);
             }
             catch (AdminConsoleException ex)
             {

@@ -237,7 +237,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                     // This switch is done before UpdateSetdataS2. The finally block undoes it only
                     // when IsSucess was never set.
                     nRetCode = iProtHttp.HttpPost("/cgi-bin/reg_user", "application/x-www-form-urlencoded", postParameters, out rbCount2, out headers2, bHttps);
-                    nRetCode = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                    nRetCode = DeviceCtrl.MakeDllRetCode(DeviceCtrl.DLL_RET_SUCCESS, DeviceCtrl.DLL_RET_SUCCESS);
 
                     DeviceCtrl.StGetInfo getInfo = null;
                     // getInfo is not used afterwards. Only the call to the camera is made.

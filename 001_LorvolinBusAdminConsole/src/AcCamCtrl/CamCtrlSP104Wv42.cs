@@ -87,7 +87,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 		{
 			// A fixed 60-second wait that always reports success, with no check of the camera.
 			Thread.Sleep(60000);
-			return DeviceCtrl.MakeDllRetCode(5000, 5000);
+			return DeviceCtrl.MakeDllRetCode(DeviceCtrl.DLL_RET_SUCCESS, DeviceCtrl.DLL_RET_SUCCESS);
 		}
 
 		/// <summary>
@@ -234,7 +234,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 					userOnResponse = string.Empty;
 					userOnParam = "user=1";
 					ret = this.protHttps.HttpPost("/cgi-bin/reg_user", "application/x-www-form-urlencoded", userOnParam, ref userOnStatus, ref userOnResponse, bHttps);
-					ret = DeviceCtrl.MakeDllRetCode(5000, 5000);
+					ret = DeviceCtrl.MakeDllRetCode(DeviceCtrl.DLL_RET_SUCCESS, DeviceCtrl.DLL_RET_SUCCESS);
 					stGetInfo = null;
 					DeviceCtrl.GetInfo(iPAddr, nHttpPortNo, strUserName, strPassword, modelName, ref stGetInfo, bHttps);
 				}
@@ -350,7 +350,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 						throw new AdminConsoleException(DeviceCtrl.MakeDllRetCode(5006, FileCtrl.GetDllErrDetail(ret)));
 					}
 				}
-				ret = DeviceCtrl.MakeDllRetCode(5000, 5000);
+				ret = DeviceCtrl.MakeDllRetCode(DeviceCtrl.DLL_RET_SUCCESS, DeviceCtrl.DLL_RET_SUCCESS);
 			}
 			catch (AdminConsoleException ex)
 			{
@@ -435,7 +435,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 				// The restart time is logged for each camera. The camera restarts by itself after
 				// a settings upload.
 				SharedInstance.AppLog.Write(string.Format("{0} IP:{1} 設定アップロードに伴う、カメラの自発的再起動待ち所要時間:{2}", rebootEndTime.ToString(), strIp, rebootElapsed.ToString()));
-				ret = DeviceCtrl.MakeDllRetCode(5000, 5000);
+				ret = DeviceCtrl.MakeDllRetCode(DeviceCtrl.DLL_RET_SUCCESS, DeviceCtrl.DLL_RET_SUCCESS);
 			}
 			catch (AdminConsoleException ex)
 			{

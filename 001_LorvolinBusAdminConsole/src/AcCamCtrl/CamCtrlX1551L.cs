@@ -240,7 +240,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             // made to it.
             Thread.Sleep(2 * 60 * 1000); //X1551L特殊処理
             //正常終了の戻り値
-            return DeviceCtrl.MakeDllRetCode(5000, 5000);
+            return DeviceCtrl.MakeDllRetCode(DeviceCtrl.DLL_RET_SUCCESS, DeviceCtrl.DLL_RET_SUCCESS);
         }
 
         /// <summary>
@@ -492,7 +492,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                     ret = ph7.HttpPost("/cgi-bin/reg_user", "application/x-www-form-urlencoded", param, ref httpState, ref httpRes, bHttps);
 
                     // カメラ情報を再取得する
-                    ret = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                    ret = DeviceCtrl.MakeDllRetCode(DeviceCtrl.DLL_RET_SUCCESS, DeviceCtrl.DLL_RET_SUCCESS);
                     DeviceCtrl.StGetInfo camInfo = null;
                     DeviceCtrl.GetInfo(iPAddr, nHttpPortNo, strUserName, strPassword, modelName, ref camInfo, bHttps);
                 }
@@ -731,7 +731,7 @@ Debug.WriteLine(time_d.ToString() + string.Format(" IP:{0}", hostAddress) + " �
 
                 SharedInstance.AppLog.Write(time_d.ToString() + string.Format(" IP:{0}", hostAddress) + " 設定アップロードに伴う、カメラの自発的再起動待ち所要時間:" + ts.ToString());
 
-                ret = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                ret = DeviceCtrl.MakeDllRetCode(DeviceCtrl.DLL_RET_SUCCESS, DeviceCtrl.DLL_RET_SUCCESS);
             }
             catch (AdminConsoleException ex)
             {
@@ -819,7 +819,7 @@ Debug.WriteLine(time_d.ToString() + string.Format(" IP:{0}", hostAddress) + " �
                 System.Threading.Thread.Sleep(5000);
             } while (true);
 
-            ret = DeviceCtrl.MakeDllRetCode(5000, 5000);
+            ret = DeviceCtrl.MakeDllRetCode(DeviceCtrl.DLL_RET_SUCCESS, DeviceCtrl.DLL_RET_SUCCESS);
             return ret;
         }
 
@@ -881,7 +881,7 @@ Debug.WriteLine(time_d.ToString() + string.Format(" IP:{0}", hostAddress) + " �
 
                 } while (true != DeviceCtrl.IsSuccess(ret));
             }
-            ret = DeviceCtrl.MakeDllRetCode(5000, 5000);
+            ret = DeviceCtrl.MakeDllRetCode(DeviceCtrl.DLL_RET_SUCCESS, DeviceCtrl.DLL_RET_SUCCESS);
 
             return ret;
 

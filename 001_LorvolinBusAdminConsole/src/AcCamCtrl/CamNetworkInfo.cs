@@ -110,7 +110,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                 return DeviceCtrl.MakeDllRetCode(7011, 5014);
             }
 
-            return MakeDllRetCode(5000, 5000);
+            return MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
         }
     }
 }

@@ -257,7 +257,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
 
                 // This starts as the success code. The catch blocks overwrite it on any exception,
                 // so the finally block only logs out after a failure.
-                retValue = DeviceCtrl.MakeDllRetCode(error: 5000, errDetail: 5000);
+                retValue = DeviceCtrl.MakeDllRetCode(error: DeviceCtrl.DLL_RET_SUCCESS, errDetail: DeviceCtrl.DLL_RET_SUCCESS);
 
                 try
                 {
@@ -437,7 +437,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
                     // The logout after success uses IPv4Addr and the current port field, not the
                     // ipAddr argument. Its result is ignored.
                     Logout(this.IPv4Addr, iHttpPortNo, sUID, bHttps);
-                    retValue = DeviceCtrl.MakeDllRetCode(error: 5000, errDetail: 5000);
+                    retValue = DeviceCtrl.MakeDllRetCode(error: DeviceCtrl.DLL_RET_SUCCESS, errDetail: DeviceCtrl.DLL_RET_SUCCESS);
                 }
                 catch (AdminConsoleException ex)
                 {

@@ -179,7 +179,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
 					{
 						if (!DeviceCtrl.IsSuccess(ret2))
 						{
-							return DeviceCtrl.MakeDllRetCode(5000, 5000);
+							return DeviceCtrl.MakeDllRetCode(DeviceCtrl.DLL_RET_SUCCESS, DeviceCtrl.DLL_RET_SUCCESS);
 						}
 					}
 					else
@@ -191,7 +191,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
 					}
 
 					//全ての処理成功
-					ret = DeviceCtrl.MakeDllRetCode(5000, 5000);
+					ret = DeviceCtrl.MakeDllRetCode(DeviceCtrl.DLL_RET_SUCCESS, DeviceCtrl.DLL_RET_SUCCESS);
 				}
 				else
 				{
@@ -498,7 +498,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
 						Logout(this.IPv4Addr, _logoutPort, UID, bHttps);
 
 						//最後に全て成功を設定
-						ret = DeviceCtrl.MakeDllRetCode(5000, 5000);
+						ret = DeviceCtrl.MakeDllRetCode(DeviceCtrl.DLL_RET_SUCCESS, DeviceCtrl.DLL_RET_SUCCESS);
 
 					}
 					else

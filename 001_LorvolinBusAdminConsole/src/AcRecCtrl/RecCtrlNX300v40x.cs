@@ -232,11 +232,11 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
             {
                 if(!DeviceCtrl.IsSuccess(nRet))
                 {
-                    ret = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                    ret = DeviceCtrl.MakeDllRetCode(DeviceCtrl.DLL_RET_SUCCESS, DeviceCtrl.DLL_RET_SUCCESS);
                 }
                 else
                 {
-                    ret = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                    ret = DeviceCtrl.MakeDllRetCode(DeviceCtrl.DLL_RET_SUCCESS, DeviceCtrl.DLL_RET_SUCCESS);
                 }
             }
             else
@@ -247,7 +247,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
                 }
                 else
                 {
-                    ret = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                    ret = DeviceCtrl.MakeDllRetCode(DeviceCtrl.DLL_RET_SUCCESS, DeviceCtrl.DLL_RET_SUCCESS);
                 }
             }
 
@@ -467,7 +467,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
 
                 _nHttpPortNo = m_nHttpPortNo;
                 Logout(IPv4Addr, _nHttpPortNo, strFilePath, bHttps);
-                nRet = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                nRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.DLL_RET_SUCCESS, DeviceCtrl.DLL_RET_SUCCESS);
             }
             catch(AdminConsoleException ace)
             {

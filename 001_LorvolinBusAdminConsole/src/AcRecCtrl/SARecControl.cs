@@ -168,7 +168,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
             strUID = uid;
 #endregion
 
-            return MakeDllRetCode(5000, 5000);
+            return MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
         }
 
         /// <summary>サーバ受付ポートを指定してログインを実行します</summary>
@@ -273,7 +273,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
             strUID = uid;
 #endregion
 
-            return MakeDllRetCode(5000, 5000);
+            return MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
         }
 
 
@@ -330,7 +330,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
                 return MakeDllRetCode(6002, nRet);
             }
 
-            return MakeDllRetCode(5000, 5000);
+            return MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
         }
 
         /// <summary>ログアウトを実行する</summary>
@@ -430,7 +430,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
                 return 5014;
             }
 
-            return MakeDllRetCode(5000, 5000);
+            return MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
         }
 
         /// <summary>記録装置の現在のファームウェアバージョンを取得する</summary>
@@ -473,7 +473,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
                 return 5014;
             }
 
-            return MakeDllRetCode(5000, 5000);
+            return MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
         }
 
         /// <summary>機器名称取得サポート機種納品かチェックする</summary>
