@@ -721,20 +721,20 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                         case (int)WebResult.HttpStatus.GatewayTimeout:
                             SharedInstance.AppLog.Write(String.Format("CGI TimeOut Err: Uri:{0:s} cgi:{1:s} cgiParm:{2:s} httpState:{3:d} httpRes:{4:s} .NetErrText{5:s}",
                                 protocol.UriText, "/cgi-bin/reg_admin", string.Empty, statusCode, stResult, protocol.LastOsError));
-                            nRet = DeviceCtrl.MakeDllRetCode(7007, 5049);
+                            nRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.DLL_ERR_CAM, DeviceCtrl.DLL_MINERR_CAM_TIMEOUT_CGI);
 
                             break;
 
                         case 403:
                             SharedInstance.AppLog.Write(String.Format("CGI Forbidden Err: Uri:{0:s} cgi:{1:s} cgiParm:{2:s} httpState:{3:d} httpRes:{4:s} .NetErrText{5:s}",
                                 protocol.UriText, "/cgi-bin/reg_admin", string.Empty, 403, stResult, protocol.LastOsError));
-                            nRet = DeviceCtrl.MakeDllRetCode(7007, 403);
+                            nRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.DLL_ERR_CAM, DeviceCtrl.DLL_MINERR_CAM_HTTP_FORBIDDEN);
                             break;
 
                         default:
                             SharedInstance.AppLog.Write(String.Format("CGI Err: Uri:{0:s} cgi:{1:s} cgiParm:{2:s} httpState:{3:d} httpRes:{4:s} .NetErrText{5:s}",
                                 protocol.UriText, "/cgi-bin/reg_admin", string.Empty, statusCode, stResult, protocol.LastOsError));
-                            nRet = DeviceCtrl.MakeDllRetCode(7007, 5048);
+                            nRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.DLL_ERR_CAM, DeviceCtrl.DLL_MINERR_CAM_ANALYZE_INVALID);
                             break;
                     }
                 }
@@ -759,7 +759,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             {
                 exException = ex_;
                 WriteAppLog(exException);
-                nRet = DeviceCtrl.MakeDllRetCode(7007, 5002);
+                nRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.DLL_ERR_CAM, DeviceCtrl.DLL_MINERR_CAM_INTERNAL);
             }
             finally
             {

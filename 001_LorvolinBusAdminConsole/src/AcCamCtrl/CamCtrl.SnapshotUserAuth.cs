@@ -62,13 +62,13 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             {
                 //nullが引数についていたらここにくる
                 SharedInstance.AppLog.Write(args.ToString());
-                ret = MakeDllRetCode(7007, 5002);
+                ret = MakeDllRetCode(DLL_ERR_CAM, DLL_MINERR_CAM_INTERNAL);
             }
             catch (Exception ex)
             {
                 //その他例外ならここにくる
                 SharedInstance.AppLog.Write(ex.ToString());
-                ret = MakeDllRetCode(7007, 5002);
+                ret = MakeDllRetCode(DLL_ERR_CAM, DLL_MINERR_CAM_INTERNAL);
             }
             finally
             {
@@ -188,14 +188,14 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                     {
                         // On a double failure the detail part of the code is the HTTP state from
                         // the fallback request, not a fixed error number.
-                        ret = MakeDllRetCode(7007, httpState);
+                        ret = MakeDllRetCode(DLL_ERR_CAM, httpState);
                     }
                 }
             }
             catch (System.Exception ex)
             {
                 SharedInstance.AppLog.Write(ex.ToString());
-                ret = MakeDllRetCode(7007, 5002);
+                ret = MakeDllRetCode(DLL_ERR_CAM, DLL_MINERR_CAM_INTERNAL);
             }
             finally
             {
@@ -241,7 +241,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
         {
             // This starts as the generic failure, so any path that leaves ret untouched still
             // reports 7007/5002.
-            int ret = MakeDllRetCode(7007, 5002);
+            int ret = MakeDllRetCode(DLL_ERR_CAM, DLL_MINERR_CAM_INTERNAL);
             int httpState = 0;
 
             DateTime transStart = System.DateTime.Now;
@@ -266,7 +266,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                         Http.UriText, "/cgi-bin/easyipset", "time=unlimited", httpState, httpRes, Http.LastOsError));
                     // Any HTTP-level failure is collapsed into 5045. The raw state is kept only in
                     // the log line above.
-                    ret = MakeDllRetCode(7007, 5045);
+                    ret = MakeDllRetCode(DLL_ERR_CAM, 5045);
                 }
                 else
                 {
@@ -283,7 +283,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             catch (System.Exception ex)
             {
                 WriteAppLog(ex);
-                ret = MakeDllRetCode(7007, 5002);
+                ret = MakeDllRetCode(DLL_ERR_CAM, DLL_MINERR_CAM_INTERNAL);
             }
             finally
             {
@@ -321,7 +321,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
         /// <returns></returns>
         public int UserAuthConfiguration(IPAddress iPAddr, int nHttpPortNo, string strUserName, string strPassword, DevSettingData camera, bool bHttps)
         {
-            int ret = MakeDllRetCode(7007, 5002);
+            int ret = MakeDllRetCode(DLL_ERR_CAM, DLL_MINERR_CAM_INTERNAL);
             int httpState = 0;
             AcCommon.AdminConsoleException WrightCgiEx = null;
             Exception genegalEx = null;
@@ -400,13 +400,13 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                         // log.
                         SharedInstance.AppLog.Write(string.Format("CGI Forbidden Err: Uri:{0:s} cgi:{1:s} cgiParm:{2:s} httpState:{3:d} httpRes:{4:s} .NetErrText{5:s}",
                             Http.UriText, "/cgi-bin/reg_admin", "", httpState, httpRes, Http.LastOsError));
-                        ret = MakeDllRetCode(7007, 403);
+                        ret = MakeDllRetCode(DLL_ERR_CAM, DLL_MINERR_CAM_HTTP_FORBIDDEN);
                     }
                     else
                     {
                         SharedInstance.AppLog.Write(string.Format("CGI Err: Uri:{0:s} cgi:{1:s} cgiParm:{2:s} httpState:{3:d} httpRes:{4:s} .NetErrText{5:s}",
                             Http.UriText, "/cgi-bin/reg_admi", "name=&password=&repassword=", httpState, httpRes, Http.LastOsError));
-                        ret = MakeDllRetCode(7007, 5048);
+                        ret = MakeDllRetCode(DLL_ERR_CAM, DLL_MINERR_CAM_ANALYZE_INVALID);
                     }
                 }
                 else
@@ -447,7 +447,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                     }
                     else
                     {
-                        ret = MakeDllRetCode(7007, 5048);
+                        ret = MakeDllRetCode(DLL_ERR_CAM, DLL_MINERR_CAM_ANALYZE_INVALID);
                     }
                 }
             }
@@ -463,7 +463,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             {
                 genegalEx = ex;
                 WriteAppLog(genegalEx);
-                ret = MakeDllRetCode(7007, 5002);
+                ret = MakeDllRetCode(DLL_ERR_CAM, DLL_MINERR_CAM_INTERNAL);
             }
             finally
             {
@@ -501,7 +501,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
         {
             // Failure is the default here. Success in this method is reported as 200/0, not as
             // 5000/5000 like the other methods.
-            int ret = MakeDllRetCode(7007, 5002);
+            int ret = MakeDllRetCode(DLL_ERR_CAM, DLL_MINERR_CAM_INTERNAL);
             int httpState = 0;
             AcCommon.AdminConsoleException WrightCgiEx = null;
             Exception genegalEx = null;
@@ -552,7 +552,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                         SharedInstance.AppLog.Write(string.Format("CGI TimeOut Err: Uri:{0:s} cgi:{1:s} cgiParm:{2:s} httpState:{3:d} httpRes:{4:s} .NetErrText{5:s}",
                             Http.UriText, "/cgi-bin/reg_admin", "", httpState, httpRes, Http.LastOsError));
 
-                        ret = MakeDllRetCode(7007, 5049);
+                        ret = MakeDllRetCode(DLL_ERR_CAM, DLL_MINERR_CAM_TIMEOUT_CGI);
                     }
                     else
                     {
@@ -562,13 +562,13 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                         {
                             SharedInstance.AppLog.Write(string.Format("CGI Forbidden Err: Uri:{0:s} cgi:{1:s} cgiParm:{2:s} httpState:{3:d} httpRes:{4:s} .NetErrText{5:s}",
                                 Http.UriText, "/cgi-bin/reg_admin", "", httpState, httpRes, Http.LastOsError));
-                            ret = MakeDllRetCode(7007, 403);
+                            ret = MakeDllRetCode(DLL_ERR_CAM, DLL_MINERR_CAM_HTTP_FORBIDDEN);
                         }
                         else
                         {
                             SharedInstance.AppLog.Write(string.Format("CGI Err: Uri:{0:s} cgi:{1:s} cgiParm:{2:s} httpState:{3:d} httpRes:{4:s} .NetErrText{5:s}",
                                 Http.UriText, "/cgi-bin/reg_admin", "", httpState, httpRes, Http.LastOsError));
-                            ret = MakeDllRetCode(7007, 5048);
+                            ret = MakeDllRetCode(DLL_ERR_CAM, DLL_MINERR_CAM_ANALYZE_INVALID);
                         }
                     }
                 }
@@ -599,7 +599,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             {
                 genegalEx = ex;
                 WriteAppLog(genegalEx);
-                ret = MakeDllRetCode(7007, 5002);
+                ret = MakeDllRetCode(DLL_ERR_CAM, DLL_MINERR_CAM_INTERNAL);
             }
             finally
             {
@@ -636,7 +636,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
         /// <returns></returns>
         public int UserAuthConfiguration_BB(IPAddress iPAddr, int nHttpPortNo, string strUserName, string strPassword, DevSettingData camera, bool bHttps)
         {
-            int ret = MakeDllRetCode(7007, 5002);
+            int ret = MakeDllRetCode(DLL_ERR_CAM, DLL_MINERR_CAM_INTERNAL);
             int httpState = 0;
             AcCommon.AdminConsoleException WrightCgiEx = null;
             Exception genegalEx = null;
@@ -692,13 +692,13 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                     {
                         SharedInstance.AppLog.Write(string.Format("CGI Forbidden Err: Uri:{0:s} cgi:{1:s} cgiParm:{2:s} httpState:{3:d} httpRes:{4:s} .NetErrText{5:s}",
                             Http.UriText, "/cgi-bin/reg_admin", "", httpState, httpRes, Http.LastOsError));
-                        ret = MakeDllRetCode(7007, 403);
+                        ret = MakeDllRetCode(DLL_ERR_CAM, DLL_MINERR_CAM_HTTP_FORBIDDEN);
                     }
                     else
                     {
                         SharedInstance.AppLog.Write(string.Format("CGI Err: Uri:{0:s} cgi:{1:s} cgiParm:{2:s} httpState:{3:d} httpRes:{4:s} .NetErrText{5:s}",
                             Http.UriText, "Set", "Func=Admin&Kind=1&Mode=3&ID=&Pass=", httpState, httpRes, Http.LastOsError));
-                        ret = MakeDllRetCode(7007, 5048);
+                        ret = MakeDllRetCode(DLL_ERR_CAM, DLL_MINERR_CAM_ANALYZE_INVALID);
                     }
                 }
                 else
@@ -733,7 +733,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             {
                 genegalEx = ex;
                 WriteAppLog(genegalEx);
-                ret = MakeDllRetCode(7007, 5002);
+                ret = MakeDllRetCode(DLL_ERR_CAM, DLL_MINERR_CAM_INTERNAL);
             }
             finally
             {

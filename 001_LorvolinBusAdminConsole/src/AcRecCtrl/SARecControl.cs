@@ -422,7 +422,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
                                                HttpCtrl.UriText, "getinfo",
                                                nHttpState, response,
                                                HttpCtrl.LastOsError));
-                return MakeDllRetCode(5013, nRet);
+                return MakeDllRetCode(DLL_ERR_GETINFO, nRet);
             }
 
             if (false == GetCurrentFirmwareSystemVersion(response, ref firmwareVersion, ref hardVersion))
@@ -465,7 +465,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
                                                HttpCtrl.UriText, "getinfo",
                                                nHttpState, response,
                                                HttpCtrl.LastOsError));
-                return MakeDllRetCode(5013, nRet);
+                return MakeDllRetCode(DLL_ERR_GETINFO, nRet);
             }
 
             if (false == GetCurrentFirmwareSystemVersion(response, ref firmwareVersion))
