@@ -262,8 +262,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 
             List<HttpContent> arrContents = null;    //テキスト
 
-            AdminConsoleException adEx = null;
-            Exception ex = null;
 
             // iPAddr is dereferenced before the try block, so a null address throws out of this
             // method instead of being turned into a result code.
@@ -417,18 +415,16 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                 dtNow = DateTime.Now;
                 dtStart = dtNow;
             }
-            catch (AdminConsoleException adEx2)
+            catch (AdminConsoleException adEx)
             {
-                adEx = adEx2;
                 ret = adEx.ErrorCode;
                 Debug.WriteLine(String.Format("IP:{0} UpdateFirmError:{1}",
                                               ipaddr,
                                               adEx.ToString()));
                 AcCommon.SharedInstance.AppLog.Write(adEx.ToString());
             }
-            catch (Exception ex2)
+            catch (Exception ex)
             {
-                ex = ex2;
                 ret = MakeDllRetCode(5004,
                                      5002);
                 Debug.WriteLine(String.Format("IP:{0} UpdateFirmError:{1}",
@@ -454,8 +450,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 
             List<HttpContent> arrContents = null;    //テキスト
 
-            AdminConsoleException adEx = null;
-            Exception ex = null;
 
             String ipaddr = ConvertIp.ToString(iPAddr.GetAddressBytes());
 
@@ -539,18 +533,16 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                 ret = MakeDllRetCode(5000,
                                          5000);
             }
-            catch (AdminConsoleException adEx2)
+            catch (AdminConsoleException adEx)
             {
-                adEx = adEx2;
                 ret = adEx.ErrorCode;
                 Debug.WriteLine(String.Format("IP:{0} UpdateKmsApplicationError:{1}",
                                               ipaddr,
                                               adEx.ToString()));
                 AcCommon.SharedInstance.AppLog.Write(adEx.ToString());
             }
-            catch (Exception ex2)
+            catch (Exception ex)
             {
-                ex = ex2;
                 ret = MakeDllRetCode(28009,
                                      28002);
                 Debug.WriteLine(String.Format("IP:{0} UpdateKmsApplicationError:{1}",

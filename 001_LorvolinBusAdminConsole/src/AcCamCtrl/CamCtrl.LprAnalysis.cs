@@ -496,20 +496,20 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                                 }
                                 else
                                 {
-                                    bool m_flg = false;
+                                    bool bReplaced = false;
                                     for (int i = ListLprResult.Count - 1; i >= 0; i--)
                                     {
                                         if (lprRes.RecogTime.Equals(ListLprResult[i].RecogTime) && ListLprResult[i].Area == 1)
                                         {
                                             ListLprResult[i] = lprRes;
                                             imgIndex = i;
-                                            m_flg = true;
+                                            bReplaced = true;
                                             break;
                                         }
                                     }
                                     // When nothing matched, the result is appended and the next
                                     // image goes to it.
-                                    if (!m_flg)
+                                    if (!bReplaced)
                                     {
                                         ListLprResult.Add(lprRes);
                                         imgIndex = ListLprResult.Count - 1;
@@ -551,18 +551,18 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                                 }
                                 else
                                 {
-                                    bool m_flg2 = false;
+                                    bool bReplaced = false;
                                     for (int i = ListLprResult.Count - 1; i >= 0; i--)
                                     {
                                         if (lprRes.RecogTime.Equals(ListLprResult[i].RecogTime) && ListLprResult[i].Area == 2)
                                         {
                                             ListLprResult[i] = lprRes;
                                             imgIndex = i;
-                                            m_flg2 = true;
+                                            bReplaced = true;
                                             break;
                                         }
                                     }
-                                    if (!m_flg2)
+                                    if (!bReplaced)
                                     {
                                         ListLprResult.Add(lprRes);
                                         imgIndex = ListLprResult.Count - 1;

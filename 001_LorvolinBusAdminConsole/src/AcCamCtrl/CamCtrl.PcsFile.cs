@@ -65,9 +65,8 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                 {
                     // A failure status is thrown with the HTTP status code as the detail half of
                     // the return code. The catch below passes that code on unchanged.
-                    AdminConsoleException adex = new AdminConsoleException(MakeDllRetCode(7016,
+                    throw new AdminConsoleException(MakeDllRetCode(7016,
                         resWeb.StatusCode));
-                    throw adex;
                 }
 
                 //----------------------------------------------------------

@@ -733,8 +733,8 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                 { modelName = "SF332"; }
                 else if (0 == modelName.CompareTo("SW458"))
                 {
-                    int shpenInx = strWinSaveFileName.IndexOf("SW458M");
-                    if (0 <= shpenInx)
+                    int nVariantPos = strWinSaveFileName.IndexOf("SW458M");
+                    if (0 <= nVariantPos)
                     { modelName = "SW458M"; }
                 }
                 string saveDir = Path.Combine(strWinSavePath, "SD\\SETTINGS");

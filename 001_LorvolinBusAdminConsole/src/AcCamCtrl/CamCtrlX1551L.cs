@@ -603,9 +603,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             object[] parray;
             string hostAddress;
             List<HttpContent> addData;
-            AdminConsoleException ace = null;
             string httpResult = null;
-            Exception x0 = null;
             DateTime time_b;
             DateTime time_c;
             DateTime time_d;
@@ -733,19 +731,17 @@ Debug.WriteLine(time_d.ToString() + string.Format(" IP:{0}", hostAddress) + " ãƒ
 
                 ret = DeviceCtrl.MakeDllRetCode(DeviceCtrl.DLL_RET_SUCCESS, DeviceCtrl.DLL_RET_SUCCESS);
             }
-            catch (AdminConsoleException ex)
+            catch (AdminConsoleException ace)
             {
-                ace = ex;
                 ret = ace.ErrorCode;
                 Debug.WriteLine(String.Format("IP:{0} UpdateSetdataPics:{1}", hostAddress, ace.ToString()));
                 SharedInstance.AppLog.Write(ace.ToString());
             }
-            catch (Exception ex2)
+            catch (Exception e)
             {
-                x0 = ex2;
                 ret = DeviceCtrl.MakeDllRetCode(7021, 5002);
-                Debug.WriteLine(String.Format("IP:{0} UpdateSetdataPicsError:{1}", hostAddress, x0.ToString()));
-                SharedInstance.AppLog.Write(x0.ToString());
+                Debug.WriteLine(String.Format("IP:{0} UpdateSetdataPicsError:{1}", hostAddress, e.ToString()));
+                SharedInstance.AppLog.Write(e.ToString());
             }
 
             return ret;

@@ -301,8 +301,6 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
             Int32 nRetCode;
             List<HttpContent> httpContentsList = null;
             String verUpCgiName = null;
-            AdminConsoleException ex = null;
-            Exception ex2 = null;
             ProtocolHttp httpCtrl = null;
             String strHttpRes = String.Empty;
 
@@ -361,24 +359,19 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
                 // 正常ケース
                 nRetCode = DeviceCtrl.MakeDllRetCode((int)eRetClass.Common, (int)eRetDetail.Success);
             }
-            catch (AcCommon.AdminConsoleException ex3)
+            catch (AcCommon.AdminConsoleException ex)
             {
                 // 異常ケース : 上位で作成された例外をスロー
-                ex = ex3;
                 nRetCode = ex.ErrorCode;
                 System.Diagnostics.Debug.WriteLine("Error update firmware! " + ex.ToString());
                 this.WriteAppLog(ex);
             }
-            catch (System.Exception ex4)
+            catch (System.Exception ex2)
             {
-                ex2 = ex4;
                 // 異常ケース : 予期せぬエラー
                 nRetCode = DeviceCtrl.MakeDllRetCode((int)eRetClass.FirmwareUpdate, (int)eRetDetail.Unknown);
                 System.Diagnostics.Debug.WriteLine("Error update firmware! " + ex2.ToString());
                 this.WriteAppLog(ex2);
-            }
-            finally
-            {
             }
             return nRetCode;
         }
