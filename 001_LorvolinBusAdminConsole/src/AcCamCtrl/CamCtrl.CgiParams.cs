@@ -467,7 +467,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
     {
       // Converts both focus distance and fog settings, focus first. The order of the appended
       // requests follows that.
-      int ret = default(int);
+      int ret = 0;
 
       #region 付加情報設定1パラメータ設定
       bool blIsTickTime = true;
@@ -686,7 +686,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
     {
       // Handles only the fog section. Focus distance is not converted here, unlike the SW396v18
       // variant.
-      int ret = default(int);
+      int ret = 0;
 
       #region 付加情報設定1パラメータ設定
       bool blIsTickTime = true;
@@ -847,7 +847,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
       ref string[] strCGIParm)
     {
       // Handles only the focus distance section. Fog is not converted here.
-      int ret = default(int);
+      int ret = 0;
       #region 付加情報設定1パラメータ設定
       bool blIsTickTime = true;
 

@@ -604,7 +604,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
         /// </summary>
         protected int CheckedFTPpermission(IPAddress ipAddr, ref CamNetworkInfo camNwInfo, bool bHttps)
         {
-            int iRet = default(int);
+            int iRet = 0;
             string opeStatus;
             CamNetworkInfo camBufNwInfo;
             ProtocolHttp ctrl;
@@ -687,7 +687,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
         /// </summary>
         protected int SetFTPserver(IPAddress ipAddr, int setftpserver, bool bHttps)
         {
-            int nRetcode = default(int);
+            int nRetcode = 0;
             string opeStatus;
             ProtocolHttp ctrl;
             string password;
@@ -776,7 +776,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
         /// </summary>
         protected int GetSetdata(IPAddress ipAddr, ref byte[] resData, bool bHttps)
         {
-            int nRetcode = default(int);
+            int nRetcode = 0;
             WebResult webResult;
             string opeStatus;
             ProtocolHttp ctrl;

@@ -300,7 +300,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
               , bool bCGIDownload
               , int httpsPortNo)
         {
-            int nRet = default(int);
+            int nRet = 0;
 
             if(!bCGIDownload)
             {
