@@ -710,9 +710,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 			// 5005/5002.
 			int dRet = 0;
 
-			AdminConsole.AcCommon.AdminConsoleException aaeAdminConsoleException = null;
-			Exception ex = null;
-
 			Int32 iHitCnt = 0;
 			int iHitPos = 0;
 			int iSetPos = 0;
@@ -858,16 +855,12 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 			}
 			catch (AdminConsole.AcCommon.AdminConsoleException axe)
 			{
-				aaeAdminConsoleException = axe;
-
 				WriteAppLog(axe);
 
-				dRet = aaeAdminConsoleException.ErrorCode;
+				dRet = axe.ErrorCode;
 			}
 			catch (Exception ax)
 			{
-				ex = ax;
-
 				WriteAppLog(ax);
 
 				dRet = DeviceCtrl.MakeDllRetCode(5005, 5002);
@@ -907,9 +900,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 			// rules apply: line start, offsets, quote fallback and return codes. The ref arrays
 			// are replaced only when at least one value is found.
 			int dRet = 0;
-
-			AdminConsole.AcCommon.AdminConsoleException aaeAdminConsoleException = null;
-			Exception ex = null;
 
 			Int32 iHitCnt = 0;
 			int iHitPos = 0;
@@ -1042,16 +1032,12 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 			}
 			catch (AdminConsole.AcCommon.AdminConsoleException axe)
 			{
-				aaeAdminConsoleException = axe;
-
 				WriteAppLog(axe);
 
-				dRet = aaeAdminConsoleException.ErrorCode;
+				dRet = axe.ErrorCode;
 			}
 			catch (Exception ax)
 			{
-				ex = ax;
-
 				WriteAppLog(ax);
 
 				dRet = DeviceCtrl.MakeDllRetCode(5005, 5002);
@@ -1165,28 +1151,18 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 			// status is a success. On success it returns 5000/5000.
 			int dRet = 0;
 
-			String userName;
-			String passWord;
-
-			int portNo = m_nHttpPortNo;
-
 			AcProtocol.WebResult result = null;
 			ProtocolHttp http;
 
-			AdminConsole.AcCommon.AdminConsoleException aaeAdminConsoleException = null;
 
 			DateTime now = DateTime.Now;
 
 			try
 			{
-				userName = m_strAdminPassword;
-				passWord = m_strAdminUserName;
-				portNo = m_nHttpPortNo;
-
 				http = new ProtocolHttp(ipAddr,
-										portNo,
-										passWord,
-										userName);
+										m_nHttpPortNo,
+										m_strAdminUserName,
+										m_strAdminPassword);
 
 				// For HTTPS the host is also given as the address in text form.
 				if (true == bHttps)
@@ -1210,11 +1186,9 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 			}
 			catch (AdminConsole.AcCommon.AdminConsoleException axe)
 			{
-				aaeAdminConsoleException = axe;
-
 				WriteAppLog(axe);
 
-				dRet = aaeAdminConsoleException.ErrorCode;
+				dRet = axe.ErrorCode;
 			}
 			catch (Exception ax)
 			{
