@@ -24,10 +24,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             int retCode;
             IPAddress ipAdr;
             DeviceCtrl.StGetInfo getInfo = null;
-            string strPassword;
-            string strUser;
-            Int32 portNo;
-            IPAddress iPAddress;
             // Fixed ten-second pause before polling, so the first request is not answered by the
             // camera before it has actually gone down for the reboot.
             Thread.Sleep(10000);
@@ -38,14 +34,9 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             // 5000/5000.
             if (null != ipAdr)
             {
-                getInfo = null;
-                strPassword = m_strAdminPassword;
-                strUser = m_strAdminUserName;
-                portNo = m_nHttpPortNo;
-                iPAddress = ipAdr;
                 // The polling limits are passed to GetInfo as they stand; whatever GetInfo waits
                 // for decides when this method returns.
-                retCode = GetInfo(SystemAdmin.eSaDeviceKinds.CAMERA, iPAddress, portNo, strUser, strPassword, 60000, 2, 15000, ModelName, ref getInfo);
+                retCode = GetInfo(SystemAdmin.eSaDeviceKinds.CAMERA, ipAdr, m_nHttpPortNo, m_strAdminUserName, m_strAdminPassword, 60000, 2, 15000, ModelName, ref getInfo);
 
                 if (!IsSuccess(retCode))
                 {
@@ -608,9 +599,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             string opeStatus;
             CamNetworkInfo camBufNwInfo;
             ProtocolHttp ctrl;
-            string password;
-            string userName;
-            Int32 portNo;
             DateTime dtStart = System.DateTime.Now;
             TimeSpan timeSpanTime;
             try
@@ -619,12 +607,9 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                 WebResult wRes = null;
 
                 //カメラ情報を取得する
-                password = m_strAdminPassword;
-                userName = m_strAdminUserName;
-                portNo = m_nHttpPortNo;
                 // Credentials and HTTP port come from the members, not from parameters, so they
                 // must be set before this call.
-                ctrl = new ProtocolHttp(ipAddr, portNo, userName, password);
+                ctrl = new ProtocolHttp(ipAddr, m_nHttpPortNo, m_strAdminUserName, m_strAdminPassword);
                 if (bHttps)
                 {
                     //https
@@ -690,20 +675,14 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             int nRetcode = 0;
             string opeStatus;
             ProtocolHttp ctrl;
-            string password;
             int httpState;
             string httpTex;
-            string userName;
-            Int32 portNo;
             DateTime dtStart = System.DateTime.Now;
             TimeSpan timeSpanTime;
             httpTex = null;
             try
             {
-                password = m_strAdminPassword;
-                userName = m_strAdminUserName;
-                portNo = m_nHttpPortNo;
-                ctrl = new ProtocolHttp(ipAddr, portNo, userName, password);
+                ctrl = new ProtocolHttp(ipAddr, m_nHttpPortNo, m_strAdminUserName, m_strAdminPassword);
                 if (bHttps)
                 {
                     //https
@@ -780,18 +759,12 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             WebResult webResult;
             string opeStatus;
             ProtocolHttp ctrl;
-            string password;
-            string userName;
-            Int32 portNo;
             DateTime dtStart = System.DateTime.Now;
             TimeSpan timeSpanTime;
             try
             {
                 webResult = null;
-                password = m_strAdminPassword;
-                userName = m_strAdminUserName;
-                portNo = m_nHttpPortNo;
-                ctrl = new ProtocolHttp(ipAddr, portNo, userName, password);
+                ctrl = new ProtocolHttp(ipAddr, m_nHttpPortNo, m_strAdminUserName, m_strAdminPassword);
                 if (bHttps)
                 {
                     //https
