@@ -720,7 +720,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
         {
             string strPreData = null;
 
-            int speObjId;
+            int phraseStart;
 
             string data;
 
@@ -765,11 +765,11 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 
             try
             {
-                speObjId = 0;
-                while (speObjId < resData.Length)
+                phraseStart = 0;
+                while (phraseStart < resData.Length)
                 {
                     // 残りを文字列に変換して、ヘッダを拾う
-                    strPreData = System.Text.Encoding.UTF8.GetString(resData, speObjId, iResponseTxtSize);
+                    strPreData = System.Text.Encoding.UTF8.GetString(resData, phraseStart, iResponseTxtSize);
 
                     // A fresh result object is made for each part; the area found in a text part
                     // is only set on this local object and is not returned.
@@ -849,7 +849,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                     {
                         // The decoded image is copied into a Bitmap of its own, so it no longer
                         // needs the stream, which is closed right after.
-                        memoryStream = new System.IO.MemoryStream(resData, speObjId + iBoundary, iLength);
+                        memoryStream = new System.IO.MemoryStream(resData, phraseStart + iBoundary, iLength);
                         Image decoded = Image.FromStream(memoryStream);
                         image = new Bitmap(decoded);
                         decoded.Dispose();
@@ -857,7 +857,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                     }
 
                     //次のバウンダリへシフト
-                    speObjId = iNextStartPos + speObjId;
+                    phraseStart = iNextStartPos + phraseStart;
                     //The remaining size of the response byte array
                     iResponseTxtSize = iResponseTxtSize - iNextStartPos;
                 }

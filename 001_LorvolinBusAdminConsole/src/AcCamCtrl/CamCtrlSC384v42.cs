@@ -535,8 +535,8 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 
                 }
                 TimeSpan sendTime = DateTime.Now - currDateTime;
-                var test = DateTime.Now;
-                System.Diagnostics.Debug.WriteLine(String.Format("{0} IP:{1} ファイル送信所要時間:{2}   Now waiting for reboot...", test.ToString(), ipAdr, sendTime.ToString()));
+                DateTime sendEndTime = DateTime.Now;
+                System.Diagnostics.Debug.WriteLine(String.Format("{0} IP:{1} ファイル送信所要時間:{2}   Now waiting for reboot...", sendEndTime.ToString(), ipAdr, sendTime.ToString()));
                 DateTime nowReset = DateTime.Now;
                 // The camera restarts on its own after the upload. With ping checking on, the
                 // firmware-style wait is used, which for this model includes the 60-second sleep.
@@ -560,8 +560,8 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                     }
                 }
                 TimeSpan resetTime = DateTime.Now - nowReset;
-                DateTime test3 = DateTime.Now;
-                SharedInstance.AppLog.Write(String.Format("{0} IP:{1} 設定アップロードに伴う、カメラの自発的再起動待ち所要時間:{2}", test3.ToString(), ipAdr, resetTime.ToString()));
+                DateTime resetEndTime = DateTime.Now;
+                SharedInstance.AppLog.Write(String.Format("{0} IP:{1} 設定アップロードに伴う、カメラの自発的再起動待ち所要時間:{2}", resetEndTime.ToString(), ipAdr, resetTime.ToString()));
                 result = DeviceCtrl.MakeDllRetCode(DeviceCtrl.DLL_RET_SUCCESS, DeviceCtrl.DLL_RET_SUCCESS); //カメラから戻ってきた処理結果IDをMakeDllResultに渡して結果取得
             }
             catch (AdminConsoleException e)

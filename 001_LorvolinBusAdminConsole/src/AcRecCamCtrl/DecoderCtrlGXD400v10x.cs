@@ -104,8 +104,6 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
 
         protected override int CheckChangedFirmwareVersion(System.Net.IPAddress iPAddr, int nHttpPortNo, string strUserName, string strPassword, String strCurFirmVer, string modelName, ref String afterVersion)
         {
-            bool blFlg = true;
-
             int nCounter = 0;
             int retc;
             DeviceCtrl.StGetInfo getinfo = null;
@@ -118,8 +116,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
                                           strUserName,
                                           strPassword, modelName,
                                           ref getinfo);
-                // blFlg is always true, so this is simply a success test.
-                if (blFlg == DeviceCtrl.IsSuccess(retc))
+                if (DeviceCtrl.IsSuccess(retc))
                 {
                     break;
                 }
@@ -146,7 +143,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
 
             // If the version is the same as before the update, the update did not take effect, and
             // this is reported as a setup process error.
-            if (blFlg == this.IsSameVersion(strCurFirmVer, getinfo.ver))
+            if (this.IsSameVersion(strCurFirmVer, getinfo.ver))
             {
                 //Without sequences version change.
                 return DeviceCtrl.MakeDllRetCode(DeviceCtrl.SET_SETUP_ERR_TYPE, DeviceCtrl.AC_ERR_SETSETUP_PROCESS);
