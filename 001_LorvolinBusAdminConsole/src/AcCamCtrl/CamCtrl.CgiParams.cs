@@ -470,13 +470,9 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
       int ret = 0;
 
       #region 付加情報設定1パラメータ設定
-      bool blIsTickTime = true;
-
       // 所要時間の計測開始
       DateTime dtStart = DateTime.Now;
 
-      AdminConsoleException exAdmConsol = null;
-      Exception exCommon = null;
       try
       {
         #region 処理前準備
@@ -638,14 +634,12 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
       {
         // Unlike the general catch, this falls through to the common return with the exception's
         // own error code.
-        exAdmConsol = ex;
-        WriteAppLog(exAdmConsol);
-        ret = exAdmConsol.ErrorCode;
+        WriteAppLog(ex);
+        ret = ex.ErrorCode;
       }
       catch (Exception ex)
       {
-        exCommon = ex;
-        WriteAppLog(exCommon);
+        WriteAppLog(ex);
         ret = MakeDllRetCode((int)eErrID.SETERRPROCESS, (int)eErrDef.FUNCTION);
         return ret;
       }
@@ -655,7 +649,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
       {
         // Debug.WriteLine is compiled only into DEBUG builds, so release builds do no timing
         // output.
-        string rslt = IsSuccess(ret) == blIsTickTime ? "OK" : "NG";
+        string rslt = IsSuccess(ret) ? "OK" : "NG";
         TimeSpan span = DateTime.Now - dtStart;
 
         Debug.WriteLine($"【所要時間】付加情報設定1パラメータ設定: {span.TotalSeconds}秒 結果:{rslt}");
@@ -689,13 +683,9 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
       int ret = 0;
 
       #region 付加情報設定1パラメータ設定
-      bool blIsTickTime = true;
-
       // 所要時間の計測開始
       DateTime dtStart = DateTime.Now;
 
-      AdminConsoleException exAdmConsol = null;
-      Exception exCommon = null;
       try
       {
         #region 処理前準備
@@ -802,14 +792,12 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
       #region 例外処理
       catch (AdminConsoleException ex)
       {
-        exAdmConsol = ex;
-        WriteAppLog(exAdmConsol);
-        ret = exAdmConsol.ErrorCode;
+        WriteAppLog(ex);
+        ret = ex.ErrorCode;
       }
       catch (Exception ex)
       {
-        exCommon = ex;
-        WriteAppLog(exCommon);
+        WriteAppLog(ex);
         ret = MakeDllRetCode((int)eErrID.SETERRPROCESS, (int)eErrDef.FUNCTION);
         return ret;
       }
@@ -817,7 +805,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
       #region 後処理
       finally
       {
-        string rslt = IsSuccess(ret) == blIsTickTime ? "OK" : "NG";
+        string rslt = IsSuccess(ret) ? "OK" : "NG";
         TimeSpan span = DateTime.Now - dtStart;
 
         Debug.WriteLine($"【所要時間】付加情報設定1パラメータ設定: {span.TotalSeconds}秒 結果:{rslt}");
@@ -849,13 +837,9 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
       // Handles only the focus distance section. Fog is not converted here.
       int ret = 0;
       #region 付加情報設定1パラメータ設定
-      bool blIsTickTime = true;
-
       // 所要時間の計測開始
       DateTime dtStart = DateTime.Now;
 
-      AdminConsoleException exAdmConsol = null;
-      Exception exCommon = null;
       try
       {
         #region 処理前準備
@@ -926,14 +910,12 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
       #region 例外処理
       catch (AdminConsoleException ex)
       {
-        exAdmConsol = ex;
-        WriteAppLog(exAdmConsol);
-        ret = exAdmConsol.ErrorCode;
+        WriteAppLog(ex);
+        ret = ex.ErrorCode;
       }
       catch (Exception ex)
       {
-        exCommon = ex;
-        WriteAppLog(exCommon);
+        WriteAppLog(ex);
         ret = MakeDllRetCode((int)eErrID.SETERRPROCESS, (int)eErrDef.FUNCTION);
         return ret;
       }
@@ -941,7 +923,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
       #region 後処理
       finally
       {
-        string rslt = IsSuccess(ret) == blIsTickTime ? "OK" : "NG";
+        string rslt = IsSuccess(ret) ? "OK" : "NG";
         TimeSpan span = DateTime.Now - dtStart;
 
         Debug.WriteLine($"【所要時間】付加情報設定1パラメータ設定: {span.TotalSeconds}秒 結果:{rslt}");

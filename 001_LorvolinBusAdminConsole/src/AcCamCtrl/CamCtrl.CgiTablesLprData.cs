@@ -31,7 +31,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                                                          string password,
                                                          bool bHttps)
         {
-            bool bSuccess = true;
             int status;
             int rstResult;
             DateTime startTime;
@@ -48,7 +47,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 
                 // Only a successful ping leads to the HTTP information request; while the camera
                 // is still rebooting, each round goes straight to the timeout check and the sleep.
-                if (bSuccess == protIcmpObj.IsSuccess(status))
+                if (protIcmpObj.IsSuccess(status))
                 {
                     strCgiParam = string.Empty;
                     status = DeviceCtrl.GetInfo(DeviceType,
@@ -58,7 +57,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                                                 password,
                                                 strCgiParam,
                                                 ref stAllTypsInfo, bHttps);
-                    if (bSuccess == DeviceCtrl.IsSuccess(status))
+                    if (DeviceCtrl.IsSuccess(status))
                     {
                         break;
                     }
