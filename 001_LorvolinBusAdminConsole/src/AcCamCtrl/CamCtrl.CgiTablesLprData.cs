@@ -249,8 +249,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 
             List<LprMissingDataInfo> AdviceInfolist;
 
-            Exception excDotNet = null;
-            ArgumentOutOfRangeException excOutOfRange = null;
 
             AdviceInfolist = ListLprAdviceInfo;
             //データ更新
@@ -421,20 +419,18 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             }
             catch (ArgumentOutOfRangeException exc)
             {
-                excOutOfRange = exc;
                 if (null != AcCommon.SharedInstance.AppLog)
                 {
-                    AcCommon.SharedInstance.AppLog.Write(excOutOfRange.ToString());
+                    AcCommon.SharedInstance.AppLog.Write(exc.ToString());
                 }
                 bRet = false;
 
             }
             catch (Exception exc)
             {
-                excDotNet = exc;
                 if (null != AcCommon.SharedInstance.AppLog)
                 {
-                    AcCommon.SharedInstance.AppLog.Write(excDotNet.ToString());
+                    AcCommon.SharedInstance.AppLog.Write(exc.ToString());
                 }
                 bRet = false;
             }
@@ -581,8 +577,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 
             string[] strResultByteKeys = null;
             byte[] resData = null;
-            AdminConsoleException excAc = null;
-            Exception excDotNet = null;
 
             string strUri = null;
             string strRes = null;
@@ -678,14 +672,12 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             }
             catch (AdminConsoleException exc)
             {
-                excAc = exc;
-                WriteAppLog(excAc);
-                nRetCode = excAc.ErrorCode;
+                WriteAppLog(exc);
+                nRetCode = exc.ErrorCode;
             }
             catch (Exception exc)
             {
-                excDotNet = exc;
-                WriteAppLog(excDotNet);
+                WriteAppLog(exc);
                 nRetCode = DeviceCtrl.MakeDllRetCode((int)eDllErrTop.GetLprResult, (int)eDllErrDetail.CamErr__E_AC_DEFFAIL);
             }
             finally
@@ -746,7 +738,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             int iMpegType = -1;
 
             MemoryStream memoryStream = null;
-            Exception excDotNet = null;
 
             LprResultInfo respLPRResult = null;
 
@@ -865,8 +856,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             }
             catch (Exception exc)
             {
-                excDotNet = exc;
-                WriteAppLog(excDotNet);
+                WriteAppLog(exc);
                 bRet = false;
             }
 

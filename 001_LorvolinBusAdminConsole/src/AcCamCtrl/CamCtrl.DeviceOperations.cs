@@ -205,8 +205,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 
             DateTime dtBegin = DateTime.Now;
             bool IsSuccessFlag = true;
-            AdminConsoleException objAce = null;
-            Exception objEx = null;
             int nResStatus = 0;
             string strResData;
             strResData = null;
@@ -325,14 +323,12 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             }
             catch (AdminConsoleException ace)
             {
-                objAce = ace;
-                WriteAppLog(objAce);
-                nRet = objAce.ErrorCode; //--AdminConsoleExceptionの例外はエラーコードをそのまま利用する
+                WriteAppLog(ace);
+                nRet = ace.ErrorCode; //--AdminConsoleExceptionの例外はエラーコードをそのまま利用する
             }
             catch (Exception e)
             {
-                objEx = e;
-                WriteAppLog(objEx);
+                WriteAppLog(e);
                 nRet = MakeDllRetCode(DLL_ERR_CAM, DLL_MINERR_CAM_INTERNAL);
             }
             finally
@@ -412,8 +408,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 
             DateTime dtBegin = DateTime.Now;
             bool IsSuccessFlag = true;
-            AdminConsoleException objAce = null;
-            Exception objEx = null;
             string[] HeadersName = null;
             // strResHttp is never filled with response data here, so the error log lines below
             // always print it empty.
@@ -547,14 +541,12 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             }
             catch (AdminConsoleException ace)
             {
-                objAce = ace;
-                WriteAppLog(objAce);
-                retVal = objAce.ErrorCode; //--AdminConsoleExceptionの例外はエラーコードをそのまま利用する
+                WriteAppLog(ace);
+                retVal = ace.ErrorCode; //--AdminConsoleExceptionの例外はエラーコードをそのまま利用する
             }
             catch (Exception e)
             {
-                objEx = e;
-                WriteAppLog(objEx);
+                WriteAppLog(e);
                 retVal = MakeDllRetCode(DLL_ERR_CAM, DLL_MINERR_CAM_INTERNAL);
             }
             finally

@@ -35,8 +35,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             string strInstallID)
         {
             int nRetCode;
-            AdminConsoleException exc = null;
-            Exception excAll = null;
             // The address text is built before the try so that both catch blocks can put it in
             // their log lines.
             string strIP = ConvertIp.ToString(iPAddr.GetAddressBytes());
@@ -138,21 +136,19 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             }
             catch (AdminConsoleException aplExc)
             {
-                exc = aplExc;
-                nRetCode = exc.ErrorCode;
-                Debug.WriteLine(string.Format("IP:{0} UpdateKmsApplicationError:{1}", strIP, exc.ToString()));
-                SharedInstance.AppLog.Write(exc.ToString());
+                nRetCode = aplExc.ErrorCode;
+                Debug.WriteLine(string.Format("IP:{0} UpdateKmsApplicationError:{1}", strIP, aplExc.ToString()));
+                SharedInstance.AppLog.Write(aplExc.ToString());
             }
             catch (Exception aplExcAll)
             {
-                excAll = aplExcAll;
                 // Any exception that is not an AdminConsoleException is reported as 28009 with
                 // 28002, whatever its cause.
                 nRetCode = MakeDllRetCode(
                     28009,
                     28002);
-                Debug.WriteLine(string.Format("IP:{0} UpdateKmsApplicationError:{1}", strIP, excAll.ToString()));
-                SharedInstance.AppLog.Write(excAll.ToString());
+                Debug.WriteLine(string.Format("IP:{0} UpdateKmsApplicationError:{1}", strIP, aplExcAll.ToString()));
+                SharedInstance.AppLog.Write(aplExcAll.ToString());
             }
             finally
             {

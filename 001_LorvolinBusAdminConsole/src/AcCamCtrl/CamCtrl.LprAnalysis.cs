@@ -673,8 +673,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
         {
             int nRet = 0;
             string stResult = null;
-            AdminConsoleException exAssert;
-            Exception exException;
 
             // 処理時間計測結果出力
             DateTime dt = DateTime.Now;
@@ -748,17 +746,15 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             }
             catch (AdminConsoleException ex_)
             {
-                exAssert = ex_;
-                WriteAppLog(exAssert);
+                WriteAppLog(ex_);
                 // The exception's own code is returned. The finally block still runs first and
                 // logs the elapsed time.
-                nRet = exAssert.ErrorCode;
+                nRet = ex_.ErrorCode;
                 return nRet;
             }
             catch (Exception ex_)
             {
-                exException = ex_;
-                WriteAppLog(exException);
+                WriteAppLog(ex_);
                 nRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.DLL_ERR_CAM, DeviceCtrl.DLL_MINERR_CAM_INTERNAL);
             }
             finally

@@ -298,8 +298,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
         public bool SaveLprResultFile(String SavePath, List<LprResultInfo> ListLprResult, bool Is4KMode,
             string StartTime, string EndTime, int MissCount)
         {
-            ArgumentOutOfRangeException AE = null;
-            Exception E = null;
             FileStream FS = null;
             StreamWriter Sw = null;
             bool IsRet = false;
@@ -466,19 +464,17 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             }
             catch (ArgumentOutOfRangeException ex)
             {
-                AE = ex;
                 if (null != SharedInstance.AppLog)
                 {
-                    SharedInstance.AppLog.Write(AE.ToString());
+                    SharedInstance.AppLog.Write(ex.ToString());
                 }
                 IsRet = false;
             }
             catch (Exception ex)
             {
-                E = ex;
                 if (null != SharedInstance.AppLog)
                 {
-                    SharedInstance.AppLog.Write(E.ToString());
+                    SharedInstance.AppLog.Write(ex.ToString());
                 }
                 IsRet = false;
             }
@@ -519,8 +515,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             int iPosEnd;
             int iResultLen;
             ProtocolHttp protocolHttp = null;
-            AdminConsoleException exAdmin = null;
-            Exception exc = null;
             byte[] recvParam = null;
 
             DateTime dt = System.DateTime.Now;
@@ -608,14 +602,12 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             }
             catch (AdminConsoleException ex)
             {
-                exAdmin = ex;
-                WriteAppLog(exAdmin);
+                WriteAppLog(ex);
                 bResult = false;
             }
             catch (Exception ex)
             {
-                exc = ex;
-                WriteAppLog(exc);
+                WriteAppLog(ex);
                 bResult = false;
             }
             finally

@@ -203,8 +203,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             byte[] byte_video_head_len = null;
             byte[] byte_video_data_len = null;
             byte[] dataLength = null;
-            AdminConsoleException accEx = null;
-            Exception exEx = null;
             UTF8Encoding utf8 = new UTF8Encoding(false);
 
             Encoding enc = utf8;
@@ -451,8 +449,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             catch (AdminConsoleException adminException)
             {
                 //異常系処理
-                accEx = adminException;
-                WriteAppLog(accEx);
+                WriteAppLog(adminException);
                 // Every failure in building the file gives the same pair, 7019 / 5002, whatever
                 // the exception type.
                 iRet = MakeDllRetCode(
@@ -462,8 +459,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             catch (Exception exception)
             {
                 //異常系処理
-                exEx = exception;
-                WriteAppLog(exEx);
+                WriteAppLog(exception);
                 iRet = MakeDllRetCode(
                         7019,
                         5002);
@@ -533,8 +529,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             byte[] byte_video_head_len = null;
             byte[] byte_video_data_len = null;
             byte[] dataLength = null;
-            AdminConsoleException accEx = null;
-            Exception exEx = null;
             UTF8Encoding utf8 = new UTF8Encoding(false);
 
             Encoding enc = utf8;
@@ -752,8 +746,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             catch (AdminConsoleException adminException)
             {
                 //異常系処理
-                accEx = adminException;
-                WriteAppLog(accEx);
+                WriteAppLog(adminException);
                 // Same failure pair as version 1, so callers cannot tell from the code which
                 // version failed.
                 iRet = MakeDllRetCode(
@@ -763,8 +756,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             catch (Exception exception)
             {
                 //異常系処理
-                exEx = exception;
-                WriteAppLog(exEx);
+                WriteAppLog(exception);
                 iRet = MakeDllRetCode(
                         7019,
                         5002);

@@ -712,8 +712,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             // caller instead of becoming a DLL code.
             int retCode = MakeDllRetCode(DLL_RET_SUCCESS, DLL_RET_SUCCESS);
             string modelName = string.Empty;
-            AdminConsoleException ex = null;
-            Exception exNo = null;
             int ret = -1;
             #region "File Copy Task"
 
@@ -793,14 +791,12 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             #region "例外処理"
             catch (AdminConsoleException e)
             {
-                ex = e;
-                WriteAppLog(ex);
-                retCode = ex.ErrorCode;
+                WriteAppLog(e);
+                retCode = e.ErrorCode;
             }
             catch (Exception e)
             {
-                exNo = e;
-                WriteAppLog(exNo);
+                WriteAppLog(e);
                 retCode = MakeDllRetCode(5006, 5002);
                 return retCode;
             }

@@ -26,8 +26,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             // built by MakeDllRetCode. Every failure is caught here, so callers get a return code
             // and never an exception.
             int nRet = 0;
-            AdminConsoleException exError = null;
-            Exception exNetError = null;
             string strOrigIP = AcCommon.ConvertIp.ToString(iPAddr.GetAddressBytes());
             try
             {
@@ -90,21 +88,19 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             }
             catch (AdminConsoleException exA)
             {
-                exError = exA;
                 // The exception's own ErrorCode is kept, so the specific code from the throw sites
                 // above reaches the caller.
-                nRet = exError.ErrorCode;
-                Debug.WriteLine(string.Format("IP:{0} UpdateSetdataPics:{1}", strOrigIP, exError.ToString()));
-                SharedInstance.AppLog.Write(exError.ToString());
+                nRet = exA.ErrorCode;
+                Debug.WriteLine(string.Format("IP:{0} UpdateSetdataPics:{1}", strOrigIP, exA.ToString()));
+                SharedInstance.AppLog.Write(exA.ToString());
             }
             catch (Exception ex)
             {
-                exNetError = ex;
                 // Exceptions that are not AdminConsoleException, such as I/O or network failures,
                 // all become DevUpdateSceneFile/DevUnknown. Only the log shows which one it was.
                 nRet = MakeDllRetCode((int)DllReturnCodes.DevUpdateSceneFile, (int)DllReturnCodes.DevUnknown);
-                Debug.WriteLine(string.Format("IP:{0} UpdateSetdataPicsError:{1}", strOrigIP, exNetError.ToString()));
-                SharedInstance.AppLog.Write(exNetError.ToString());
+                Debug.WriteLine(string.Format("IP:{0} UpdateSetdataPicsError:{1}", strOrigIP, ex.ToString()));
+                SharedInstance.AppLog.Write(ex.ToString());
             }
             finally
             {
@@ -297,8 +293,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             // Installs an IEEE 802.1x CA certificate, then reads /cgi-bin/get_portauth to confirm
             // it was accepted. The upload runs under the ExecutiveParallel lock.
             int nRet = 0;
-            AdminConsoleException exError = null;
-            Exception exNetError = null;
             string strOrigIP = AcCommon.ConvertIp.ToString(iPAddr.GetAddressBytes());
 
             try
@@ -387,19 +381,17 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             }
             catch (AdminConsoleException exA)
             {
-                exError = exA;
-                nRet = exError.ErrorCode;
-                Debug.WriteLine(string.Format("IP:{0} UploadIEEE802_1xCA Error:{1}", strOrigIP, exError.ToString()));
-                SharedInstance.AppLog.Write(exError.ToString());
+                nRet = exA.ErrorCode;
+                Debug.WriteLine(string.Format("IP:{0} UploadIEEE802_1xCA Error:{1}", strOrigIP, exA.ToString()));
+                SharedInstance.AppLog.Write(exA.ToString());
             }
             catch (Exception ex)
             {
-                exNetError = ex;
                 // Unexpected exceptions map to the fixed sub-code 25002, not DevUnknown as in the
                 // other uploads.
                 nRet = MakeDllRetCode((int)DllReturnCodes.DevIeee802_1xCAInstall, 25002);
-                Debug.WriteLine(string.Format("IP:{0} UploadIEEE802_1xCA Error:{1}", strOrigIP, exNetError.ToString()));
-                SharedInstance.AppLog.Write(exNetError.ToString());
+                Debug.WriteLine(string.Format("IP:{0} UploadIEEE802_1xCA Error:{1}", strOrigIP, ex.ToString()));
+                SharedInstance.AppLog.Write(ex.ToString());
             }
             finally
             {
@@ -560,7 +552,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             // Writes EEPROM entries one POST at a time. idataNum must not exceed the length of any
             // of the three arrays, or indexing throws and the result is DevUnknown.
             int nRet = 0;
-            AdminConsoleException ex = null;
             DateTime dtStart = DateTime.Now;
             String sResult;
 
@@ -599,8 +590,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             }
             catch (AdminConsoleException exA)
             {
-                ex = exA;
-                WriteAppLog(ex);
+                WriteAppLog(exA);
                 // An AdminConsoleException's own code is discarded here, and the caller always
                 // gets DevUnknown.
                 nRet = MakeDllRetCode((int)DllReturnCodes.DevUploadCamEvr, (int)DllReturnCodes.DevUnknown);

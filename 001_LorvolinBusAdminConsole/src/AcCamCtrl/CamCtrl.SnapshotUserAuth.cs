@@ -323,8 +323,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
         {
             int ret = MakeDllRetCode(DLL_ERR_CAM, DLL_MINERR_CAM_INTERNAL);
             int httpState = 0;
-            AcCommon.AdminConsoleException WrightCgiEx = null;
-            Exception genegalEx = null;
             string httpRes = null;
 
             DateTime transStart = System.DateTime.Now;
@@ -453,16 +451,13 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             }
             catch (AcCommon.AdminConsoleException wrightCgiEx)
             {
-                WrightCgiEx = wrightCgiEx;
-                WriteAppLog(WrightCgiEx);
-                // The exception is kept in a local and then logged. Its own error code becomes the
-                // result.
-                ret = WrightCgiEx.ErrorCode;
+                WriteAppLog(wrightCgiEx);
+                // The exception is logged, and its own error code becomes the result.
+                ret = wrightCgiEx.ErrorCode;
             }
             catch (System.Exception ex)
             {
-                genegalEx = ex;
-                WriteAppLog(genegalEx);
+                WriteAppLog(ex);
                 ret = MakeDllRetCode(DLL_ERR_CAM, DLL_MINERR_CAM_INTERNAL);
             }
             finally
@@ -503,8 +498,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             // 5000/5000 like the other methods.
             int ret = MakeDllRetCode(DLL_ERR_CAM, DLL_MINERR_CAM_INTERNAL);
             int httpState = 0;
-            AcCommon.AdminConsoleException WrightCgiEx = null;
-            Exception genegalEx = null;
             string httpRes = null;
 
             DateTime transStart = System.DateTime.Now;
@@ -591,14 +584,12 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             }
             catch (AcCommon.AdminConsoleException wrightCgiEx)
             {
-                WrightCgiEx = wrightCgiEx;
-                WriteAppLog(WrightCgiEx);
-                ret = WrightCgiEx.ErrorCode;
+                WriteAppLog(wrightCgiEx);
+                ret = wrightCgiEx.ErrorCode;
             }
             catch (System.Exception ex)
             {
-                genegalEx = ex;
-                WriteAppLog(genegalEx);
+                WriteAppLog(ex);
                 ret = MakeDllRetCode(DLL_ERR_CAM, DLL_MINERR_CAM_INTERNAL);
             }
             finally
@@ -638,8 +629,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
         {
             int ret = MakeDllRetCode(DLL_ERR_CAM, DLL_MINERR_CAM_INTERNAL);
             int httpState = 0;
-            AcCommon.AdminConsoleException WrightCgiEx = null;
-            Exception genegalEx = null;
 
             string userAuthUser = null;
             string userAuthPassword = null;
@@ -724,15 +713,13 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             }
             catch (AcCommon.AdminConsoleException wrightCgiEx)
             {
-                WrightCgiEx = wrightCgiEx;
-                WriteAppLog(WrightCgiEx);
+                WriteAppLog(wrightCgiEx);
                 // The code carried by the exception is returned unchanged.
-                ret = WrightCgiEx.ErrorCode;
+                ret = wrightCgiEx.ErrorCode;
             }
             catch (System.Exception ex)
             {
-                genegalEx = ex;
-                WriteAppLog(genegalEx);
+                WriteAppLog(ex);
                 ret = MakeDllRetCode(DLL_ERR_CAM, DLL_MINERR_CAM_INTERNAL);
             }
             finally

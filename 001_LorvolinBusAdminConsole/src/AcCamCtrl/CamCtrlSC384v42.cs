@@ -151,8 +151,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             Boolean bUploadAuth = true;//認証ありでアップロードするか否か
             Boolean bUploaded = false;
             Int32 nRet;
-            AdminConsoleException exAc = null;
-            Exception ex = null;
             Int32 nUploadAuthorityLevel = 2;
             ProtocolHttp http = null;
             Int32 httpState;
@@ -321,17 +319,15 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             }
             catch (AdminConsoleException e)
             {
-                exAc = e;
-                nRet = exAc.ErrorCode;
-                System.Diagnostics.Debug.WriteLine(String.Format("IP:{0} UpdateSetdataPics:{1}", ipAdr, exAc.ToString()));
-                SharedInstance.AppLog.Write(exAc.ToString());
+                nRet = e.ErrorCode;
+                System.Diagnostics.Debug.WriteLine(String.Format("IP:{0} UpdateSetdataPics:{1}", ipAdr, e.ToString()));
+                SharedInstance.AppLog.Write(e.ToString());
             }
             catch (Exception e)
             {
-                ex = e;
                 nRet = DeviceCtrl.MakeDllRetCode(7021, 5002);
-                System.Diagnostics.Debug.WriteLine(String.Format("IP:{0} UpdateSetdataPicsError:{1}", ipAdr, ex.ToString()));
-                SharedInstance.AppLog.Write(ex.ToString());
+                System.Diagnostics.Debug.WriteLine(String.Format("IP:{0} UpdateSetdataPicsError:{1}", ipAdr, e.ToString()));
+                SharedInstance.AppLog.Write(e.ToString());
             }
             finally
             {
@@ -398,8 +394,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             Int32 result;
             WebResult httpWR = null;
             String tempPath = String.Empty;
-            AdminConsoleException exAc = null;
-            Exception ex = null;
             FileCtrl fileCtrl = null;
 
             if (bHttps == true)
@@ -456,14 +450,12 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             }
             catch (AdminConsoleException e)
             {
-                exAc = e;
-                SharedInstance.AppLog.Write(exAc.ToString());
-                result = exAc.ErrorCode;
+                SharedInstance.AppLog.Write(e.ToString());
+                result = e.ErrorCode;
             }
             catch (Exception e)
             {
-                ex = e;
-                SharedInstance.AppLog.Write(ex.ToString());
+                SharedInstance.AppLog.Write(e.ToString());
                 result = DeviceCtrl.MakeDllRetCode(5006, 5002);
             }
 
@@ -487,8 +479,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
         {
             Int32 result;
             List<HttpContent> httpContentlist = null;
-            AdminConsoleException exAc = null;
-            Exception ex = null;
             Int32 httpState;
             String httpRes = null;
             String ipAdr = ConvertIp.ToString(iPAddr.GetAddressBytes()); //アップロードするカメラのIP情報
@@ -566,17 +556,15 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             }
             catch (AdminConsoleException e)
             {
-                exAc = e;
-                result = exAc.ErrorCode;
-                System.Diagnostics.Debug.WriteLine(String.Format("IP:{0} UpdateSetdataPics:{1}", ipAdr, exAc.ToString()));
-                SharedInstance.AppLog.Write(exAc.ToString());
+                result = e.ErrorCode;
+                System.Diagnostics.Debug.WriteLine(String.Format("IP:{0} UpdateSetdataPics:{1}", ipAdr, e.ToString()));
+                SharedInstance.AppLog.Write(e.ToString());
             }
             catch (Exception e)
             {
-                ex = e;
                 result = DeviceCtrl.MakeDllRetCode(7021, 5002);
-                System.Diagnostics.Debug.WriteLine(String.Format("IP:{0} UpdateSetdataPicsError:{1}", ipAdr, ex.ToString()));
-                SharedInstance.AppLog.Write(ex.ToString());
+                System.Diagnostics.Debug.WriteLine(String.Format("IP:{0} UpdateSetdataPicsError:{1}", ipAdr, e.ToString()));
+                SharedInstance.AppLog.Write(e.ToString());
             }
 
             return result;

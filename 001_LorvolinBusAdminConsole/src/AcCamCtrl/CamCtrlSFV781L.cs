@@ -71,7 +71,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             string strAuthType;
             string strAuthType2;
             ProtocolHttp iProtHttp;
-            AdminConsoleException iACEx = null;
             string strTemp;
             string strTemp2;
 
@@ -285,13 +284,12 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             }
             catch (AdminConsoleException ace)
             {
-                iACEx = ace;
 
                 // Exceptions are turned into return codes here. Neither catch rethrows, so callers
                 // only see nRetCode.
-                nRetCode = iACEx.ErrorCode;
-                Debug.WriteLine(String.Format("IP:{0} UpdateSetdataPics:{1}", tmpHostAddress, ((Exception)iACEx).ToString()));
-                SharedInstance.AppLog.Write(((Exception)iACEx).ToString());
+                nRetCode = ace.ErrorCode;
+                Debug.WriteLine(String.Format("IP:{0} UpdateSetdataPics:{1}", tmpHostAddress, ((Exception)ace).ToString()));
+                SharedInstance.AppLog.Write(((Exception)ace).ToString());
             }
             catch (Exception ex)
             {

@@ -547,8 +547,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             // 送信データの作成
             List<HttpContent> lstHttpContent = null;
 
-            AdminConsoleException aceEx = null;
-            Exception ex = null;
 
             // Create Send Contents
 
@@ -640,20 +638,18 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             }
             catch (AdminConsoleException adEx)
             {
-                aceEx = adEx;
-                dllRetCode = aceEx.ErrorCode;
+                dllRetCode = adEx.ErrorCode;
                 string strErr = String.Format("IP:{0} UpdateSetdataPics:{1}", strIP, adEx.ToString());
                 System.Diagnostics.Debug.WriteLine(strErr);
                 SharedInstance.AppLog.Write(adEx.ToString());
             }
             catch (Exception e)
             {
-                ex = e;
                 dllRetCode = DeviceCtrl.MakeDllRetCode((int)StdCamCtrl.FunctionId.FidUpdateSetdata,
                                                         (int)StdCamCtrl.DllReturnCode.Err_ZZZ_ZZZ_ZZZZZ_100002);
-                string strErr = String.Format("IP:{0} UpdateSetdataPicsError:{1}", strIP, ex.ToString());
+                string strErr = String.Format("IP:{0} UpdateSetdataPicsError:{1}", strIP, e.ToString());
                 System.Diagnostics.Debug.WriteLine(strErr);
-                SharedInstance.AppLog.Write(ex.ToString());
+                SharedInstance.AppLog.Write(e.ToString());
             }
             finally
             {

@@ -437,8 +437,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 
             string strSaveFilePath = string.Empty;
 
-            AdminConsoleException ex01 = null;
-            Exception ex02 = null;
             FileCtrl fCtrl = null;
 
             if (bHttps == true) { http.HostAddressHttps = ConvertIp.ToString(ipAddr.GetAddressBytes()); }
@@ -524,15 +522,13 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             }
             catch (AdminConsoleException aex)
             {
-                ex01 = aex;
-                SharedInstance.AppLog.Write(ex01.ToString());
+                SharedInstance.AppLog.Write(aex.ToString());
 
-                return ex01.ErrorCode;
+                return aex.ErrorCode;
             }
             catch (Exception ex)
             {
-                ex02 = ex;
-                SharedInstance.AppLog.Write(ex02.ToString());
+                SharedInstance.AppLog.Write(ex.ToString());
 
                 return DeviceCtrl.MakeDllRetCode(
                     (int)DeviceCtrl.DllFuncCode.DownloadiNihilFile
@@ -551,8 +547,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             List<HttpContent> contents = null;
             string ipStr;
 
-            AdminConsoleException ex01 =null;
-            Exception ex02=null;
             
             string cgiName = null;
 
@@ -645,21 +639,19 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             }
             catch (AdminConsoleException ex)
             {
-                ex01 = ex;
-                nRet = ex01.ErrorCode;
+                nRet = ex.ErrorCode;
 
-                Debug.WriteLine(string.Format("IP:{0} UpdateSetdataPics:{1}", ipStr, ex01.ToString()));
-                SharedInstance.AppLog.Write(ex01.ToString());
+                Debug.WriteLine(string.Format("IP:{0} UpdateSetdataPics:{1}", ipStr, ex.ToString()));
+                SharedInstance.AppLog.Write(ex.ToString());
 
             }
             catch (Exception ex)
             {
-                ex02 = ex;
                 nRet = DeviceCtrl.MakeDllRetCode((int)DeviceCtrl.DllFuncCode.UpdateSetdataPics
                         , (int)DeviceCtrl.ParameterErrCode);
 
-                Debug.WriteLine(string.Format("IP:{0} UpdateSetdataPicsError:{1}", ipStr, ex02.ToString()));
-                SharedInstance.AppLog.Write(ex02.ToString());
+                Debug.WriteLine(string.Format("IP:{0} UpdateSetdataPicsError:{1}", ipStr, ex.ToString()));
+                SharedInstance.AppLog.Write(ex.ToString());
             }
 
             return nRet;

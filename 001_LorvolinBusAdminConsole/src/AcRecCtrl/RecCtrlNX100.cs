@@ -36,10 +36,8 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
             string SettingFilePath = null;
             string SettingFilePath_v2 = null;
             string settingFileName = null;
-            AdminConsoleException ace = null;
             BinaryConvert bc = null;
             DeviceCtrl.StGetInfo nowGetInfo;
-            Exception e = null;
 
             try
             {
@@ -95,14 +93,12 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
             }
             catch (AdminConsoleException ex)
             {
-                ace = ex;
-                Debug.WriteLine(ace.ToString());
-                nResult = ace.ErrorCode;
+                Debug.WriteLine(ex.ToString());
+                nResult = ex.ErrorCode;
             }
             catch (Exception ex)
             {
-                e = ex;
-                Debug.WriteLine(e.ToString());
+                Debug.WriteLine(ex.ToString());
                 // Any exception other than AdminConsoleException, including one from conversion,
                 // maps to the fixed code built from 5006 and 5002.
                 nResult = DeviceCtrl.MakeDllRetCode(5006, 5002);

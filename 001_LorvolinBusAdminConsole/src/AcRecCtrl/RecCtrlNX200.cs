@@ -41,7 +41,6 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
 			int ret;
 			string baseFileNameFormat = null;
 			string moduleFileName = null;
-			AcCommon.AdminConsoleException acEx = null;
 			AcForms.BinaryConvert binaryConvert = null;
 			string moduleFileNameUX = null;
 
@@ -141,12 +140,11 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
 			}
 			catch (AcCommon.AdminConsoleException ex)
 			{
-				acEx = ex;
-				System.Diagnostics.Debug.WriteLine(acEx.ToString());
+				System.Diagnostics.Debug.WriteLine(ex.ToString());
 
 				// Return the code carried by the exception unchanged, so download errors reach the
 				// caller as-is.
-				ret = acEx.ErrorCode;
+				ret = ex.ErrorCode;
 			}
 			catch (Exception ex)
 			{

@@ -316,8 +316,6 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
             string strPass = null;
             string strTarget;
             int nSetupBackUpHttpPortNo;
-            AdminConsoleException dce = null;
-            Exception ex = null;
             int _nHttpPortNo;
 
             string strFacefilePath = string.Empty;
@@ -471,14 +469,12 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
             }
             catch(AdminConsoleException ace)
             {
-                dce = ace;
-                SharedInstance.AppLog.Write(dce.ToString());
-                nRet = dce.ErrorCode;
+                SharedInstance.AppLog.Write(ace.ToString());
+                nRet = ace.ErrorCode;
             }
             catch(Exception exc)
             {
-                ex = exc;
-                SharedInstance.AppLog.Write(ex.ToString());
+                SharedInstance.AppLog.Write(exc.ToString());
                 nRet = DeviceCtrl.MakeDllRetCode(5006, 5002);
             }
             finally

@@ -354,8 +354,6 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
             int iRetTmp;
             int nHttpPortNoTemp;
 
-            AdminConsoleException appEx = null;
-            Exception ex = null;
 
             // Kept so the plain-HTTP retry and the finally block can restore the port.
             nHttpPortNoTemp = m_nHttpPortNo;
@@ -561,14 +559,12 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
             {
                 // An AdminConsoleException already carries its function number and detail, so its
                 // code is returned as is.
-                appEx = ace;
-                SharedInstance.AppLog.Write(appEx.ToString());
-                iRetCode = appEx.ErrorCode;
+                SharedInstance.AppLog.Write(ace.ToString());
+                iRetCode = ace.ErrorCode;
             }
             catch (Exception e)
             {
-                ex = e;
-                SharedInstance.AppLog.Write(ex.ToString());
+                SharedInstance.AppLog.Write(e.ToString());
                 // Any other exception, including a failed file path or index, is reported as
                 // DownloadLogin/OtherErr.
                 iRetCode = DeviceCtrl.MakeDllRetCode((int)DeviceCtrl.eDeviceFuncNo.DownloadLogin,
