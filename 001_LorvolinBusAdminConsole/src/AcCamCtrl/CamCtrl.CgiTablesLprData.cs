@@ -448,17 +448,17 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
         {
 
             string strSaveAddPath;
-            List<LprResultInfo> Listinspdata;
-            object[] objecttmp;
+            List<LprResultInfo> ListLprResult;
+            object[] parms;
             Int32 j;
-            Dictionary<string, string> _confAccessDic;
+            Dictionary<string, string> confAccessDic;
             double dDetectionAreaRate;
-            objecttmp = (object[])threadParm;
+            parms = (object[])threadParm;
 
             //保存先
-            strSaveAddPath = (string)objecttmp[0];
-            Listinspdata = (List<LprResultInfo>)objecttmp[1];
-            _confAccessDic = (Dictionary<string, string>)objecttmp[2];
+            strSaveAddPath = (string)parms[0];
+            ListLprResult = (List<LprResultInfo>)parms[1];
+            confAccessDic = (Dictionary<string, string>)parms[2];
 
             //プールバイト情報の取得
             if (m_ResultArrayByteList.Count > CamCtrl.m_ResultArrayByteListIndex)
@@ -473,25 +473,25 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
                 strPreUpRecogTimeData = string.Empty;
                 strPreDownRecogTimeData = string.Empty;
 
-                if (Listinspdata.Count > 0)
+                if (ListLprResult.Count > 0)
                 {
 
                     // The list is searched from the end so that each area gets its most recent
                     // recognition time; an area with no entries keeps an empty string.
-                    for (j = (Listinspdata.Count - 1); j >= 0; j--)
+                    for (j = (ListLprResult.Count - 1); j >= 0; j--)
                     {
-                        if (Listinspdata[j].Area == (int)AreaKubun.Upper)
+                        if (ListLprResult[j].Area == (int)AreaKubun.Upper)
                         {
-                            strPreUpRecogTimeData = Listinspdata[j].RecogTime;
+                            strPreUpRecogTimeData = ListLprResult[j].RecogTime;
                             break;
                         }
                     }
 
-                    for (j = (Listinspdata.Count - 1); j >= 0; j--)
+                    for (j = (ListLprResult.Count - 1); j >= 0; j--)
                     {
-                        if (Listinspdata[j].Area == (int)AreaKubun.Lower)
+                        if (ListLprResult[j].Area == (int)AreaKubun.Lower)
                         {
-                            strPreDownRecogTimeData = Listinspdata[j].RecogTime;
+                            strPreDownRecogTimeData = ListLprResult[j].RecogTime;
                             break;
                         }
                     }
@@ -500,11 +500,11 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 
                 // The configuration key must be present and hold a number in the current culture's
                 // format, otherwise an exception leaves this thread.
-                dDetectionAreaRate = double.Parse(_confAccessDic["OptionNumberCatch_DetectionAreaRate"]);
+                dDetectionAreaRate = double.Parse(confAccessDic["OptionNumberCatch_DetectionAreaRate"]);
 
                 if (CamCtrl.LprResultAnalysis(
                     CamCtrl.m_ResultArrayByteList[CamCtrl.m_ResultArrayByteListIndex],
-                    Listinspdata,
+                    ListLprResult,
                     strSaveAddPath,
                     strSaveFileBaseName,
                     dDetectionAreaRate,

@@ -1068,7 +1068,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 
 		}
 
-		#region create mode file (create file to SDCRAD or PC)
+		#region create mode file (create file to SDCARD or PC)
 		/// <summary>合計時間
 		/// </summary>
 		///
