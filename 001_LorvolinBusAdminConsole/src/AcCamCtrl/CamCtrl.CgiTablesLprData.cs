@@ -249,7 +249,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 
             List<LprMissingDataInfo> AdviceInfolist;
 
-
             AdviceInfolist = ListLprAdviceInfo;
             //データ更新
             if (AdviceInfolist == null)

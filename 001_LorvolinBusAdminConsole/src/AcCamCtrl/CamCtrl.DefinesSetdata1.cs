@@ -1154,7 +1154,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 			AcProtocol.WebResult result = null;
 			ProtocolHttp http;
 
-
 			DateTime now = DateTime.Now;
 
 			try

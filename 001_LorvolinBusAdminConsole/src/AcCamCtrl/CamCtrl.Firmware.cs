@@ -262,7 +262,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
 
             List<HttpContent> arrContents = null;    //テキスト
 
-
             // iPAddr is dereferenced before the try block, so a null address throws out of this
             // method instead of being turned into a result code.
             String ipaddr = ConvertIp.ToString(iPAddr.GetAddressBytes());
@@ -449,7 +448,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             int ret = 0x00000000;
 
             List<HttpContent> arrContents = null;    //テキスト
-
 
             String ipaddr = ConvertIp.ToString(iPAddr.GetAddressBytes());
 

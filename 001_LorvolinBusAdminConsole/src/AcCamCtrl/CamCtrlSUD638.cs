@@ -547,7 +547,6 @@ namespace Lorvolin.Bus.AdminConsole.AcCamCtrl
             // 送信データの作成
             List<HttpContent> lstHttpContent = null;
 
-
             // Create Send Contents
 
             string strIP = ConvertIp.ToString(iPAddr.GetAddressBytes());

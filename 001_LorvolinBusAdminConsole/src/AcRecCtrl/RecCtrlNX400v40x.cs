@@ -354,7 +354,6 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
             int iRetTmp;
             int nHttpPortNoTemp;
 
-
             // Kept so the plain-HTTP retry and the finally block can restore the port.
             nHttpPortNoTemp = m_nHttpPortNo;
 
